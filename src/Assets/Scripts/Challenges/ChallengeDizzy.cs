@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+public class ChallengeDizzy : Challenge
+{
+    public ChallengeDizzy(string _challengeName, Dictionary<string, object> challengeDict) : base(_challengeName, challengeDict)
+    {
+    }
+
+    public override void SubscribeToEvent(bool subscribe)
+    {
+        if (subscribe)
+        {
+            GameEventManager.OnPawnDizzyStart += this.EventOccured;
+        }
+        else
+        {
+            GameEventManager.OnPawnDizzyStart -= this.EventOccured;
+        }
+    }
+
+    public void EventOccured(Pawn pawn)
+    {
+        if (pawn.isEnemy)
+        {
+            if (this.additionnalParameter.CompareTo("enemy") == 0)
+            {
+                this.OnValidOccurence();
+            }
+            else if (this.additionnalParameter.CompareTo(pawn.pawnType) == 0)
+            {
+                this.OnValidOccurence();
+            }
+        }
+    }
+
+    public override string GetDescription()
+    {
+        return this.GetCharacterNameForSprite() + string.Format(this.GetLoc("challenge_dizzy"), this.totalOccurences.ToString(), this.GetLocEnemy(this.additionnalParameter, this.totalOccurences)) + this.GetInOneRoundEnding() + this.GetInParticularRoundEnding();
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using ArrayTypes;
+
+public class WaveEnemyInfo
+{
+    public WaveEnemyInfo(int count_, string type_, int level_)
+    {
+        count = count_;
+        type = type_;
+        level = level_;
+    }
+
+    public int count { get; set; }
+    public string type { get; set; }
+    public int level { get; set; }
+}
+
+public class WaveInfo
+{
+    public WaveInfo()
+    {
+        this.enemyInfoList = new List<WaveEnemyInfo>();
+    }
+
+    public List<WaveEnemyInfo> enemyInfoList { get; set; }
+
+    public int GetCountForType(string type)
+    {
+        int count = 0;
+        foreach (WaveEnemyInfo currentInfoList in this.enemyInfoList)
+        {
+            if (currentInfoList.type == type)
+            {
+                count = currentInfoList.count;
+                break;
+            }
+        }
+        return count;
+    }
+
+    public void AddEnemy(string type, int level = (int)Character.CharacterLevel.Low)
+    {
+        bool found = false;
+        foreach (WaveEnemyInfo currentInfoList in this.enemyInfoList)
+        {
+            if (currentInfoList.type == type)
+            {
+                found = true;
+                ++currentInfoList.count;
+                break;
+            }
+        }
+
+        if (!found)
+        {
+            WaveEnemyInfo info = new WaveEnemyInfo(1, type, level);
+            this.enemyInfoList.Add(info);
+        }
+    }
+}
