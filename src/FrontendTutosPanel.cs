@@ -178,7 +178,7 @@ public class FrontendTutosPanel : MonoBehaviour
 
                 foreach (KeyValuePair<string, PlayerCharacter> kpv in (PlayerParameters.getInstance()).charactersDict)
                 {
-                    if (kpv.Value.statusLocked.Equals(PlayerCharacter.ELockStatus.UNLOCKED))
+                    if (kpv.Value.statusLocked.Equals(PlayerParameters.EStatusLocked.Unlocked))
                     {
                         unlockedCharacter = kpv.Key;
                         break;

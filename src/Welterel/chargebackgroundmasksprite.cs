@@ -65,7 +65,7 @@ public class ChargeBackgroundMaskSprite : MonoBehaviour
 			renderer.material.color = superMoveExecutionColor;
 			renderer.enabled = true;
 		}
-		else if (newSuperMoveState == FightManager.SuperMoveState.None)
+		else if (newSuperMoveState == FightManager.SuperMoveState.Off)
 		{
 			renderer.enabled = false;
 		}

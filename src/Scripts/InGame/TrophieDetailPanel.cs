@@ -38,7 +38,7 @@ public class TrophieDetailPanel : MonoBehaviour {
 			NGUITools.Destroy(GetComponentInChildren<TrophieSprite>().gameObject);
 		}
 
-		if(trophieItem.trophie.statusLocked == Trophie.ChallengeStatus.UNLOCKED) {
+		if(trophieItem.trophie.statusLocked == PlayerParameters.EStatusLocked.Unlocked) {
 			NGUITools.SetActive(lockedPanel, false);
 			NGUITools.SetActive(unlockedPanel, true);
 			#region trophie sprite
@@ -116,7 +116,7 @@ public class TrophieDetailPanel : MonoBehaviour {
 
 			scaling = true;
 
-			if(trophieItem.trophie.statusLocked == Trophie.ChallengeStatus.UNLOCKED) {
+			if(trophieItem.trophie.statusLocked == PlayerParameters.EStatusLocked.Unlocked) {
 				foreach(UIWidget w in unlockedPanel.GetComponentsInChildren<UIWidget>()) {
 					TweenColor.Begin(w.gameObject, transitionDuration, new Color(1, 1, 1, 0));
 				}

@@ -537,7 +537,7 @@ public class PawnController : PawnControllerBase
                 animController.PlayIdleAnim();
             }
         }
-        else if (newSuperMoveState == FightManager.SuperMoveState.None && pawn.pawnState == Pawn.PawnState.Idle)
+        else if (newSuperMoveState == FightManager.SuperMoveState.Off && pawn.pawnState == Pawn.PawnState.Idle)
         {
             PawnAnimController animController = GetComponent<PawnAnimController>();
             animController.PlayIdleAnim();

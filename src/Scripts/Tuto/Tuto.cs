@@ -257,7 +257,7 @@ public class Tuto
 				{
 					foreach (PlayerAttack attack in kvp.Value.attackList)
 					{
-						if (attack.statusLocked == PlayerAttack.ItemStatus.Bought)
+						if (attack.statusLocked == PlayerParameters.EStatusLocked.Bought)
 						{
 							powerMoveBought = true;
 							break;
@@ -516,7 +516,7 @@ public class Tuto
 		if ((state == GUIManager.MenuState.GameRunning || state == GUIManager.MenuState.TutoShown)
 			&& type == Tuto.ETutoType.IngameFight 
 			&& MenuManager.getInstance().currentMenuGame != null
-			&& MenuManager.getInstance().currentMenuGame.mode == MenuGame.GameMode.Solo)
+			&& MenuManager.getInstance().currentMenuGame.mode == MenuGame.EMenuGameMode.Solo)
 		{
 			correctType = true;
 		}

@@ -17,7 +17,7 @@ public class CharacterSelectionButton : UnityEngine.MonoBehaviour
         _characterName = characterName;
 
         PlayerParameters.EStatusLocked status = PlayerParameters.getInstance().getCharacter(characterName).statusLocked;
-        if (status != PlayerParameters.EStatusLocked.UNLOCKED)
+        if (status != PlayerParameters.EStatusLocked.Unlocked)
         {
             portrait.color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1);
             text.color = new UnityEngine.Color(0.9f, 0.9f, 0.9f, 1);

@@ -68,7 +68,7 @@ public class EnemyPlacementPoint : MonoBehaviour
 				}
 				// enemy pawn works with this placement point
 				else if(playerPawn.hp > 0 && pawn &&
-					pawn.pawnState == Pawn.PawnState.Normal
+					pawn.pawnState == Pawn.PawnState.Idle
 				 && !pawn.isCurrentEnemy && !pawn.isDizzy && !pawn.IsInAir())
 				{
 					Vector3 newPosWithNoise = newPos;

@@ -21,7 +21,7 @@ public class ChallengeEndRoundSuperMove : Challenge
 
 	public void OnSuperMoveStateChange(FightManager.SuperMoveState state)
 	{
-		if (state == FightManager.SuperMoveState.Inactive)
+		if (state == FightManager.SuperMoveState.Off)
 		{
 			if (PawnManager.GetInstance().IsEnemyWithHpOnFloor() == false)
 			{

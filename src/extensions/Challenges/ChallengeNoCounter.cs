@@ -58,7 +58,7 @@ public class ChallengeNoCounter : Challenge
 	
 	public override string GetDescription()
 	{
-		return GetCharacterNameForSprite()+System.String.Format(GetLoc("challenge_no_counter"), GetLocEnemy(additionnalParameter))+GetInParticularRoundEnding();
+		return GetCharacterNameForSprite()+System.String.Format(GetLoc("challenge_no_counter"), GetLocEnemy(additionnalParameter, -1))+GetInParticularRoundEnding();
 	}
 	
 	public override bool HasProgress()

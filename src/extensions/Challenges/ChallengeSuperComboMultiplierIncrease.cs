@@ -42,7 +42,7 @@ public class ChallengeSuperComboMultiplierIncrease : Challenge
 			startComboStreak = currentComboStreak;
 			superMoveMode = true;
 		}
-		else if (state == FightManager.SuperMoveState.Inactive)
+		else if (state == FightManager.SuperMoveState.Off)
 		{
 			superMoveMode = false;
 		}

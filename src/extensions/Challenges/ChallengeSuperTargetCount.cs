@@ -34,7 +34,7 @@ public class ChallengeSuperTargetCount : Challenge
 	
 	public void OnSuperMoveStateChange(FightManager.SuperMoveState state)
 	{ 
-		if ((state == FightManager.SuperMoveState.WaitingInput) || (state == FightManager.SuperMoveState.Inactive))
+		if ((state == FightManager.SuperMoveState.WaitingInput) || (state == FightManager.SuperMoveState.Off))
 			uniqueTargets.Clear();
 	}
 	

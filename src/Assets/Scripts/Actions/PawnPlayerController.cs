@@ -176,7 +176,7 @@ public class PawnPlayerController : PawnController
 				FightManager.GetInstance().pawnTagInfo.taggedAttackInput = Pawn.AttackInput.None;
 			}
 		}
-		else if(newSuperMoveState == FightManager.SuperMoveState.Inactive)
+		else if(newSuperMoveState == FightManager.SuperMoveState.Off)
 		{
 		}
 	}
@@ -239,7 +239,7 @@ public class PawnPlayerController : PawnController
 
 					PawnTagInfo newPawnTagInfo = null;
 					bool callResetOperations = true;
-					if (attackInfo.attackType != Pawn.AttackType.Ground &&
+					if (attackInfo.attackType != Pawn.AttackType.Normal &&
 						attackInfo.attackType != Pawn.AttackType.Counter &&
 						attackInfo.attackType != Pawn.AttackType.Air &&
 						taggedEnemyHitable != lastHitable)
@@ -277,7 +277,7 @@ public class PawnPlayerController : PawnController
 						FightManager.GetInstance().PlayerAttackingTime(animationTime, attackInfo.attackType);
 					}
 
-					if ((attackInfo.attackType == Pawn.AttackType.Ground) ||
+					if ((attackInfo.attackType == Pawn.AttackType.Normal) ||
 						(attackInfo.attackType == Pawn.AttackType.PowerMove) ||
 						(attackInfo.attackType == Pawn.AttackType.Air))
 					{
@@ -418,7 +418,7 @@ public class PawnPlayerController : PawnController
 	{
 		bool chargePause = false;
 
-		if ((FightManager.GetInstance().superMoveState == FightManager.SuperMoveState.Inactive) &&
+		if ((FightManager.GetInstance().superMoveState == FightManager.SuperMoveState.Off) &&
 			(pawnTagInfo != null) && (pawnTagInfo.touchId >= 0) && !pawnTagInfo.touchRelease)
 		{
 			chargePause = true;

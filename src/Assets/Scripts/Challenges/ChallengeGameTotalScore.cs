@@ -22,7 +22,7 @@ public class ChallengeGameTotalScore : Challenge
     {
         long num = 0L;
         MenuGame currentMenuGame = MenuManager.getInstance().currentMenuGame;
-        if (GUIManager.GetInstance() != null && currentMenuGame != null && currentMenuGame.state != MenuGame.EMenuGameState.Relay && currentMenuGame.state != MenuGame.EMenuGameState.Lost && currentMenuGame.state != MenuGame.EMenuGameState.Won && GUIManager.GetInstance().menuState != GUIManager.MenuState.Levels)
+        if (GUIManager.GetInstance() != null && currentMenuGame != null && currentMenuGame.state != MenuGame.EMenuGameState.Relay && currentMenuGame.state != MenuGame.EMenuGameState.Lost && currentMenuGame.state != MenuGame.EMenuGameState.Won)
         {
             num = currentMenuGame.score;
             if (GUIManager.GetInstance() != null && GUIManager.GetInstance().menuState != GUIManager.MenuState.GameWin && ScoreManager.GetInstance() != null)

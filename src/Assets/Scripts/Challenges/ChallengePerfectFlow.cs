@@ -43,7 +43,7 @@ public class ChallengePerfectFlow : Challenge
         {
             return this.GetCharacterNameForSprite() + this.GetLoc("challenge_perfect_flow_rescue") + this.GetInParticularRoundEnding();
         }
-        if (this.round > 0 && this.mode != World.Mode.Easy)
+        if (this.round > 0 && this.mode != MenuGame.EMenuGameMode.Solo)
         {
             return this.GetCharacterNameForSprite() + string.Format(this.GetLoc("challenge_perfect_flow_round"), this.round.ToString());
         }

@@ -193,7 +193,7 @@ public class ConnexionPanel : MonoBehaviour {
 		PopUpMainPanel.OnPopUpClosed -= OnLogoutConfirmationChoice;
 
 		switch (type) {
-			case PopUpMainPanel.EPopUpButtonType.Primary:
+			case PopUpMainPanel.EPopUpButtonType.Validate:
 				Debug.Log("Logging out despite of local changes.");
 
                 PopUpMainPanel.informationKey = "logging_out";

@@ -79,7 +79,7 @@ public class MenuSceneOther : MenuScene {
     public void OnResetPPPopUpClosed(PopUpMainPanel.EPopUpButtonType type) {        
         PopUpMainPanel.OnPopUpClosed -= OnResetPPPopUpClosed;
 
-        if (type != PopUpMainPanel.EPopUpButtonType.Primary) {
+        if (type != PopUpMainPanel.EPopUpButtonType.Validate) {
             return;
         }
         

@@ -163,7 +163,7 @@ public class TowerGameItem : MonoBehaviour {
     private void OnCancelRescueDecisionMade(PopUpMainPanel.EPopUpButtonType buttonType) {
         PopUpMainPanel.OnPopUpClosed -= OnCancelRescueDecisionMade;
         switch(buttonType) {
-            case PopUpMainPanel.EPopUpButtonType.Primary:
+            case PopUpMainPanel.EPopUpButtonType.Validate:
             MenuGamesManager.getInstance().OnGameCancellButtonPressed(menuGame);
             break;
         }
@@ -172,7 +172,7 @@ public class TowerGameItem : MonoBehaviour {
     public void OnDeleteGameDecisionMade(PopUpMainPanel.EPopUpButtonType buttonType) {
         PopUpMainPanel.OnPopUpClosed -= OnDeleteGameDecisionMade;
         switch(buttonType) {
-            case PopUpMainPanel.EPopUpButtonType.Primary:
+            case PopUpMainPanel.EPopUpButtonType.Validate:
             MenuGamesManager.getInstance().OnGameCancellButtonPressed(menuGame);
             break;
         }

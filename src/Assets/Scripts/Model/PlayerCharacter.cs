@@ -129,7 +129,7 @@ public class PlayerCharacter
 		int unlockedMoveCount = -4; 
 		foreach (PlayerAttack auxAttackList in attackList)
 		{
-			if (auxAttackList.statusLocked == NewMoveParameters.EAttackStatus.Unlocked)
+			if (auxAttackList.statusLocked == PlayerParameters.EStatusLocked.Unlocked)
 				unlockedMoveCount++;
 		}
 		float result = unlockedMoveCount / (attackList.Count - 4f);

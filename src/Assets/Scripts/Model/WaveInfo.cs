@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ArrayTypes;
 
 public class WaveEnemyInfo
 {
@@ -38,7 +37,7 @@ public class WaveInfo
         return count;
     }
 
-    public void AddEnemy(string type, int level = (int)Character.CharacterLevel.Low)
+    public void AddEnemy(string type, int level = 1)
     {
         bool found = false;
         foreach (WaveEnemyInfo currentInfoList in this.enemyInfoList)

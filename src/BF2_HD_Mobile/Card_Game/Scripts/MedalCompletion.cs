@@ -365,7 +365,7 @@ public class MedalCompletion : MonoBehaviour {
                         paddosCelerity = new Vector2(0.5f, 3.0f);
                     }
 
-                    if (game.mode == GameMode.CAMPAIGN)
+                    if (game.mode == MenuGame.EMenuGameMode.Solo)
                     {
                         HiddenRewardsManager.instance.EarnedGoldMedal(game.round);
                     }

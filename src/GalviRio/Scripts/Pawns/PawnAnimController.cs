@@ -1,6 +1,5 @@
 #define ENABLE_PROFILING
 
-using P31;
 using System.Collections.Generic;
 using UnityEngine;
 

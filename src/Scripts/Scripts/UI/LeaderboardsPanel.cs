@@ -121,7 +121,7 @@ public class LeaderboardsPanel : PopUpPanel
 					{									
 						foreach(PlayerAttack att in ent.Value.attackList)
 						{
-							if (att.statusLocked == PlayerAttack.ECharacterStatusLocked.Locked )
+							if (att.statusLocked == PlayerParameters.EStatusLocked.Locked )
 							{
 								isThereOneCharacterLeft = true;
 								break;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ArrayTypes;
 
 public class RoundInfo
 {

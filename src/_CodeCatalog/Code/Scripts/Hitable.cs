@@ -290,7 +290,7 @@ public class Hitable : MonoBehaviour
 				break;
 			case FightManager.SuperMoveState.Execution:
 				break;
-			case FightManager.SuperMoveState.NoSuperMove:
+			case FightManager.SuperMoveState.Off:
 				break;
 		}
 	}

@@ -627,7 +627,7 @@ public class AchievementBigPack : Achievement
 		FriendsManager.instance.fbFriendsDidChange += new FriendsManager.FriendsManagerEvent(this.OnFriendsChange);
 	}
 
-	private void OnFriendsChange()
+	private void OnFriendsChange(bool loading)
 	{
 		this.OnEvent();
 	}

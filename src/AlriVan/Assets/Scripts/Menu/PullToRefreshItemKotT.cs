@@ -19,7 +19,7 @@ public class PullToRefreshItemKotT : PullToRefreshItem {
 	public void RetrieveScore(string mode)
 	{
 		//not retrieving already
-		if(state != ERefreshState.Retrieving && state != ERefreshState.Hiding)
+		if(state != ERefreshState.Retrieving && state != ERefreshState.Disappearing)
 		{
 			OnlineScoreManager.instance.RetrieveScore(mode, true);
 		}

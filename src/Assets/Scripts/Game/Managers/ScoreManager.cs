@@ -566,7 +566,7 @@ public class ScoreManager : MonoBehaviour
 			superMeterIncrement *= damage;
 		}
 
-		if (FightManager.GetInstance().superMoveState == FightManager.SuperMoveState.None)
+		if (FightManager.GetInstance().superMoveState == FightManager.SuperMoveState.Off)
 		{
 			superMoveRatio += superMeterIncrement;
 			if (superMoveRatio >= 1.0f)

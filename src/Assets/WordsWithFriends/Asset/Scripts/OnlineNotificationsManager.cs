@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using MiniJSON;
-using P31RestKit;
 
 public class OnlineNotificationsManager : MonoBehaviour {
 	

@@ -1,0 +1,184 @@
+// The start: plays Unity's part for the game's scripts. It builds the scenes and prefabs that the code loads by
+// name (short tables below, type names resolved at run time), sets the PlayerPrefs file and runs the frames.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class GameHost
+{
+	// Each entry: "path/of/object:Component,Component" (path from the root, '/' for children; a leading '!' leaves
+	// the object inactive), or "path.field=@Resources/path", "path.field=other/object/path" or "path.field='text"
+	// to set an inspector field.
+	public static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]>
+	{
+		{ "SplashScreen", new[] {
+			"SplashScreen:SplashScreen",
+			"SoundManager:SoundManager,AudioSource",
+			"TweakablesManager:TweakablesManager",
+			"PopUpManager:PopUpManager",
+			"PopUpManager.PopUpRoot=@PopUpRoot",
+			"RewardFeedbackManager:RewardFeedbackManager",
+			"RewardFeedbackManager.rewardRootPrefab=@RewardRoot",
+			"GCManager:GCManager",
+			"ArenaCrittercismInit:ArenaCrittercismInit",
+		} },
+		{ "CinematicIntro", new[] { "CinematicIntro:CinematicIntroManager" } },
+		{ "loadingScene", new[] { "Loader:LevelLoader", "Loader.levelName='Arena" } },
+		{ "LoadingSceneToFrontEnd", new[] { "Loader:LevelLoader", "Loader.levelName='FrontendScene" } },
+		{ "LoadingSceneToIntro", new[] { "Loader:LevelLoader", "Loader.levelName='CinematicIntro" } },
+		{ "LoadingSceneToToBeContinued", new[] { "Loader:LevelLoader", "Loader.levelName='ToBeContinued" } },
+		{ "ToBeContinued", new[] {
+			"Ending:CinematicEndingManager",
+			"!Ending/parkerEnding", "!Ending/dolphEnding", "!Ending/ginaEnding", "!Ending/sammoEnding", "!Ending/genericEnding",
+			"Ending.parkerEnding=Ending/parkerEnding", "Ending.dolphEnding=Ending/dolphEnding", "Ending.ginaEnding=Ending/ginaEnding",
+			"Ending.sammoEnding=Ending/sammoEnding", "Ending.genericEnding=Ending/genericEnding",
+		} },
+	};
+
+	// Resources paths of prefabs: the first entry is the root.
+	public static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>
+	{
+		{ "PopUpRoot", new[] { "PopUpRoot:PopUpMainPanel" } },
+		{ "RewardRoot", new[] { "RewardRoot:HiddenRewardPanel" } },
+	};
+
+	static Assembly gameAssembly;
+
+	public static Type FindType(string name)
+	{
+		if (gameAssembly == null)
+			gameAssembly = typeof(MenuManager).Assembly;
+		return gameAssembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
+	}
+
+	// Starts the game from its first scene, with the profile kept in prefsPath.
+	public static void Start(string prefsPath)
+	{
+		EngineLoop.Reset();
+		ResetStatics();
+		EngineLoop.prefsPath = prefsPath;
+		EngineLoop.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineLoop.sceneBuilder = BuildScene;
+		EngineLoop.prefabBuilder = BuildPrefab;
+		EngineLoop.LoadScene("SplashScreen");
+	}
+
+	// Clears the game's singletons and event subscribers, as a restart of the program does.
+	public static void ResetStatics()
+	{
+		foreach (Type type in typeof(MenuManager).Assembly.GetTypes())
+		{
+			if (type.IsGenericTypeDefinition)
+				continue;
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (field.IsLiteral || field.IsInitOnly)
+					continue;
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType.IsAssignableFrom(type) && field.FieldType != typeof(object))
+					field.SetValue(null, null);
+			}
+		}
+	}
+
+	static void BuildScene(string name)
+	{
+		string[] entries;
+		if (!scenes.TryGetValue(name, out entries))
+		{
+			Debug.LogError("Host: no scene named " + name);
+			return;
+		}
+		Build(entries);
+	}
+
+	static GameObject BuildPrefab(string path)
+	{
+		string[] entries;
+		if (!prefabs.TryGetValue(path, out entries))
+			return null;
+		return Build(entries);
+	}
+
+	static GameObject Build(string[] entries)
+	{
+		Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+		GameObject first = null;
+		foreach (string entry in entries.Where(e => !e.Contains("=")))
+		{
+			string[] parts = entry.Split(':');
+			bool inactive = parts[0].StartsWith("!");
+			GameObject go = Make(parts[0].TrimStart('!'), made);
+			if (inactive)
+				go.SetActive(false);
+			if (first == null)
+				first = go;
+			if (parts.Length > 1)
+			{
+				foreach (string typeName in parts[1].Split(',', StringSplitOptions.RemoveEmptyEntries))
+				{
+					Type type = FindType(typeName);
+					if (type == null)
+						Debug.LogWarning("Host: no type " + typeName + " for " + parts[0]);
+					else if (go.GetComponent(type) == null)
+						go.AddComponent(type);
+				}
+			}
+		}
+		foreach (string entry in entries.Where(e => e.Contains("=")))
+		{
+			string[] parts = entry.Split('=', 2);
+			int dot = parts[0].LastIndexOf('.');
+			GameObject owner = made[parts[0].Substring(0, dot)];
+			string fieldName = parts[0].Substring(dot + 1);
+			object value;
+			if (parts[1].StartsWith("'"))
+				value = parts[1].Substring(1);
+			else if (parts[1].StartsWith("@"))
+				value = Resources.Load(parts[1].Substring(1));
+			else
+				value = made[parts[1]];
+			foreach (Component component in owner.GetComponents<Component>())
+			{
+				FieldInfo field = component.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (field == null)
+					continue;
+				if (value is GameObject && field.FieldType != typeof(GameObject))
+					value = field.FieldType == typeof(Transform) ? ((GameObject)value).transform : ((GameObject)value).GetComponent(field.FieldType);
+				field.SetValue(component, value);
+			}
+		}
+		return first;
+	}
+
+	static GameObject Make(string path, Dictionary<string, GameObject> made)
+	{
+		GameObject go;
+		if (made.TryGetValue(path, out go))
+			return go;
+		int slash = path.LastIndexOf('/');
+		go = new GameObject(slash < 0 ? path : path.Substring(slash + 1));
+		if (slash >= 0)
+			go.transform.parent = Make(path.Substring(0, slash), made).transform;
+		made[path] = go;
+		return go;
+	}
+
+	// Sends OnClick to the object at that path, as a tap on an NGUI button does.
+	public static bool Click(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null)
+			return false;
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	public static string State()
+	{
+		string gui = GUIManager.GetInstance() != null ? GUIManager.GetInstance().menuState.ToString() : "-";
+		return "menu " + MenuManager.getInstance().menuState + ", gui " + gui + ", scene " + EngineLoop.loadedLevelName;
+	}
+}

@@ -1,0 +1,244 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class MenuGamesManager
+{
+	private static MenuGamesManager mInst;
+
+	public delegate void MenuGamesManagerEvent();
+	public event MenuGamesManagerEvent GamesListChanged;
+
+	// The saved games (crew and duo games; solo games are not kept)
+	public List<MenuGame> games;
+
+	private MenuGamesManager()
+	{
+		games = new List<MenuGame>();
+		foreach (string gameJson in PlayerParameters.getInstance().GetGamesJsonList())
+		{
+			MenuGame menuGame = MenuGame.menuGameFromJson(gameJson);
+			if (menuGame != null)
+			{
+				games.Add(menuGame);
+			}
+		}
+	}
+
+	public static MenuGamesManager getInstance()
+	{
+		if (mInst == null)
+		{
+			mInst = new MenuGamesManager();
+		}
+		return mInst;
+	}
+
+	/************************************************************************/
+	/* Launching a fight                                                    */
+	/************************************************************************/
+	public void LaunchNewGameSolo(int floor, string character)
+	{
+		MenuGame menuGame = NewGame(character, MenuGame.EMenuGameMode.Solo);
+		menuGame.round = floor;
+
+		LaunchGame(menuGame);
+	}
+
+	public void LaunchNewGame(string character, MenuGame.EMenuGameMode mode)
+	{
+		MenuGame menuGame = NewGame(character, mode);
+
+		LaunchGame(menuGame);
+	}
+
+	public void LaunchNewGameDuo(string character, MenuGame.EMenuGameMode mode, string friendName)
+	{
+		MenuGame menuGame = NewGame(character, mode);
+		menuGame.relayPlayer = friendName;
+
+		LaunchGame(menuGame);
+	}
+
+	private MenuGame NewGame(string character, MenuGame.EMenuGameMode mode)
+	{
+		MenuGame menuGame = new MenuGame(character, mode);
+		menuGame.currentHealthMax = PlayerParameters.getInstance().getCharacter(character).getMaxHealth();
+		menuGame.currentHealth = menuGame.currentHealthMax;
+		string login = PlayerParameters.getInstance().getCloudBuilderLogin();
+		menuGame.owner = (login != null) ? login : string.Empty;
+		return menuGame;
+	}
+
+	public void LaunchGame(MenuGame menuGame)
+	{
+		Debug.Log("Launch game " + menuGame.id + " (" + menuGame.mode + ", round " + menuGame.round + ")");
+
+		// The relay came back: the owner's turn starts again
+		if (menuGame.state == MenuGame.EMenuGameState.AwaitingTurn)
+		{
+			menuGame.state = MenuGame.EMenuGameState.Started;
+		}
+
+		if (menuGame.mode != MenuGame.EMenuGameMode.Solo)
+		{
+			UpdateGame(menuGame);
+		}
+
+		MenuManager.getInstance().currentMenuGame = menuGame;
+		MenuManager.getInstance().GoToScene(MenuManager.EMenuState.IngameScene);
+	}
+
+	/************************************************************************/
+	/* After a fight                                                        */
+	/************************************************************************/
+	// The player hands the game over to a friend (crew relay, duo turn)
+	public void OnGameRelaySent(MenuGame menuGame)
+	{
+		menuGame.state = MenuGame.EMenuGameState.Waiting;
+		UpdateGame(menuGame);
+	}
+
+	// The player finished a friend's relay (state Won or Lost set by the caller)
+	public void OnGameRelayCompleted(MenuGame menuGame)
+	{
+		UpdateGame(menuGame);
+
+		if (OnlineNotificationsManager.instance != null)
+		{
+			OnlineNotificationsManager.instance.RelaySent(menuGame);
+		}
+	}
+
+	// The player won a floor and fights the next one
+	public void OnGameContinued(MenuGame menuGame)
+	{
+		menuGame.state = MenuGame.EMenuGameState.Running;
+		UpdateGame(menuGame);
+	}
+
+	// The game is over
+	public void OnGameLost(MenuGame menuGame)
+	{
+		Debug.Log("Game " + menuGame.id + " lost.");
+		RemoveGame(menuGame.id);
+		PlayerParameters.getInstance().endGame(menuGame.id);
+		SaveAndNotify();
+	}
+
+	public void OnGameCancellButtonPressed(MenuGame menuGame)
+	{
+		Debug.Log("Game " + menuGame.id + " cancelled.");
+		RemoveGame(menuGame.id);
+		PlayerParameters.getInstance().cancelGame(menuGame.id);
+		SaveAndNotify();
+		OnlineAccountManager.instance.ImportantChange();
+	}
+
+	/************************************************************************/
+	/* Merge with the games of the cloud save                               */
+	/************************************************************************/
+	public void SynchedGameEnded(string gameId)
+	{
+		RemoveGame(gameId);
+		PlayerParameters.getInstance().endGame(gameId);
+	}
+
+	public void SynchedGameCancelled(string gameId)
+	{
+		RemoveGame(gameId);
+		PlayerParameters.getInstance().cancelGame(gameId);
+	}
+
+	public void SynchedGameAdded(string gameJson)
+	{
+		MenuGame menuGame = MenuGame.menuGameFromJson(gameJson);
+		if (menuGame != null)
+		{
+			games.Add(menuGame);
+			PlayerParameters.getInstance().saveGame(menuGame);
+		}
+	}
+
+	public MenuGame FindCorrespondingMenuGame(MenuGame menuGame)
+	{
+		foreach (MenuGame game in games)
+		{
+			if (game.id == menuGame.id)
+			{
+				return game;
+			}
+		}
+		return null;
+	}
+
+	public void SynchedGameNewVersion(MenuGame localGame, MenuGame onlineGame)
+	{
+		int index = games.IndexOf(localGame);
+		if (index >= 0)
+		{
+			games[index] = onlineGame;
+		}
+		else
+		{
+			games.Add(onlineGame);
+		}
+		PlayerParameters.getInstance().saveGame(onlineGame);
+
+		if (MenuManager.getInstance().currentMenuGame == localGame)
+		{
+			MenuManager.getInstance().currentMenuGame = onlineGame;
+		}
+	}
+
+	public void EndedSynch()
+	{
+		SaveAndNotify();
+	}
+
+	public void Reset()
+	{
+		games.Clear();
+		RaiseGamesListChanged();
+	}
+
+	/************************************************************************/
+	/* Helpers                                                              */
+	/************************************************************************/
+	// Puts the game in the list (in place of the one with its id) and saves it
+	private void UpdateGame(MenuGame menuGame)
+	{
+		menuGame.lastMove = System.DateTime.Now;
+
+		MenuGame listedGame = FindCorrespondingMenuGame(menuGame);
+		if (listedGame == null)
+		{
+			games.Add(menuGame);
+		}
+		else if (listedGame != menuGame)
+		{
+			games[games.IndexOf(listedGame)] = menuGame;
+		}
+
+		PlayerParameters.getInstance().saveGame(menuGame);
+		SaveAndNotify();
+	}
+
+	private void RemoveGame(string gameId)
+	{
+		games.RemoveAll(game => game.id == gameId);
+	}
+
+	private void SaveAndNotify()
+	{
+		PlayerParameters.getInstance().Save();
+		RaiseGamesListChanged();
+	}
+
+	private void RaiseGamesListChanged()
+	{
+		if (GamesListChanged != null)
+		{
+			GamesListChanged();
+		}
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UIAnchor: marks an object anchored to the screen (no layout is done).
+using UnityEngine;
+
+public class UIAnchor : MonoBehaviour
+{
+}
