@@ -24,6 +24,7 @@ public static class GameHost
 			"RewardFeedbackManager.rewardRootPrefab=@RewardRoot",
 			"GCManager:GCManager",
 			"ArenaCrittercismInit:ArenaCrittercismInit",
+			"JsonDownloader:JsonDownloader",
 		} },
 		{ "CinematicIntro", new[] { "CinematicIntro:CinematicIntroManager" } },
 		{ "loadingScene", new[] { "Loader:LevelLoader", "Loader.levelName='Arena" } },
@@ -57,28 +58,40 @@ public static class GameHost
 	// Starts the game from its first scene, with the profile kept in prefsPath.
 	public static void Start(string prefsPath)
 	{
-		EngineLoop.Reset();
-		ResetStatics();
+		for (int i = 0; i < 2; i++)
+		{
+			EngineLoop.Reset();
+			ResetStatics();
+		}
 		EngineLoop.prefsPath = prefsPath;
 		EngineLoop.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		EngineLoop.sceneBuilder = BuildScene;
 		EngineLoop.prefabBuilder = BuildPrefab;
+		JsonDownloader.folder = Path.Combine(EngineLoop.resourcesPath, "Downloads");
 		EngineLoop.LoadScene("SplashScreen");
 	}
 
-	// Clears the game's singletons and event subscribers, as a restart of the program does.
+	static Dictionary<FieldInfo, object> initialStatics;
+
+	// Puts the game's static fields (singletons, event subscribers, flags) back as they were before the first start,
+	// as a restart of the program does.
 	public static void ResetStatics()
 	{
+		bool first = initialStatics == null;
+		if (first)
+			initialStatics = new Dictionary<FieldInfo, object>();
 		foreach (Type type in typeof(MenuManager).Assembly.GetTypes())
 		{
 			if (type.IsGenericTypeDefinition)
 				continue;
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				if (field.IsLiteral || field.IsInitOnly)
 					continue;
-				if (typeof(Delegate).IsAssignableFrom(field.FieldType) || field.FieldType.IsAssignableFrom(type) && field.FieldType != typeof(object))
-					field.SetValue(null, null);
+				if (first)
+					initialStatics[field] = field.GetValue(null);
+				else
+					field.SetValue(null, initialStatics[field]);
 			}
 		}
 	}
@@ -171,6 +184,9 @@ public static class GameHost
 	{
 		GameObject go = GameObject.Find(path);
 		if (go == null)
+			return false;
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled)
 			return false;
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;

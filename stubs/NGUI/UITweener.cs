@@ -96,7 +96,7 @@ public abstract class UITweener : MonoBehaviour
 			}
 		}
 
-		if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f))
+		if (style == Style.Once && ((mDirection > 0f && mFactor >= 1f) || (mDirection < 0f && mFactor <= 0f)))
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);

@@ -5,18 +5,15 @@
 // CrossFade does not blend: the new clip takes over at once.
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
 	public sealed class Animation : Behaviour, IEnumerable
 	{
-		// Blank clips made on first use, shared with every copy of this component.
-		private sealed class ClipTable
-		{
-			public readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-		}
-
-		private ClipTable mMadeClips = new ClipTable();
+		// Blank clips made on first use, shared with every copy of this component (a System box, which
+		// Instantiate shares rather than copies).
+		private StrongBox<Dictionary<string, AnimationClip>> mMadeClips = new StrongBox<Dictionary<string, AnimationClip>>(new Dictionary<string, AnimationClip>());
 		private List<AnimationState> mStates;
 		private List<AnimationState> mQueued;
 		private int mOwnerId;
@@ -77,11 +74,11 @@ namespace UnityEngine
 				if (s == null)
 				{
 					AnimationClip made;
-					if (!mMadeClips.clips.TryGetValue(name, out made))
+					if (!mMadeClips.Value.TryGetValue(name, out made))
 					{
 						made = new AnimationClip();
 						made.name = name;
-						mMadeClips.clips[name] = made;
+						mMadeClips.Value[name] = made;
 					}
 					s = new AnimationState(name, made);
 					States.Add(s);

@@ -467,7 +467,8 @@ namespace UnityEngine
 					return;
 				}
 				DestroyComponent(c);
-				c.go.components.Remove(c);
+				c.go.components.RemoveAll(x => ReferenceEquals(x, c));
+				liveComponents.RemoveAll(x => x.isDestroyed);
 			}
 			else if (!ReferenceEquals(target, null))
 			{
@@ -493,7 +494,6 @@ namespace UnityEngine
 				CallMessage(c, "OnDestroy");
 			}
 			c.isDestroyed = true;
-			liveComponents.Remove(c);
 		}
 
 		static void CollectTree(GameObject go, List<GameObject> into)
@@ -539,9 +539,10 @@ namespace UnityEngine
 			foreach (GameObject go in tree)
 			{
 				go.isDestroyed = true;
-				liveObjects.Remove(go);
-				assetObjects.Remove(go);
 			}
+			liveObjects.RemoveAll(go => go.isDestroyed);
+			liveComponents.RemoveAll(x => x.isDestroyed);
+			assetObjects.RemoveAll(go => go.isDestroyed);
 		}
 
 		// Scene changes
@@ -575,10 +576,22 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
-			DestroyScene(true);
+			// OnDestroy handlers may make new objects (singletons): sweep a few times, then drop what is left.
+			for (int pass = 0; pass < 4 && liveObjects.Count > 0; pass++)
+			{
+				DestroyScene(true);
+			}
 			foreach (GameObject go in assetObjects.ToArray())
 			{
 				DestroyGameObject(go);
+			}
+			foreach (GameObject go in liveObjects)
+			{
+				go.isDestroyed = true;
+				foreach (Component c in go.components)
+				{
+					c.isDestroyed = true;
+				}
 			}
 			liveObjects.Clear();
 			assetObjects.Clear();

@@ -121,7 +121,6 @@ namespace UnityEngine
 				{
 					if (!before.Contains(root))
 					{
-						if (Environment.GetEnvironmentVariable("TRACE") != null) Console.WriteLine("fill " + root.name + " destroyed=" + root.isDestroyed);
 						FillInspectorReferences(root);
 					}
 				}

@@ -30,14 +30,6 @@ namespace UnityEngine
 			EngineCore.RegisterObject(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return tr; }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody and ForceMode (Unity 4). A non-kinematic body moves by its velocity each frame,
 // with gravity (Physics.gravity) and drag; falling, it lands on top of static (body-less, non-trigger) colliders.
+// The physics step is the frame (FixedUpdate runs once a frame), so forces act over Time.deltaTime.
 namespace UnityEngine
 {
 	public enum ForceMode
@@ -28,10 +29,10 @@ namespace UnityEngine
 			switch (mode)
 			{
 				case ForceMode.Force:
-					velocity += force / mass * Time.fixedDeltaTime;
+					velocity += force / mass * Time.deltaTime;
 					break;
 				case ForceMode.Acceleration:
-					velocity += force * Time.fixedDeltaTime;
+					velocity += force * Time.deltaTime;
 					break;
 				case ForceMode.Impulse:
 					velocity += force / mass;

@@ -55,7 +55,7 @@ namespace UnityEngine
 		{
 			if (!ReferenceEquals(parentTransform, null))
 			{
-				parentTransform.children.Remove(this);
+				parentTransform.children.RemoveAll(t => ReferenceEquals(t, this));
 			}
 			parentTransform = newParent;
 			if (!ReferenceEquals(newParent, null))
@@ -208,21 +208,11 @@ namespace UnityEngine
 			return ReferenceEquals(parentTransform, null) ? p : parentTransform.TransformPoint(p);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			Vector3 p = ReferenceEquals(parentTransform, null) ? point : parentTransform.InverseTransformPoint(point);
 			p = Quaternion.Inverse(localRot) * (p - localPos);
 			return new Vector3(Divide(p.x, localScl.x), Divide(p.y, localScl.y), Divide(p.z, localScl.z));
-		}
-
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 TransformDirection(Vector3 direction)

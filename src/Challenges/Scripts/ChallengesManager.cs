@@ -45,7 +45,6 @@ public class ChallengesManager
 	private ChallengesManager()
 	{
 		GameEventManager.OnGameStart += OnGameStart;
-		GameEventManager.OnGameQuit += RoundEnded;
 
 		Initialize();
 	}
@@ -283,8 +282,6 @@ public class ChallengesManager
 			}
 		}
 		PlayerParameters.getInstance().Save();
-
-		RewardFeedbackManager.instance.PlayReward(challenge.itemNumber.ToString(), RewardFeedbackManager.ERewardType.Challenge);
 	}
 
 	/************************************************************************/

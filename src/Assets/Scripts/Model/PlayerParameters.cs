@@ -473,7 +473,11 @@ public class PlayerParameters
 		PlayerCharacter character = getCharacter(characterName);
 		if (character == null)
 			return GameParameters.GetInstance().getMaxHealthForCharacter(characterName, false);
-		return Math.Min(character.getMaxHealth(), GameParameters.GetInstance().getMaxHealthCapForCharacter(characterName, false));
+		int maxHealth = character.getMaxHealth();
+		int maxHealthCap = GameParameters.GetInstance().getMaxHealthCapForCharacter(characterName, false);
+		if (maxHealthCap > 0)
+			maxHealth = Math.Min(maxHealth, maxHealthCap);
+		return maxHealth;
 	}
 
 	public float getChargeTimeForCharacter(string characterName)
@@ -1059,6 +1063,8 @@ public class PlayerParameters
 
 	private void OnAudioVolumeChange(VolumeSetter.AudioType audioType, float volumeRatio)
 	{
+		if (instance != this)
+			return;
 		string key = (audioType == VolumeSetter.AudioType.Music) ? PP_VOLUME_MUSIC_KEY : PP_VOLUME_SOUND_KEY;
 		if (GetFloat(key, 1f) != volumeRatio)
 		{

@@ -162,7 +162,7 @@ public class OnlineScoreManager : MonoBehaviour
 		}
 		else
 		{
-			crownsList = (List<int>)MiniJSON.Json.Deserialize(locCRO);
+			crownsList = ((List<object>)MiniJSON.Json.Deserialize(locCRO)).ConvertAll(o => (int)(long)o);
 		}
 		
 		lastLoadedScores = new Dictionary<string, DateTime>();
