@@ -7,11 +7,11 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class GameHost
+public static partial class GameHost
 {
 	// Each entry: "path/of/object:Component,Component" (path from the root, '/' for children; a leading '!' leaves
-	// the object inactive), or "path.field=@Resources/path", "path.field=other/object/path" or "path.field='text"
-	// to set an inspector field.
+	// the object inactive); "path.field=@Resources/path", "path.field=other/object/path", "path.field='text" or
+	// "path.field=1,2,3" to set an inspector field; "button/path>target/path.Function" for an NGUI button message.
 	public static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]>
 	{
 		{ "SplashScreen", new[] {
@@ -42,9 +42,17 @@ public static class GameHost
 	// Resources paths of prefabs: the first entry is the root.
 	public static readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>
 	{
-		{ "PopUpRoot", new[] { "PopUpRoot:PopUpMainPanel" } },
 		{ "RewardRoot", new[] { "RewardRoot:HiddenRewardPanel" } },
+		{ "Sounds/Containers/AlwaysLoadedAudioContainer", new[] { "AlwaysLoadedAudioContainer:AlwaysLoadedAudioContainer" } },
+		{ "Sounds/Containers/FrontEndAudioContainer", new[] { "FrontEndAudioContainer:FrontEndAudioContainer" } },
+		{ "Sounds/Containers/InGameAudioSourceContainer", new[] { "InGameAudioSourceContainer:InGameAudioSourceContainer" } },
 	};
+
+	static GameHost()
+	{
+		AddFightTables();
+		AddFrontendTables();
+	}
 
 	static Assembly gameAssembly;
 
@@ -121,6 +129,8 @@ public static class GameHost
 		GameObject first = null;
 		foreach (string entry in entries.Where(e => !e.Contains("=")))
 		{
+			if (entry.Contains(">"))
+				continue;
 			string[] parts = entry.Split(':');
 			bool inactive = parts[0].StartsWith("!");
 			GameObject go = Make(parts[0].TrimStart('!'), made);
@@ -140,6 +150,14 @@ public static class GameHost
 				}
 			}
 		}
+		foreach (string entry in entries.Where(e => e.Contains(">") && !e.Contains("=")))
+		{
+			string[] parts = entry.Split('>');
+			int dot = parts[1].LastIndexOf('.');
+			UIButtonMessage button = Make(parts[0], made).GetComponent<UIButtonMessage>() ?? Make(parts[0], made).AddComponent<UIButtonMessage>();
+			button.target = Make(parts[1].Substring(0, dot), made);
+			button.functionName = parts[1].Substring(dot + 1);
+		}
 		foreach (string entry in entries.Where(e => e.Contains("=")))
 		{
 			string[] parts = entry.Split('=', 2);
@@ -149,21 +167,58 @@ public static class GameHost
 			object value;
 			if (parts[1].StartsWith("'"))
 				value = parts[1].Substring(1);
+			else if (char.IsDigit(parts[1][0]) || parts[1][0] == '-')
+				value = Numbers(parts[1]);
 			else if (parts[1].StartsWith("@"))
 				value = Resources.Load(parts[1].Substring(1));
 			else
 				value = made[parts[1]];
+			bool set = false;
 			foreach (Component component in owner.GetComponents<Component>())
-			{
-				FieldInfo field = component.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (field == null)
-					continue;
-				if (value is GameObject && field.FieldType != typeof(GameObject))
-					value = field.FieldType == typeof(Transform) ? ((GameObject)value).transform : ((GameObject)value).GetComponent(field.FieldType);
-				field.SetValue(component, value);
-			}
+				set |= SetMember(component, fieldName, value);
+			if (!set && !SetMember(owner, fieldName, value) && !SetMember(owner.transform, fieldName, value))
+				Debug.LogWarning("Host: no field " + parts[0]);
 		}
 		return first;
+	}
+
+	// Sets a field or property of that name, converting the value to its type.
+	static bool SetMember(object target, string name, object value)
+	{
+		BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		FieldInfo field = target.GetType().GetField(name, flags);
+		PropertyInfo property = field == null ? target.GetType().GetProperty(name, flags) : null;
+		Type type = field != null ? field.FieldType : property != null && property.CanWrite ? property.PropertyType : null;
+		if (type == null)
+			return false;
+		if (value is float[])
+			value = Convert((float[])value, type);
+		else if (value is string && type.IsEnum)
+			value = Enum.Parse(type, (string)value);
+		else if (value is GameObject && type != typeof(GameObject))
+			value = type == typeof(Transform) ? ((GameObject)value).transform : ((GameObject)value).GetComponent(type);
+		if (field != null)
+			field.SetValue(target, value);
+		else
+			property.SetValue(target, value);
+		return true;
+	}
+
+	// "3" or "-7,-4,14,5": a number, a Vector3 or a Rect for an inspector field.
+	static float[] Numbers(string text)
+	{
+		return text.Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+	}
+
+	static object Convert(float[] n, Type type)
+	{
+		if (type == typeof(Rect))
+			return new Rect(n[0], n[1], n[2], n[3]);
+		if (type == typeof(Vector3))
+			return new Vector3(n[0], n[1], n[2]);
+		if (type == typeof(int))
+			return (int)n[0];
+		return n[0];
 	}
 
 	static GameObject Make(string path, Dictionary<string, GameObject> made)

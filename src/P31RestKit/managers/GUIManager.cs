@@ -162,7 +162,7 @@ public class GUIManager : MonoBehaviour {
 						print("Quit game because of escape button.");
 						
 						MenuGame currentMenuGame = MenuManager.getInstance().currentMenuGame;
-						if(currentMenuGame != null && currentMenuGame.mode == MenuGame.EMenuGameMode.Kot)
+						if(currentMenuGame != null && currentMenuGame.mode == MenuGame.EMenuGameMode.Solo)
 						{
 							MenuManager.getInstance().GoToScene(MenuManager.EMenuState.KingOfTheTowerScene);
 						}
@@ -400,7 +400,7 @@ public class GUIManager : MonoBehaviour {
 		MenuGame currentMenuGame = MenuManager.getInstance().currentMenuGame;
 		if(!hasRestarted && 
 		   currentMenuGame != null && 
-		   currentMenuGame.mode == MenuGame.EMenuGameMode.Kot && 
+		   currentMenuGame.mode == MenuGame.EMenuGameMode.Solo && 
 		   GameParameters.GetInstance().roundLists.Count >= currentMenuGame.round && 
 		   !string.IsNullOrEmpty(GameParameters.GetInstance().roundLists[currentMenuGame.round-1].dialog))
 		{

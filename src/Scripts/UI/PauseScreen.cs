@@ -22,7 +22,7 @@ public class PauseScreen : MonoBehaviour
 		NGUITools.Destroy(this.gameObject);
 
 		MenuGame currentMenuGame = MenuManager.getInstance().currentMenuGame;
-		if (currentMenuGame != null && currentMenuGame.mode == MenuGame.EMenuGameMode.Kot)
+		if (currentMenuGame != null && currentMenuGame.mode == MenuGame.EMenuGameMode.Solo)
 		{
 			MenuManager.getInstance().GoToScene(MenuManager.EMenuState.KingOfTheTowerScene);
 		}

@@ -13,8 +13,6 @@ public class MenuGame
 		Solo,
 		Duo,
 		Multi,
-		Kot,
-		Single,
 		Standard
 	}
 

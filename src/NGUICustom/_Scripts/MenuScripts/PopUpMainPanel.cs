@@ -52,7 +52,7 @@ public class PopUpMainPanel : MonoBehaviour
 				MenuGame game = MenuManager.getInstance().currentMenuGame;
 				if(game != null)
 				{
-					if(game.mode == MenuGame.EMenuGameMode.Single)
+					if(game.mode == MenuGame.EMenuGameMode.Solo)
 					{
 						panelObject.GetComponent<LeaderboardsPanel>().Launch(game.round.ToString(), true, true);
 					}
@@ -244,7 +244,7 @@ public class PopUpMainPanel : MonoBehaviour
 			{
 				if(game.mode == MenuGame.EMenuGameMode.Multi)
 					url = url + "&entry_23=Combo+Crew+Mode";
-				else if(game.mode == MenuGame.EMenuGameMode.Single)
+				else if(game.mode == MenuGame.EMenuGameMode.Solo)
 					url = url + "&entry_23=King+of+the+Tower";
 			}
 			Application.OpenURL(url);

@@ -275,7 +275,7 @@ public class ScoreManager : MonoBehaviour
 			//If current wave is last wave and there's no enemy pawn left, it's a victory
 			if(FightManager.GetInstance().currentWave == currentRoundInfo.waveInfoList.Count
 				&& PawnManager.GetInstance().enemyPawns.Count == 0
-				&& pawnPlayer.pawnState == Pawn.PawnState.IdleGround)
+				&& pawnPlayer.pawnState == Pawn.PawnState.Idle)
 			{
 				//Won
 				GameEventManager.GameWin();

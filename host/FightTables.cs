@@ -1,0 +1,84 @@
+// The host's tables for the fight: the arena scene and the prefabs that the fight loads (see GameHost.cs for the format).
+using System.Collections.Generic;
+
+public static partial class GameHost
+{
+	static readonly Dictionary<string, string[]> fightScenes = new Dictionary<string, string[]>
+	{
+		{ "Arena", new[] {
+			"Main Camera:Camera",
+			"Main Camera.tag='MainCamera",
+			"Floor:BoxCollider",
+			"Floor.layer=9", "Floor.size=40,1,40", "Floor.center=0,-0.5,0",
+			"Managers:HitableManager,PawnManager,GUIManager,FightManager,ScoreManager,CoordinateManager,CameraManager,GameController,CameraShake",
+			"Managers.arenaLimits=-7,-4,14,5", "Managers.superMoveTimerMax=3",
+			"HUD:HUDManager",
+			"HUD/scoreLabel:UILabel,IncrementingLabel",
+			"HUD/hpBar:HUDBar", "HUD/superBar:HUDBar", "HUD/hpAndSuperBg:HUDHpAndSuperBg",
+			"HUD/multiplierRoot/multiplier:HUDMultiplier",
+			"HUD/pauseButton:PauseButton", "HUD/lastWavePanel:LastWavePanel",
+			"HUD.superButton=HUD/superButton", "HUD.scoreLabel=HUD/scoreLabel", "HUD.hpBar=HUD/hpBar", "HUD.superBar=HUD/superBar",
+			"HUD.hpAndSuperBg=HUD/hpAndSuperBg", "HUD.multiplier=HUD/multiplierRoot/multiplier",
+			"HUD/superButton>HUD.OnSuperButton",
+			"HUD/pauseButton>Managers.OnPause",
+		} },
+	};
+
+	static readonly Dictionary<string, string[]> fightPrefabs = new Dictionary<string, string[]>
+	{
+		{ "Managers/Managers", new[] { "Managers:HitableManager,PawnManager,GUIManager,FightManager,ScoreManager,CoordinateManager,CameraManager,GameController" } },
+		{ "GPE/EnemyPlacementPoint", new[] { "EnemyPlacementPoint:EnemyPlacementPoint" } },
+		{ "GPE/Ball", new[] { "Ball:Projectile,Hitable,Rigidbody" } },
+		{ "SFX Prefabs/Trails/SlashTrailObject", new[] { "SlashTrailObject:SlashTrail,TrailRenderer", "SlashTrailObject/Particles:ParticleSystem" } },
+		{ "SFX Prefabs/Trails/SwipeTrailObject", new[] { "SwipeTrailObject:TrailRenderer" } },
+		{ "Screens/ReadyScreen", new[] { "ReadyScreen:ReadyScreen" } },
+		{ "Screens/MessageScreen", new[] { "MessageScreen:MessageScreen" } },
+		{ "Screens/KotDialogScreen", new[] { "KotDialogScreen:KotDialogScreen" } },
+		{ "Screens/ChallengesReminderScreen", new[] { "ChallengesReminderScreen:ChallengesReminderScreen" } },
+		{ "Screens/UsableBoostersScreen", new[] { "UsableBoostersScreen:UsableBoostersScreen", "UsableBoostersScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot" } },
+		{ "Screens/InventoryScreen", new[] { "InventoryScreen:InventoryScreen", "InventoryScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot" } },
+		{ "Screens/ScreenElements/InventorySlot", new[] { "InventorySlot:InventoryItemSlot,UIButtonMessage", "InventorySlot.functionName='OnTap" } },
+		{ "Screens/RefillScreen", new[] { "RefillScreen:RefillScreen", "RefillScreen/refillPanel:RefillPanel", "RefillScreen/refillPanel/scoreLabel:UILabel,IncrementingLabel", "RefillScreen/refillPanel.scoreLabel=RefillScreen/refillPanel/scoreLabel" } },
+		{ "Screens/PauseScreen", new[] {
+			"PauseScreen:PauseScreen",
+			"PauseScreen/Continue>PauseScreen.OnContinue", "PauseScreen/Restart>PauseScreen.OnRestart", "PauseScreen/Quit>PauseScreen.OnQuit",
+		} },
+		{ "Screens/VictoryScreen", new[] {
+			"VictoryScreen:VictoryScreen",
+			"VictoryScreen/scorePanel:ScorePanel", "VictoryScreen/medalPanel:MedalPanel", "VictoryScreen/refillPanel:RefillPanel",
+			"VictoryScreen/challengesPanel:ChallengesPanel", "VictoryScreen/rescuePanel:RescuePanel", "VictoryScreen/messagePanel:MessagePanel",
+			"VictoryScreen/lostPanel:LostPanel", "VictoryScreen/soloContinuePanel:SoloContinuePanel",
+			"VictoryScreen.scorePanel=VictoryScreen/scorePanel", "VictoryScreen.medalPanel=VictoryScreen/medalPanel",
+			"VictoryScreen.refillPanel=VictoryScreen/refillPanel", "VictoryScreen.challengesPanel=VictoryScreen/challengesPanel",
+			"VictoryScreen.rescuePanel=VictoryScreen/rescuePanel", "VictoryScreen.messagePanel=VictoryScreen/messagePanel",
+			"VictoryScreen.lostPanel=VictoryScreen/lostPanel", "VictoryScreen.soloContinuePanel=VictoryScreen/soloContinuePanel",
+		} },
+		{ "Screens/ScreenElements/MedalCompletion", new[] { "MedalCompletion:MedalCompletion" } },
+	};
+
+	// The fight pawns: Pawns/players/<Name> and Pawns/enemies/<Type>, each with its blank mesh Meshes/<Name>.
+	static readonly string[] players = { "Parker", "Dolph", "Gina", "Sammo" };
+	static readonly string[] enemies = { "Thug", "Punk", "MrBoss_adv" };
+
+	static void AddFightTables()
+	{
+		foreach (KeyValuePair<string, string[]> scene in fightScenes)
+			scenes[scene.Key] = scene.Value;
+		foreach (KeyValuePair<string, string[]> prefab in fightPrefabs)
+			prefabs[prefab.Key] = prefab.Value;
+		foreach (string name in players)
+			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnAnimController,Skins,PawnSetup");
+		foreach (string name in enemies)
+			AddPawn("Pawns/enemies/", name, "PawnAI,Hitable,Rigidbody,PawnAIController,PawnAIAnimController,Skins,PawnSetup");
+	}
+
+	static void AddPawn(string folder, string name, string components)
+	{
+		prefabs[folder + name] = new[] {
+			name + ":" + components, name + "/PawnColliderSensor:CapsuleCollider",
+			name + ".meshModel=@Meshes/" + name, name + ".animationModel='" + name.ToLower(),
+		};
+		prefabs["Meshes/" + name] = new[] { name + "Mesh:Animation,SkinnedMeshRenderer" };
+	}
+
+}

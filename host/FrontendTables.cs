@@ -1,0 +1,351 @@
+// The host's tables for the frontend: FrontendScene with one screen per menu state, the popup root and panels, and the
+// prefabs that the menus load (see GameHost.cs for the format).
+using System.Collections.Generic;
+
+public static partial class GameHost
+{
+	static readonly Dictionary<string, string[]> frontendScenes = new Dictionary<string, string[]>
+	{
+		{ "FrontendScene", new[] {
+			"FrontendScene:FrontendSceneManager",
+			// one screen per menu state (inactive: FrontendSceneManager.Init activates MenuManager.newFrontendScene)
+			"!FrontendScene/WelcomeScreen:MenuScene,UIPanel",
+			"!FrontendScene/MainMenuScreen:MainMenuScene,UIPanel",
+			"!FrontendScene/OtherScreen:OtherScene,UIPanel",
+			"!FrontendScene/OtherOptionsScreen:MenuSceneOtherOptions,UIPanel",
+			"!FrontendScene/OtherCreditsScreen:MenuSceneOtherCredits,UIPanel",
+			"!FrontendScene/OtherSelectionScreen:MenuSceneOther,UIPanel",
+			"!FrontendScene/OtherAccountScreen:MenuSceneOther,UIPanel",
+			"!FrontendScene/KingOfTheTowerScreen:KingOfTheTowerScene,UIPanel",
+			"!FrontendScene/FightersScreen:FightersScene,UIPanel",
+			"!FrontendScene/TrainScreen:TrainScene,UIPanel",
+			"!FrontendScene/ShopScene:ShopScene,UIPanel",
+			"!FrontendScene/ShopDetailScene:ShopDetailScene,UIPanel",
+			"!FrontendScene/NewsScene:NewsScene,UIPanel",
+			"!FrontendScene/TrophiesScene:TrophiesScene,UIPanel",
+			"!FrontendScene/SkinsScene:SkinsScene,UIPanel",
+			"FrontendScene/PlayingPawn",
+			"FrontendScene.WelcomeScreen=FrontendScene/WelcomeScreen",
+			"FrontendScene.MainMenuScreen=FrontendScene/MainMenuScreen",
+			"FrontendScene.OtherScreen=FrontendScene/OtherScreen",
+			"FrontendScene.OtherOptionsScreen=FrontendScene/OtherOptionsScreen",
+			"FrontendScene.OtherCreditsScreen=FrontendScene/OtherCreditsScreen",
+			"FrontendScene.OtherSelectionScreen=FrontendScene/OtherSelectionScreen",
+			"FrontendScene.OtherAccountScreen=FrontendScene/OtherAccountScreen",
+			"FrontendScene.KingOfTheTowerScreen=FrontendScene/KingOfTheTowerScreen",
+			"FrontendScene.FightersScreen=FrontendScene/FightersScreen",
+			"FrontendScene.TrainScreen=FrontendScene/TrainScreen",
+			"FrontendScene.ShopScene=FrontendScene/ShopScene",
+			"FrontendScene.ShopDetailScene=FrontendScene/ShopDetailScene",
+			"FrontendScene.NewsScene=FrontendScene/NewsScene",
+			"FrontendScene.TrophiesScene=FrontendScene/TrophiesScene",
+			"FrontendScene.SkinsScene=FrontendScene/SkinsScene",
+			"FrontendScene.PlayingPawn=FrontendScene/PlayingPawn",
+
+			// Welcome (J1, J2): base MenuScene buttons
+			"FrontendScene/WelcomeScreen/PlayButton>FrontendScene/WelcomeScreen.GoToMainScene",
+			"FrontendScene/WelcomeScreen/OptionsButton>FrontendScene/WelcomeScreen.OnOptions",
+			"FrontendScene/WelcomeScreen/OtherButton>FrontendScene/WelcomeScreen.OnOther",
+
+			// Main menu (J2, J10, J12)
+			"FrontendScene/MainMenuScreen/panelGamesScrollView:UIPanel,UIDraggablePanel",
+			"FrontendScene/MainMenuScreen/newsLabelContainer:TweenPosition",
+			"FrontendScene/MainMenuScreen/newsLabelContainer/newsLabel:UILabel",
+			"FrontendScene/MainMenuScreen/fakeCCButtonUnlockSprite:UISprite",
+			"FrontendScene/MainMenuScreen.panelGamesScrollView=FrontendScene/MainMenuScreen/panelGamesScrollView",
+			"FrontendScene/MainMenuScreen.newsLabelContainer=FrontendScene/MainMenuScreen/newsLabelContainer",
+			"FrontendScene/MainMenuScreen.fakeCCButtonUnlockSprite=FrontendScene/MainMenuScreen/fakeCCButtonUnlockSprite",
+			"FrontendScene/MainMenuScreen.towerGameItemPrefab=@Menu/TowerGameItem",
+			"FrontendScene/MainMenuScreen/NewsButton>FrontendScene/MainMenuScreen.OnNews",
+			"FrontendScene/MainMenuScreen/FightersButton>FrontendScene/MainMenuScreen.OnFighters",
+			"FrontendScene/MainMenuScreen/ShopButton>FrontendScene/MainMenuScreen.OnShop",
+			"FrontendScene/MainMenuScreen/TrophiesButton>FrontendScene/MainMenuScreen.OnTrophies",
+			"FrontendScene/MainMenuScreen/SoloButton>FrontendScene/MainMenuScreen.OnGameModeSolo",
+			"FrontendScene/MainMenuScreen/comboCrewButton:UIImageButton,BoxCollider", "FrontendScene/MainMenuScreen/comboCrewButton>FrontendScene/MainMenuScreen.OnNewCrewGameButtonPressed",
+			"FrontendScene/MainMenuScreen.comboCrewButton=FrontendScene/MainMenuScreen/comboCrewButton",
+			"FrontendScene/MainMenuScreen/manageCrewButton:UIImageButton,BoxCollider", "FrontendScene/MainMenuScreen/manageCrewButton>FrontendScene/MainMenuScreen.OnManageCrew",
+			"FrontendScene/MainMenuScreen.manageCrewButton=FrontendScene/MainMenuScreen/manageCrewButton",
+			"FrontendScene/MainMenuScreen/LeaderboardsButton>FrontendScene/MainMenuScreen.OnLeaderboardsMulti",
+			"FrontendScene/MainMenuScreen/otherButton>FrontendScene/MainMenuScreen.OnOther",
+			"FrontendScene/MainMenuScreen.otherButton=FrontendScene/MainMenuScreen/otherButton",
+
+			// Other (J2, J20, J21): sections of links, and the buttons to the sub-screens
+			"FrontendScene/OtherScreen/optionsButton:UIImageButton,BoxCollider", "FrontendScene/OtherScreen/optionsButton>FrontendScene/OtherScreen.OnOptions",
+			"FrontendScene/OtherScreen/accountButton:UIImageButton,BoxCollider", "FrontendScene/OtherScreen/accountButton>FrontendScene/OtherScreen.OnAccount",
+			"FrontendScene/OtherScreen/creditsButton:UIImageButton,BoxCollider", "FrontendScene/OtherScreen/creditsButton>FrontendScene/OtherScreen.OnCredits",
+			"FrontendScene/OtherScreen/SelectionButton>FrontendScene/OtherScreen.OnSelection",
+			"FrontendScene/OtherScreen/CCSection/RateButton>FrontendScene/OtherScreen.OnRateCombo",
+			"FrontendScene/OtherScreen/CCSection/FacebookButton>FrontendScene/OtherScreen.OnFB",
+			"FrontendScene/OtherScreen/CCSection/TwitterButton>FrontendScene/OtherScreen.OnTwitter",
+			"FrontendScene/OtherScreen/NORRELIASection/SquidsButton>FrontendScene/OtherScreen.OnSquids",
+			"FrontendScene/OtherScreen/NORRELIASection/SquidsWWButton>FrontendScene/OtherScreen.OnSquidsWW",
+			"FrontendScene/OtherScreen.optionsButton=FrontendScene/OtherScreen/optionsButton",
+			"FrontendScene/OtherScreen.accountButton=FrontendScene/OtherScreen/accountButton",
+			"FrontendScene/OtherScreen.creditsButton=FrontendScene/OtherScreen/creditsButton",
+			"FrontendScene/OtherScreen.CCSection=FrontendScene/OtherScreen/CCSection",
+			"FrontendScene/OtherScreen.NORRELIASection=FrontendScene/OtherScreen/NORRELIASection",
+
+			// Options (J14 restore, J18, J19 language): the code disables these buttons, hence UIImageButton+BoxCollider
+			"FrontendScene/OtherOptionsScreen/ControlsButton>FrontendScene/OtherOptionsScreen.OnControl",
+			"!FrontendScene/OtherOptionsScreen/controlsPanel",
+			"FrontendScene/OtherOptionsScreen/controlsPanel/fingersControlsButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/controlsPanel/fingersControlsButton>FrontendScene/OtherOptionsScreen.SwitchControlMode",
+			"FrontendScene/OtherOptionsScreen/controlsPanel/thumbsControlsButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/controlsPanel/thumbsControlsButton>FrontendScene/OtherOptionsScreen.SwitchControlMode",
+			"FrontendScene/OtherOptionsScreen/controlsPanel/CloseButton>FrontendScene/OtherOptionsScreen.OnCloseControls",
+			"FrontendScene/OtherOptionsScreen/HelpButton>FrontendScene/OtherOptionsScreen.OnTutoPressed",
+			"!FrontendScene/OtherOptionsScreen/helpPanel",
+			"FrontendScene/OtherOptionsScreen/helpPanel/contentContainer",
+			"FrontendScene/OtherOptionsScreen/helpPanel/leftArrow>FrontendScene/OtherOptionsScreen.OnPreviousHelp",
+			"FrontendScene/OtherOptionsScreen/helpPanel/rightArrow>FrontendScene/OtherOptionsScreen.OnNextHelp",
+			"FrontendScene/OtherOptionsScreen/helpPanel/CloseButton>FrontendScene/OtherOptionsScreen.OnCloseHelp",
+			"FrontendScene/OtherOptionsScreen/restorePurchaseButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/restorePurchaseButton>FrontendScene/OtherOptionsScreen.OnRestorePurchases",
+			"FrontendScene/OtherOptionsScreen/languageButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/languageButton>FrontendScene/OtherOptionsScreen.OnLanguage",
+			"FrontendScene/OtherOptionsScreen/androidMailContactButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/androidMailContactButton>FrontendScene/OtherOptionsScreen.OnQuestionPressed",
+			"FrontendScene/OtherOptionsScreen/androidResetGameButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/androidResetGameButton>FrontendScene/OtherOptionsScreen.OnResetPPPressed",
+			"FrontendScene/OtherOptionsScreen/androidAchievementButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/androidAchievementButton>FrontendScene/OtherOptionsScreen.OnAchievementsGP",
+			"FrontendScene/OtherOptionsScreen/androidLeaderboardButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/androidLeaderboardButton>FrontendScene/OtherOptionsScreen.OnLeaderboardsGP",
+			"FrontendScene/OtherOptionsScreen/MusicSlider:UISlider",
+			"FrontendScene/OtherOptionsScreen/MusicSlider.eventReceiver=FrontendScene/OtherOptionsScreen",
+			"FrontendScene/OtherOptionsScreen/MusicSlider.functionName='OnMusicSliderChange",
+			"FrontendScene/OtherOptionsScreen/SoundSlider:UISlider",
+			"FrontendScene/OtherOptionsScreen/SoundSlider.eventReceiver=FrontendScene/OtherOptionsScreen",
+			"FrontendScene/OtherOptionsScreen/SoundSlider.functionName='OnSoundSliderChange",
+			"FrontendScene/OtherOptionsScreen.controlsPanel=FrontendScene/OtherOptionsScreen/controlsPanel",
+			"FrontendScene/OtherOptionsScreen.fingersControlsButton=FrontendScene/OtherOptionsScreen/controlsPanel/fingersControlsButton",
+			"FrontendScene/OtherOptionsScreen.thumbsControlsButton=FrontendScene/OtherOptionsScreen/controlsPanel/thumbsControlsButton",
+			"FrontendScene/OtherOptionsScreen.helpPanel=FrontendScene/OtherOptionsScreen/helpPanel",
+			"FrontendScene/OtherOptionsScreen.contentContainer=FrontendScene/OtherOptionsScreen/helpPanel/contentContainer",
+			"FrontendScene/OtherOptionsScreen.leftArrow=FrontendScene/OtherOptionsScreen/helpPanel/leftArrow",
+			"FrontendScene/OtherOptionsScreen.rightArrow=FrontendScene/OtherOptionsScreen/helpPanel/rightArrow",
+			"FrontendScene/OtherOptionsScreen.restorePurchaseButton=FrontendScene/OtherOptionsScreen/restorePurchaseButton",
+			"FrontendScene/OtherOptionsScreen.languageButton=FrontendScene/OtherOptionsScreen/languageButton",
+			"FrontendScene/OtherOptionsScreen.androidMailContactButton=FrontendScene/OtherOptionsScreen/androidMailContactButton",
+			"FrontendScene/OtherOptionsScreen.androidResetGameButton=FrontendScene/OtherOptionsScreen/androidResetGameButton",
+			"FrontendScene/OtherOptionsScreen.androidAchievementButton=FrontendScene/OtherOptionsScreen/androidAchievementButton",
+			"FrontendScene/OtherOptionsScreen.androidLeaderboardButton=FrontendScene/OtherOptionsScreen/androidLeaderboardButton",
+
+			// Credits (J20): the label's parent moves with TweenPosition; tapping a character
+			"FrontendScene/OtherCreditsScreen/textPanel:UIPanel",
+			"FrontendScene/OtherCreditsScreen/textPanel/Text:TweenPosition",
+			"FrontendScene/OtherCreditsScreen/textPanel/Text/creditsLabel:UILabel",
+			"FrontendScene/OtherCreditsScreen.textPanel=FrontendScene/OtherCreditsScreen/textPanel",
+			"FrontendScene/OtherCreditsScreen.creditsLabel=FrontendScene/OtherCreditsScreen/textPanel/Text/creditsLabel",
+			"FrontendScene/OtherCreditsScreen/Characters/parker:CreditsCharacter,UISprite,BoxCollider,UIButtonMessage",
+			"FrontendScene/OtherCreditsScreen/Characters/parker.character='parker",
+			"FrontendScene/OtherCreditsScreen/Characters/parker.functionName='OnTap",
+			"FrontendScene/OtherCreditsScreen/Characters/gina:CreditsCharacter,UISprite,BoxCollider,UIButtonMessage",
+			"FrontendScene/OtherCreditsScreen/Characters/gina.character='gina",
+			"FrontendScene/OtherCreditsScreen/Characters/gina.functionName='OnTap",
+
+			// Selection: MenuSceneOther's Google Play buttons
+			"FrontendScene/OtherSelectionScreen/AchievementsButton>FrontendScene/OtherSelectionScreen.OnAchievementsGP",
+			"FrontendScene/OtherSelectionScreen/LeaderboardsButton>FrontendScene/OtherSelectionScreen.OnLeaderboardsGP",
+
+			// Account (J15): ConnexionPanel; the three inputs submit (typed text + "\n") to it
+			"FrontendScene/OtherAccountScreen/ConnexionPanel:ConnexionPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLabelPanel/Label:UILabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBUnloggedPanel/LoginButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnLogin",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBUnloggedPanel/RegisterButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnRegister",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/LogoutButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnLogout",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/ResetGamesButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnResetGames",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/savePasswordButton:UIImageButton,BoxCollider", "FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/savePasswordButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnSavePassword",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput:UIInput",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput/userNameLabel:UILabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput.eventReceiver=FrontendScene/OtherAccountScreen/ConnexionPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput.functionName='OnNewDisplayNameSubmit",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput:UIInput",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput/oldPasswordLabel:UILabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput.eventReceiver=FrontendScene/OtherAccountScreen/ConnexionPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput.functionName='OnSubmitOldPassword",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput:UIInput",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput/newPasswordLabel:UILabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput.eventReceiver=FrontendScene/OtherAccountScreen/ConnexionPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput.functionName='OnConfirmNewPassword",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.CBLabelPanel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLabelPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.CBUnloggedPanel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBUnloggedPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.CBLoggedPanel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.savePasswordButton=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/savePasswordButton",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.userNameLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput/userNameLabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.oldPasswordLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput/oldPasswordLabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.newPasswordLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput/newPasswordLabel",
+
+			// King of the Tower (J7, not checked by H beyond what its Start reads): list prefabs, scroll panel
+			"FrontendScene/KingOfTheTowerScreen/scrollPanel:UIPanel,UIDraggablePanel",
+			"FrontendScene/KingOfTheTowerScreen/scrollPanel/FloorList",
+			"FrontendScene/KingOfTheTowerScreen.scrollPanel=FrontendScene/KingOfTheTowerScreen/scrollPanel",
+			"FrontendScene/KingOfTheTowerScreen.FloorList=FrontendScene/KingOfTheTowerScreen/scrollPanel/FloorList",
+			"FrontendScene/KingOfTheTowerScreen/worldLBButton:UIImageButton,BoxCollider",
+			"FrontendScene/KingOfTheTowerScreen/friendsLBButton:UIImageButton,BoxCollider",
+			"FrontendScene/KingOfTheTowerScreen.worldLBButton=FrontendScene/KingOfTheTowerScreen/worldLBButton",
+			"FrontendScene/KingOfTheTowerScreen.friendsLBButton=FrontendScene/KingOfTheTowerScreen/friendsLBButton",
+			"FrontendScene/KingOfTheTowerScreen/FightButton>FrontendScene/KingOfTheTowerScreen.OnFight",
+
+			// Fighters (J10): the screen makes one FighterDraggableItem per character ("CharacterItem<i>")
+			"FrontendScene/FightersScreen/FightersScrollViewPanel:UIPanel,UIDraggablePanel",
+			"FrontendScene/FightersScreen/FightersScrollViewPanel/FightersScrollViewPanelContent",
+			"FrontendScene/FightersScreen.FightersScrollViewPanel=FrontendScene/FightersScreen/FightersScrollViewPanel",
+			"FrontendScene/FightersScreen.FightersScrollViewPanelContent=FrontendScene/FightersScreen/FightersScrollViewPanel/FightersScrollViewPanelContent",
+			"FrontendScene/FightersScreen.FighterDraggableItemPrefab=@Menu/FighterDraggableItem",
+
+			// Train (J11): attack items made from a prefab; assigned-moves slots (touchType per slot)
+			"FrontendScene/TrainScreen.TrainAttackItem=@Menu/TrainAttackItem",
+			"FrontendScene/TrainScreen.subhitObjectPrefab=@Menu/TrainSubhitObject",
+			"FrontendScene/TrainScreen/BuyButton>FrontendScene/TrainScreen.OnBuy",
+			"FrontendScene/TrainScreen/EquipButton>FrontendScene/TrainScreen.OnEquip",
+			"FrontendScene/TrainScreen/SwapButton>FrontendScene/TrainScreen.OnSwap",
+			"FrontendScene/TrainScreen.EquipButton=FrontendScene/TrainScreen/EquipButton",
+			"FrontendScene/TrainScreen.SwapButton=FrontendScene/TrainScreen/SwapButton",
+			"FrontendScene/TrainScreen/helpPanelButton>FrontendScene/TrainScreen.ShowHelp",
+			"FrontendScene/TrainScreen.helpPanelButton=FrontendScene/TrainScreen/helpPanelButton",
+			"FrontendScene/TrainScreen/helpPanel/CloseButton>FrontendScene/TrainScreen.OnCloseHelp",
+			"FrontendScene/TrainScreen.helpPanel=FrontendScene/TrainScreen/helpPanel",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/CloseButton>FrontendScene/TrainScreen.OnCloseAssignedMoves",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1:TrainAssignedPanelMove",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1.touchType='DownDown",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1/Button:BoxCollider,UILabel", "FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1/Button>FrontendScene/TrainScreen.OnMoveChosen",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move2:TrainAssignedPanelMove",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move2.touchType='UpUp",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move2/Button:BoxCollider,UILabel", "FrontendScene/TrainScreen/AssignedMovesUIRoot/Move2/Button>FrontendScene/TrainScreen.OnMoveChosen",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move3:TrainAssignedPanelMove",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move3.touchType='LeftRight",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move3/Button:BoxCollider,UILabel", "FrontendScene/TrainScreen/AssignedMovesUIRoot/Move3/Button>FrontendScene/TrainScreen.OnMoveChosen",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move4:TrainAssignedPanelMove",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move4.touchType='RightLeft",
+			"FrontendScene/TrainScreen/AssignedMovesUIRoot/Move4/Button:BoxCollider,UILabel", "FrontendScene/TrainScreen/AssignedMovesUIRoot/Move4/Button>FrontendScene/TrainScreen.OnMoveChosen",
+			"FrontendScene/TrainScreen.AssignedMovesUIRoot=FrontendScene/TrainScreen/AssignedMovesUIRoot",
+			"FrontendScene/TrainScreen.Move1=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1",
+			"FrontendScene/TrainScreen.Move2=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move2",
+			"FrontendScene/TrainScreen.Move3=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move3",
+			"FrontendScene/TrainScreen.Move4=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move4",
+
+			// Shop (J12, J13)
+			"FrontendScene/ShopScene/ItemsButton>FrontendScene/ShopScene.OnItems",
+			"FrontendScene/ShopScene/PerksButton>FrontendScene/ShopScene.OnPerks",
+			"FrontendScene/ShopScene/ComfortButton>FrontendScene/ShopScene.OnComfort",
+			"FrontendScene/ShopScene/SkinsButton>FrontendScene/ShopScene.OnSkins",
+			"FrontendScene/ShopScene/CheatPacksButton>FrontendScene/ShopScene.OnCheatPacks",
+			// ShopDetail: items "item<i>" under purchaseList (PurchaseItem.OnClick on the item itself)
+			"FrontendScene/ShopDetailScene/purchaseList",
+			"FrontendScene/ShopDetailScene/purchaseButton:UIImageButton,BoxCollider", "FrontendScene/ShopDetailScene/purchaseButton>FrontendScene/ShopDetailScene.OnPurchase",
+			"FrontendScene/ShopDetailScene.purchaseList=FrontendScene/ShopDetailScene/purchaseList",
+			"FrontendScene/ShopDetailScene.purchaseButton=FrontendScene/ShopDetailScene/purchaseButton",
+			"FrontendScene/ShopDetailScene.purchaseItemPrefab=@Menu/PurchaseItem",
+			"FrontendScene/ShopDetailScene.purchaseItemUnlockSeparatorPrefab=@Menu/PurchaseItemUnlockSeparator",
+			"FrontendScene/ShopDetailScene.shopFlyingItemPrefab=@Menu/ShopFlyingItem",
+			// Skins: SkinItem(Clone) under skinsList (SkinItem.OnClick on the item itself)
+			"FrontendScene/SkinsScene/skinsList",
+			"FrontendScene/SkinsScene/buyButton:UIImageButton,BoxCollider", "FrontendScene/SkinsScene/buyButton>FrontendScene/SkinsScene.OnBuy",
+			"FrontendScene/SkinsScene/equipButton>FrontendScene/SkinsScene.OnEquip",
+			"FrontendScene/SkinsScene.skinsList=FrontendScene/SkinsScene/skinsList",
+			"FrontendScene/SkinsScene.buyButton=FrontendScene/SkinsScene/buyButton",
+			"FrontendScene/SkinsScene.equipButton=FrontendScene/SkinsScene/equipButton",
+			"FrontendScene/SkinsScene.skinItemPrefab=@Menu/SkinItem",
+
+			// Trophies (J9 viewing)
+			"FrontendScene/TrophiesScene.menuTrophieItemPrefab=@Menu/NewMenuTrophieItem",
+		} },
+	};
+
+	static readonly Dictionary<string, string[]> frontendPrefabs = new Dictionary<string, string[]>
+	{
+		{ "PopUpRoot", new[] {
+			"PopUpRoot:PopUpMainPanel",
+			"PopUpRoot/Camera/Anchor",
+			"PopUpRoot.anchor=PopUpRoot/Camera/Anchor",
+		} },
+
+		// PopUpPanels/<name>: root carries the panel class (PopUpPanel when the popup has none: PopUpManager.OnEscape
+		// needs one). Buttons send PopUpPanel's OnValidateButtonPressed/OnCancelButtonPressed/OnThirdButtonPressed/
+		// OnFourthButtonPressed to the root, which hand them to PopUpMainPanel.
+		{ "PopUpPanels/WelcomePanelV2", Popup("WelcomePanelV2", "PopUpPanel", 4) },
+		{ "PopUpPanels/EmailConnectPanelV2", Popup("EmailConnectPanelV2", "EmailConnectPanel", 4) },   // fields emailInput, passwordInput (UIInput, filled)
+		{ "PopUpPanels/PartnerSelectionPanel", Popup("PartnerSelectionPanel", "PartnerSelectionPanel", 2) },
+		{ "PopUpPanels/FacebookFriendsPanel", Popup("FacebookFriendsPanel", "FacebookFriendsPanel", 2, "FacebookFriendsPanel/friendsSection", "FacebookFriendsPanel.friendsSection=FacebookFriendsPanel/friendsSection", "FacebookFriendsPanel.friendItemPrefab=@Menu/FriendItem") },
+		{ "PopUpPanels/FindFriendPanel", Popup("FindFriendPanel", "FriendSelectionPanel,PopUpPanel", 2) },
+		{ "PopUpPanels/CBErrorPanel", Popup("CBErrorPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/CBErrorNoRetryPanel", Popup("CBErrorNoRetryPanel", "PopUpPanel", 1) },
+		{ "PopUpPanels/RemoveGameConfirmationPanel", Popup("RemoveGameConfirmationPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/AskPasswordForFBPanel", Popup("AskPasswordForFBPanel", "AskPasswordForFBPanel", 3) }, // passwordInput
+		{ "PopUpPanels/CrossPromoPanel", Popup("CrossPromoPanel", "CrossPromoPanel", 2) },                 // titleLabel, contentLabel
+		{ "PopUpPanels/InformationPanel", Popup("InformationPanel", "InformationPanel", 1) },
+		{ "PopUpPanels/NewAppVersionPanel", Popup("NewAppVersionPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/AppiraterPanel", Popup("AppiraterPanel", "PopUpPanel", 3) },
+		{ "PopUpPanels/LeaderboardsPanel", Popup("LeaderboardsPanel", "LeaderboardsPanel", 2) },
+		{ "PopUpPanels/DisplayNameChoicePanel", Popup("DisplayNameChoicePanel", "DisplayNameChoicePanel", 2) }, // usernameInput
+		{ "PopUpPanels/BetaTestPopUpPanel", Popup("BetaTestPopUpPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/NoSynchAppVersionPanel", Popup("NoSynchAppVersionPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/ForgotPasswordPanel", Popup("ForgotPasswordPanel", "ForgotPasswordPanel", 2) },       // emailInput
+		{ "PopUpPanels/NeedToBeConnectedPanel", Popup("NeedToBeConnectedPanel", "NeedToBeConnectedPanel,PopUpPanel", 2, "NeedToBeConnectedPanel/loginButton:UIImageButton,BoxCollider", "NeedToBeConnectedPanel.loginButton=NeedToBeConnectedPanel/loginButton") },
+		{ "PopUpPanels/CharacterSelectionPanel", Popup("CharacterSelectionPanel", "CharacterSelectionPanel", 1, "CharacterSelectionPanel/charactersSection", "CharacterSelectionPanel.charactersSection=CharacterSelectionPanel/charactersSection", "CharacterSelectionPanel.characterButtonPrefab=@Menu/CharacterSelectionButton") },
+		   // buttons: CharacterSelectionPanel(Clone)/charactersSection/<character>; Cancel = no character
+		{ "PopUpPanels/ResetPPConfirmationPanel", Popup("ResetPPConfirmationPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/ManageCrewPanel", Popup("ManageCrewPanel", "ManageCrewPanel", 2) },
+		{ "PopUpPanels/LoadingPanel", Popup("LoadingPanel", "LoadingPanel", 0) },
+		{ "PopUpPanels/LogoutConfirmationPanel", Popup("LogoutConfirmationPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/QuitGameConfirmation", Popup("QuitGameConfirmation", "PopUpPanel", 2) },
+		{ "PopUpPanels/InviteFriendsPanel", Popup("InviteFriendsPanel", "InviteFriendsPanel", 2) },
+		{ "PopUpPanels/InviteNetworkFriendsPanel", Popup("InviteNetworkFriendsPanel", "InviteNetworkFriendsPanel", 1, "InviteNetworkFriendsPanel/AnimatedDots:AnimatedDots,UILabel", "InviteNetworkFriendsPanel.friendItemPrefab=@Menu/FriendItem") },
+		{ "PopUpPanels/CancelRelayConfirmationPanel", Popup("CancelRelayConfirmationPanel", "PopUpPanel", 2) },
+		{ "PopUpPanels/GPGSNotConnectedPanel", Popup("GPGSNotConnectedPanel", "PopUpPanel", 1) },
+		{ "PopUpPanels/LanguagePanel", Popup("LanguagePanel", "LanguagePanel", 2, "LanguagePanel/languagesSection", "LanguagePanel.languagesSection=LanguagePanel/languagesSection", "LanguagePanel.languageItemPrefab=@Menu/LanguageItem") },
+		   // language items: LanguagePanel(Clone)/languagesSection/LanguageItem(Clone) (LanguageItem.Click)
+
+		// Items the menus make from prefabs (Resources paths chosen here, wired above with "@"):
+		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider,UIButtonMessage", "TowerGameItem.mainButton=TowerGameItem/mainButton" } },
+		{ "Menu/FighterDraggableItem", new[] {
+			"FighterDraggableItem:FighterDraggableItem",
+			"FighterDraggableItem/characterButton:UIImageButton,BoxCollider,", "FighterDraggableItem/characterButton>FighterDraggableItem.OnCharacterClicked",
+			"FighterDraggableItem/SelectButton>FighterDraggableItem.OnSelectPressed",
+			"FighterDraggableItem/LockedElements/buyButton>FighterDraggableItem.OnBuy",
+			"FighterDraggableItem/chainsPanel:UIPanel",
+			"FighterDraggableItem/chainsPanel/Chains:UISprite",
+			"FighterDraggableItem.characterButton=FighterDraggableItem/characterButton",
+			"FighterDraggableItem.LockedElements=FighterDraggableItem/LockedElements",
+			"FighterDraggableItem.buyButton=FighterDraggableItem/LockedElements/buyButton",
+			"FighterDraggableItem.chainsPanel=FighterDraggableItem/chainsPanel",
+		} },
+		{ "Menu/TrainAttackItem", new[] { "TrainAttackItem:TrainAttackItem,BoxCollider", "TrainAttackItem/BackgroundButton:UIImageButtonDisabled,BoxCollider", "TrainAttackItem.BackgroundButton=TrainAttackItem/BackgroundButton" } },
+		{ "Menu/TrainSubhitObject", new[] { "TrainSubhitObject:TrainSubhitObject" } },
+		{ "Menu/PurchaseItem", new[] { "PurchaseItem:PurchaseItem,BoxCollider,UIButtonMessage", "PurchaseItem/checkSprite:UISprite", "PurchaseItem.checkSprite=PurchaseItem/checkSprite" } },
+		{ "Menu/SkinItem", new[] { "SkinItem:SkinItem,BoxCollider,UIButtonMessage", "SkinItem/checkSprite:UISprite", "SkinItem.checkSprite=SkinItem/checkSprite" } },
+		{ "Menu/PurchaseItemUnlockSeparator", new[] { "PurchaseItemUnlockSeparator:PurchaseItemUnlockSeparator" } },
+		{ "Menu/ShopFlyingItem", new[] { "ShopFlyingItem:ShopFlyingItem,UISprite" } },
+		{ "Menu/NewMenuTrophieItem", new[] { "NewMenuTrophieItem:NewMenuTrophieItem,BoxCollider" } },
+		{ "Menu/CharacterSelectionButton", new[] { "CharacterSelectionButton:CharacterSelectionButton,UIButtonMessage,BoxCollider", "CharacterSelectionButton/Portrait:UISlicedSprite", "CharacterSelectionButton/Name:UILabel" } },
+		{ "Menu/FriendItem", new[] { "FriendItem:FriendItem,UIImageButton,BoxCollider,UIButtonMessage", "FriendItem.functionName='Click" } },
+		{ "Menu/LanguageItem", new[] { "LanguageItem:LanguageItem,UIImageButton,BoxCollider,UIButtonMessage", "LanguageItem.functionName='Click" } },
+
+		// Other prefabs the menus load by name (Resources.Load in the menu files):
+		{ "FighterMenuAtlas", new[] { "FighterMenuAtlas:UIAtlas" } },   // FighterDraggableItem (fighters_atlas is "" in the data)
+		{ "ShopAtlas", new[] { "ShopAtlas:UIAtlas" } },                 // ShopDetailScene item sprite ("atlas" in shopSettings)
+		{ "TrophiesAtlas", new[] { "TrophiesAtlas:UIAtlas" } },         // trophies ("atlas_name")
+		{ "kim50", new[] { "kim50:UIFont" } },                          // ForeignFontManager (J19)
+		{ "LucidaSans50", new[] { "LucidaSans50:UIFont" } },
+		{ "UIRootLanguageTest", new[] { "UIRootLanguageTest:UIRoot" } },
+		{ "TrophieSprite", new[] { "TrophieSprite:TrophieSprite" } },   // NewMenuTrophieItem
+		{ "FlyingPaddos", new[] { "FlyingPaddos:FlyingPaddos" } },      // WelcomeInteractivObject
+		// Menu pawn for Train/Skins (J11, J13): "Pawns/players/<Name>_Basic" for parker, dolph, gina, sammo
+		// (shared path with helper G's fight pawns): must carry PawnMenuController,PawnMenuAnimController,Skins.
+		{ "Pawns/players/Parker_Basic", new[] { "Parker_Basic:PawnMenuController,PawnMenuAnimController,Skins" } },
+	};
+
+	static void AddFrontendTables()
+	{
+		foreach (KeyValuePair<string, string[]> scene in frontendScenes)
+			scenes[scene.Key] = scene.Value;
+		foreach (KeyValuePair<string, string[]> prefab in frontendPrefabs)
+			prefabs[prefab.Key] = prefab.Value;
+	}
+
+	// A popup panel prefab: its class and its buttons (Validate, Cancel, Third, Fourth), which send PopUpPanel's
+	// messages to the panel, plus extra entries.
+	static string[] Popup(string name, string classes, int buttons, params string[] extra)
+	{
+		List<string> entries = new List<string> { name + ":" + classes };
+		string[] buttonNames = { "ValidateButton", "CancelButton", "ThirdButton", "FourthButton" };
+		string[] functions = { "OnValidateButtonPressed", "OnCancelButtonPressed", "OnThirdButtonPressed", "OnFourthButtonPressed" };
+		for (int i = 0; i < buttons; i++)
+			entries.Add(name + "/" + buttonNames[i] + ">" + name + "." + functions[i]);
+		entries.AddRange(extra);
+		return entries.ToArray();
+	}
+}
