@@ -1,5 +1,6 @@
 // The host's tables for the fight: the arena scene and the prefabs that the fight loads (see GameHost.cs for the format).
 using System.Collections.Generic;
+using UnityEngine;
 
 public static partial class GameHost
 {
@@ -33,8 +34,15 @@ public static partial class GameHost
 		{ "SFX Prefabs/Trails/SwipeTrailObject", new[] { "SwipeTrailObject:TrailRenderer" } },
 		{ "Screens/ReadyScreen", new[] { "ReadyScreen:ReadyScreen" } },
 		{ "Screens/MessageScreen", new[] { "MessageScreen:MessageScreen" } },
-		{ "Screens/KotDialogScreen", new[] { "KotDialogScreen:KotDialogScreen" } },
-		{ "Screens/ChallengesReminderScreen", new[] { "ChallengesReminderScreen:ChallengesReminderScreen" } },
+		{ "Screens/KotDialogScreen", new[] { "KotDialogScreen:KotDialogScreen", "KotDialogScreen>KotDialogScreen.OnTap" } },
+		{ "Screens/ChallengesReminderScreen", new[] {
+			"ChallengesReminderScreen:ChallengesReminderScreen", "ChallengesReminderScreen/tapCollider:BoxCollider",
+			"ChallengesReminderScreen/tapHandSprite:TapHandSprite", "ChallengesReminderScreen/tapHandSprite/spriteObject:UISprite",
+			"ChallengesReminderScreen.tapCollider=ChallengesReminderScreen/tapCollider",
+			"ChallengesReminderScreen.tapHandSprite=ChallengesReminderScreen/tapHandSprite",
+			"ChallengesReminderScreen/tapHandSprite.spriteObject=ChallengesReminderScreen/tapHandSprite/spriteObject",
+			"ChallengesReminderScreen/tapCollider>ChallengesReminderScreen.OnTap",
+		} },
 		{ "Screens/UsableBoostersScreen", new[] { "UsableBoostersScreen:UsableBoostersScreen", "UsableBoostersScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot" } },
 		{ "Screens/InventoryScreen", new[] { "InventoryScreen:InventoryScreen", "InventoryScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot" } },
 		{ "Screens/ScreenElements/InventorySlot", new[] { "InventorySlot:InventoryItemSlot,UIButtonMessage", "InventorySlot.functionName='OnTap" } },
@@ -52,6 +60,15 @@ public static partial class GameHost
 			"VictoryScreen.refillPanel=VictoryScreen/refillPanel", "VictoryScreen.challengesPanel=VictoryScreen/challengesPanel",
 			"VictoryScreen.rescuePanel=VictoryScreen/rescuePanel", "VictoryScreen.messagePanel=VictoryScreen/messagePanel",
 			"VictoryScreen.lostPanel=VictoryScreen/lostPanel", "VictoryScreen.soloContinuePanel=VictoryScreen/soloContinuePanel",
+			"VictoryScreen/scorePanel/coins:UILabel,IncrementingLabel", "VictoryScreen/scorePanel.coins=VictoryScreen/scorePanel/coins",
+			"VictoryScreen/scorePanel/tapHandSprite:TapHandSprite", "VictoryScreen/scorePanel/tapHandSprite/spriteObject:UISprite",
+			"VictoryScreen/scorePanel.tapHandSprite=VictoryScreen/scorePanel/tapHandSprite",
+			"VictoryScreen/scorePanel/tapHandSprite.spriteObject=VictoryScreen/scorePanel/tapHandSprite/spriteObject",
+			"VictoryScreen/medalPanel/tapHandSprite:TapHandSprite", "VictoryScreen/medalPanel/tapHandSprite/spriteObject:UISprite",
+			"VictoryScreen/medalPanel.tapHandSprite=VictoryScreen/medalPanel/tapHandSprite",
+			"VictoryScreen/medalPanel/tapHandSprite.spriteObject=VictoryScreen/medalPanel/tapHandSprite/spriteObject",
+			"VictoryScreen/scorePanel/tap>VictoryScreen/scorePanel.OnTap", "VictoryScreen/medalPanel/tap>VictoryScreen/medalPanel.OnTap",
+			"VictoryScreen/lostPanel/tap>VictoryScreen/lostPanel.OnTap",
 		} },
 		{ "Screens/ScreenElements/MedalCompletion", new[] { "MedalCompletion:MedalCompletion" } },
 	};
@@ -66,6 +83,13 @@ public static partial class GameHost
 			scenes[scene.Key] = scene.Value;
 		foreach (KeyValuePair<string, string[]> prefab in fightPrefabs)
 			prefabs[prefab.Key] = prefab.Value;
+		List<string> victory = new List<string>(prefabs["Screens/VictoryScreen"]);
+		foreach (string score in new[] { "baseScore", "perfectBonus", "gameTotalScore", "highScore", "rescueScore" })
+		{
+			string path = "VictoryScreen/scorePanel/" + score;
+			victory.AddRange(new[] { path + ":ScoreObject", path + "/scoreLabel:UILabel,IncrementingLabel", path + "/description:UILabel", "VictoryScreen/scorePanel." + score + "=" + path });
+		}
+		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		foreach (string name in players)
 			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnAnimController,Skins,PawnSetup");
 		foreach (string name in enemies)
@@ -78,7 +102,19 @@ public static partial class GameHost
 			name + ":" + components, name + "/PawnColliderSensor:CapsuleCollider",
 			name + ".meshModel=@Meshes/" + name, name + ".animationModel='" + name.ToLower(),
 		};
-		prefabs["Meshes/" + name] = new[] { name + "Mesh:Animation,SkinnedMeshRenderer" };
+		prefabs["Meshes/" + name] = new[] { name + "Mesh:Animation,SkinnedMeshRenderer,LoopingClips", name + "Mesh.clipPrefix='" + (folder == "Pawns/players/" ? name.ToLower() : name) };
 	}
 
+}
+
+// Stands in for the loop flag that the model files set on their idle, move, dizzy and on-the-ground clips.
+public class LoopingClips : MonoBehaviour
+{
+	public string clipPrefix;
+
+	void Awake()
+	{
+		foreach (string clip in new[] { "idle", "move", "dizzy", "idle_ground" })
+			GetComponent<Animation>()[clipPrefix + "_" + clip].wrapMode = WrapMode.Loop;
+	}
 }

@@ -55,6 +55,10 @@ public static partial class GameHost
 			"FrontendScene/MainMenuScreen.panelGamesScrollView=FrontendScene/MainMenuScreen/panelGamesScrollView",
 			"FrontendScene/MainMenuScreen.newsLabelContainer=FrontendScene/MainMenuScreen/newsLabelContainer",
 			"FrontendScene/MainMenuScreen.fakeCCButtonUnlockSprite=FrontendScene/MainMenuScreen/fakeCCButtonUnlockSprite",
+			"FrontendScene/MainMenuScreen/ccExplanation:TweenScale",
+			"FrontendScene/MainMenuScreen/scrollViewTitle/Sprite:UISprite",
+			"FrontendScene/MainMenuScreen.scrollViewTitle=FrontendScene/MainMenuScreen/scrollViewTitle",
+			"FrontendScene/MainMenuScreen.ccExplanationTweener=FrontendScene/MainMenuScreen/ccExplanation",
 			"FrontendScene/MainMenuScreen.towerGameItemPrefab=@Menu/TowerGameItem",
 			"FrontendScene/MainMenuScreen/NewsButton>FrontendScene/MainMenuScreen.OnNews",
 			"FrontendScene/MainMenuScreen/FightersButton>FrontendScene/MainMenuScreen.OnFighters",
@@ -67,6 +71,7 @@ public static partial class GameHost
 			"FrontendScene/MainMenuScreen.manageCrewButton=FrontendScene/MainMenuScreen/manageCrewButton",
 			"FrontendScene/MainMenuScreen/LeaderboardsButton>FrontendScene/MainMenuScreen.OnLeaderboardsMulti",
 			"FrontendScene/MainMenuScreen/otherButton>FrontendScene/MainMenuScreen.OnOther",
+			"FrontendScene/MainMenuScreen/otherButton/Sprite:UISprite",
 			"FrontendScene/MainMenuScreen.otherButton=FrontendScene/MainMenuScreen/otherButton",
 
 			// Other (J2, J20, J21): sections of links, and the buttons to the sub-screens
@@ -178,6 +183,11 @@ public static partial class GameHost
 			"FrontendScene/KingOfTheTowerScreen.worldLBButton=FrontendScene/KingOfTheTowerScreen/worldLBButton",
 			"FrontendScene/KingOfTheTowerScreen.friendsLBButton=FrontendScene/KingOfTheTowerScreen/friendsLBButton",
 			"FrontendScene/KingOfTheTowerScreen/FightButton>FrontendScene/KingOfTheTowerScreen.OnFight",
+			"FrontendScene/KingOfTheTowerScreen/findFriendButton:UIImageButton,BoxCollider", "FrontendScene/KingOfTheTowerScreen/findFriendButton/Background:UISprite",
+			"FrontendScene/KingOfTheTowerScreen.findFriendButton=FrontendScene/KingOfTheTowerScreen/findFriendButton",
+			"FrontendScene/KingOfTheTowerScreen.chapterItemPrefab=@Menu/ChapterItem",
+			"FrontendScene/KingOfTheTowerScreen.scoreElementPrefab=@Menu/ScoreElement",
+			// chapters "Chapter<i>" under FloorList, floors FloorList/Chapter<i>/floorsPanel/FloorMenuItem(Clone)/button
 
 			// Fighters (J10): the screen makes one FighterDraggableItem per character ("CharacterItem<i>")
 			"FrontendScene/FightersScreen/FightersScrollViewPanel:UIPanel,UIDraggablePanel",
@@ -189,11 +199,14 @@ public static partial class GameHost
 			// Train (J11): attack items made from a prefab; assigned-moves slots (touchType per slot)
 			"FrontendScene/TrainScreen.TrainAttackItem=@Menu/TrainAttackItem",
 			"FrontendScene/TrainScreen.subhitObjectPrefab=@Menu/TrainSubhitObject",
-			"FrontendScene/TrainScreen/BuyButton>FrontendScene/TrainScreen.OnBuy",
-			"FrontendScene/TrainScreen/EquipButton>FrontendScene/TrainScreen.OnEquip",
-			"FrontendScene/TrainScreen/SwapButton>FrontendScene/TrainScreen.OnSwap",
-			"FrontendScene/TrainScreen.EquipButton=FrontendScene/TrainScreen/EquipButton",
-			"FrontendScene/TrainScreen.SwapButton=FrontendScene/TrainScreen/SwapButton",
+			"FrontendScene/TrainScreen/UnlockedAttackPanel/NotBoughtPanel/BuyButton>FrontendScene/TrainScreen.OnBuy",
+			"FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/EquipButton>FrontendScene/TrainScreen.OnEquip",
+			"FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/SwapButton>FrontendScene/TrainScreen.OnSwap",
+			"FrontendScene/TrainScreen.UnlockedAttackPanel=FrontendScene/TrainScreen/UnlockedAttackPanel",
+			"FrontendScene/TrainScreen.NotBoughtPanel=FrontendScene/TrainScreen/UnlockedAttackPanel/NotBoughtPanel",
+			"FrontendScene/TrainScreen.BoughtPanel=FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel",
+			"FrontendScene/TrainScreen.EquipButton=FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/EquipButton",
+			"FrontendScene/TrainScreen.SwapButton=FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/SwapButton",
 			"FrontendScene/TrainScreen/helpPanelButton>FrontendScene/TrainScreen.ShowHelp",
 			"FrontendScene/TrainScreen.helpPanelButton=FrontendScene/TrainScreen/helpPanelButton",
 			"FrontendScene/TrainScreen/helpPanel/CloseButton>FrontendScene/TrainScreen.OnCloseHelp",
@@ -233,15 +246,30 @@ public static partial class GameHost
 			"FrontendScene/ShopDetailScene.shopFlyingItemPrefab=@Menu/ShopFlyingItem",
 			// Skins: SkinItem(Clone) under skinsList (SkinItem.OnClick on the item itself)
 			"FrontendScene/SkinsScene/skinsList",
-			"FrontendScene/SkinsScene/buyButton:UIImageButton,BoxCollider", "FrontendScene/SkinsScene/buyButton>FrontendScene/SkinsScene.OnBuy",
-			"FrontendScene/SkinsScene/equipButton>FrontendScene/SkinsScene.OnEquip",
+			"FrontendScene/SkinsScene/notBoughtPanel/buyButton:UIImageButton,BoxCollider", "FrontendScene/SkinsScene/notBoughtPanel/buyButton>FrontendScene/SkinsScene.OnBuy",
+			"FrontendScene/SkinsScene/boughtPanel/equipButton>FrontendScene/SkinsScene.OnEquip",
 			"FrontendScene/SkinsScene.skinsList=FrontendScene/SkinsScene/skinsList",
-			"FrontendScene/SkinsScene.buyButton=FrontendScene/SkinsScene/buyButton",
-			"FrontendScene/SkinsScene.equipButton=FrontendScene/SkinsScene/equipButton",
+			"FrontendScene/SkinsScene.notBoughtPanel=FrontendScene/SkinsScene/notBoughtPanel",
+			"FrontendScene/SkinsScene.boughtPanel=FrontendScene/SkinsScene/boughtPanel",
+			"FrontendScene/SkinsScene.buyButton=FrontendScene/SkinsScene/notBoughtPanel/buyButton",
+			"FrontendScene/SkinsScene.equipButton=FrontendScene/SkinsScene/boughtPanel/equipButton",
 			"FrontendScene/SkinsScene.skinItemPrefab=@Menu/SkinItem",
 
 			// Trophies (J9 viewing)
 			"FrontendScene/TrophiesScene.menuTrophieItemPrefab=@Menu/NewMenuTrophieItem",
+			"FrontendScene/TrophiesScene.menuTrophiesDarkBgPrefab=@Menu/TrophieDarkBg",
+			"FrontendScene/TrophiesScene/trophieShelf",
+			"FrontendScene/TrophiesScene.trophieShelf=FrontendScene/TrophiesScene/trophieShelf",
+			// the detail panel: a tap on it closes it; its unlocked panel's button opens the trophy's link
+			"FrontendScene/TrophiesScene/trophieDetailPanel:TrophieDetailPanel,UISprite,BoxCollider",
+			"FrontendScene/TrophiesScene/trophieDetailPanel/lockedPanel/challengeDescriptionContainer",
+			"FrontendScene/TrophiesScene/trophieDetailPanel/unlockedPanel/gameName:UILabel",
+			"FrontendScene/TrophiesScene/trophieDetailPanel/unlockedPanel/CheckItOutButton>FrontendScene/TrophiesScene/trophieDetailPanel.CheckItOut",
+			"FrontendScene/TrophiesScene.trophieDetailPanel=FrontendScene/TrophiesScene/trophieDetailPanel",
+			"FrontendScene/TrophiesScene/trophieDetailPanel.lockedPanel=FrontendScene/TrophiesScene/trophieDetailPanel/lockedPanel",
+			"FrontendScene/TrophiesScene/trophieDetailPanel.unlockedPanel=FrontendScene/TrophiesScene/trophieDetailPanel/unlockedPanel",
+			"FrontendScene/TrophiesScene/trophieDetailPanel.challengeDescriptionContainer=FrontendScene/TrophiesScene/trophieDetailPanel/lockedPanel/challengeDescriptionContainer",
+			"FrontendScene/TrophiesScene/trophieDetailPanel.gameName=FrontendScene/TrophiesScene/trophieDetailPanel/unlockedPanel/gameName",
 		} },
 	};
 
@@ -293,26 +321,44 @@ public static partial class GameHost
 		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider,UIButtonMessage", "TowerGameItem.mainButton=TowerGameItem/mainButton" } },
 		{ "Menu/FighterDraggableItem", new[] {
 			"FighterDraggableItem:FighterDraggableItem",
-			"FighterDraggableItem/characterButton:UIImageButton,BoxCollider,", "FighterDraggableItem/characterButton>FighterDraggableItem.OnCharacterClicked",
+			"FighterDraggableItem/characterButton:UIImageButton,BoxCollider",
+			"FighterDraggableItem/UnlockedElements/TrainButton>FighterDraggableItem.OnCharacterClicked",   // FightersScene.GetATrainButton
 			"FighterDraggableItem/SelectButton>FighterDraggableItem.OnSelectPressed",
 			"FighterDraggableItem/LockedElements/buyButton>FighterDraggableItem.OnBuy",
 			"FighterDraggableItem/chainsPanel:UIPanel",
 			"FighterDraggableItem/chainsPanel/Chains:UISprite",
 			"FighterDraggableItem.characterButton=FighterDraggableItem/characterButton",
+			"FighterDraggableItem.UnlockedElements=FighterDraggableItem/UnlockedElements",
 			"FighterDraggableItem.LockedElements=FighterDraggableItem/LockedElements",
 			"FighterDraggableItem.buyButton=FighterDraggableItem/LockedElements/buyButton",
 			"FighterDraggableItem.chainsPanel=FighterDraggableItem/chainsPanel",
 		} },
 		{ "Menu/TrainAttackItem", new[] { "TrainAttackItem:TrainAttackItem,BoxCollider", "TrainAttackItem/BackgroundButton:UIImageButtonDisabled,BoxCollider", "TrainAttackItem.BackgroundButton=TrainAttackItem/BackgroundButton" } },
-		{ "Menu/TrainSubhitObject", new[] { "TrainSubhitObject:TrainSubhitObject" } },
+		{ "Menu/TrainSubhitObject", new[] { "TrainSubhitObject:TrainSubhitObject", "TrainSubhitObject/Label:UILabel" } },
 		{ "Menu/PurchaseItem", new[] { "PurchaseItem:PurchaseItem,BoxCollider,UIButtonMessage", "PurchaseItem/checkSprite:UISprite", "PurchaseItem.checkSprite=PurchaseItem/checkSprite" } },
 		{ "Menu/SkinItem", new[] { "SkinItem:SkinItem,BoxCollider,UIButtonMessage", "SkinItem/checkSprite:UISprite", "SkinItem.checkSprite=SkinItem/checkSprite" } },
 		{ "Menu/PurchaseItemUnlockSeparator", new[] { "PurchaseItemUnlockSeparator:PurchaseItemUnlockSeparator" } },
 		{ "Menu/ShopFlyingItem", new[] { "ShopFlyingItem:ShopFlyingItem,UISprite" } },
-		{ "Menu/NewMenuTrophieItem", new[] { "NewMenuTrophieItem:NewMenuTrophieItem,BoxCollider" } },
+		{ "Menu/NewMenuTrophieItem", new[] { "NewMenuTrophieItem:NewMenuTrophieItem,BoxCollider", "NewMenuTrophieItem>NewMenuTrophieItem.OnMe", "NewMenuTrophieItem.colliderZone=NewMenuTrophieItem" } },
+		{ "Menu/TrophieDarkBg", new[] { "TrophieDarkBg:TrophieDarkBg" } },
 		{ "Menu/CharacterSelectionButton", new[] { "CharacterSelectionButton:CharacterSelectionButton,UIButtonMessage,BoxCollider", "CharacterSelectionButton/Portrait:UISlicedSprite", "CharacterSelectionButton/Name:UILabel" } },
 		{ "Menu/FriendItem", new[] { "FriendItem:FriendItem,UIImageButton,BoxCollider,UIButtonMessage", "FriendItem.functionName='Click" } },
 		{ "Menu/LanguageItem", new[] { "LanguageItem:LanguageItem,UIImageButton,BoxCollider,UIButtonMessage", "LanguageItem.functionName='Click" } },
+
+		{ "Menu/ChapterItem", new[] {
+			"ChapterItem:ChapterItem", "ChapterItem/openButton:BoxCollider", "ChapterItem/openButton>ChapterItem.OnOpen",
+			"ChapterItem.floorMenuItemPrefab=@Menu/FloorMenuItem",
+		} },
+		{ "Menu/ScoreElement", new[] { "ScoreElement:ScoreElement", "ScoreElement/namePart:UILabel", "ScoreElement/scorePart:UILabel", "ScoreElement.namePart=ScoreElement/namePart", "ScoreElement.scorePart=ScoreElement/scorePart" } },
+		{ "Menu/FloorMenuItem", new[] {
+			"FloorMenuItem:FloorMenuItem",
+			"FloorMenuItem/button:UIImageButtonDisabled,BoxCollider", "FloorMenuItem/button>FloorMenuItem.OnClick",
+			"FloorMenuItem/bronzeMedalSprite:UISprite", "FloorMenuItem/silverMedalSprite:UISprite", "FloorMenuItem/goldMedalSprite:UISprite",
+			"FloorMenuItem/crown/CrownSprite:UISprite", "FloorMenuItem/perfectFlowSprite:UISprite", "FloorMenuItem/checkBg:UISprite", "FloorMenuItem/checkIcon:UISprite",
+			"FloorMenuItem.bronzeMedalSprite=FloorMenuItem/bronzeMedalSprite", "FloorMenuItem.silverMedalSprite=FloorMenuItem/silverMedalSprite",
+			"FloorMenuItem.goldMedalSprite=FloorMenuItem/goldMedalSprite", "FloorMenuItem.CrownSprite=FloorMenuItem/crown/CrownSprite",
+			"FloorMenuItem.perfectFlowSprite=FloorMenuItem/perfectFlowSprite", "FloorMenuItem.checkBg=FloorMenuItem/checkBg", "FloorMenuItem.checkIcon=FloorMenuItem/checkIcon",
+		} },
 
 		// Other prefabs the menus load by name (Resources.Load in the menu files):
 		{ "FighterMenuAtlas", new[] { "FighterMenuAtlas:UIAtlas" } },   // FighterDraggableItem (fighters_atlas is "" in the data)
@@ -321,11 +367,16 @@ public static partial class GameHost
 		{ "kim50", new[] { "kim50:UIFont" } },                          // ForeignFontManager (J19)
 		{ "LucidaSans50", new[] { "LucidaSans50:UIFont" } },
 		{ "UIRootLanguageTest", new[] { "UIRootLanguageTest:UIRoot" } },
-		{ "TrophieSprite", new[] { "TrophieSprite:TrophieSprite" } },   // NewMenuTrophieItem
+		{ "TrophieSprite", new[] { "TrophieSprite:TrophieSprite", "TrophieSprite/Sprite:UISprite" } },   // NewMenuTrophieItem
+		{ "TrophiesItemAtlas", new[] { "TrophiesItemAtlas:UIAtlas" } }, // locked trophies
 		{ "FlyingPaddos", new[] { "FlyingPaddos:FlyingPaddos" } },      // WelcomeInteractivObject
 		// Menu pawn for Train/Skins (J11, J13): "Pawns/players/<Name>_Basic" for parker, dolph, gina, sammo
 		// (shared path with helper G's fight pawns): must carry PawnMenuController,PawnMenuAnimController,Skins.
-		{ "Pawns/players/Parker_Basic", new[] { "Parker_Basic:PawnMenuController,PawnMenuAnimController,Skins" } },
+		// (PawnMenuAnimController before PawnSetup: it hears PawnMeshAttached from PawnSetup.Awake)
+		{ "Pawns/players/Parker_Basic", MenuPawn("Parker") },
+		{ "Pawns/players/Dolph_Basic", MenuPawn("Dolph") },
+		{ "Pawns/players/Gina_Basic", MenuPawn("Gina") },
+		{ "Pawns/players/Sammo_Basic", MenuPawn("Sammo") },
 	};
 
 	static void AddFrontendTables()
@@ -334,6 +385,14 @@ public static partial class GameHost
 			scenes[scene.Key] = scene.Value;
 		foreach (KeyValuePair<string, string[]> prefab in frontendPrefabs)
 			prefabs[prefab.Key] = prefab.Value;
+	}
+
+	// A menu pawn (Train, Skins): the fight pawn's model and mesh with the menu controllers.
+	static string[] MenuPawn(string name)
+	{
+		string root = name + "_Basic";
+		return new[] { root + ":PawnPlayer,Hitable,PawnMenuController,PawnMenuAnimController,Skins,PawnSetup", root + ".meshModel=@Meshes/" + name, root + ".animationModel='" + name.ToLower(),
+			root + ".pawnName='" + name.ToLower(), root + ".pawnType='" + name.ToLower() };
 	}
 
 	// A popup panel prefab: its class and its buttons (Validate, Cancel, Third, Fourth), which send PopUpPanel's

@@ -60,7 +60,7 @@ public static partial class GameHost
 	{
 		if (gameAssembly == null)
 			gameAssembly = typeof(MenuManager).Assembly;
-		return gameAssembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
+		return gameAssembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name) ?? typeof(GameHost).Assembly.GetType(name);
 	}
 
 	// Starts the game from its first scene, with the profile kept in prefsPath.

@@ -45,11 +45,33 @@ public static class IAP
 				skus.Add(sku);
 			}
 		}
-		GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), skus);
-		if (completionHandler != null)
+		Later(() =>
 		{
-			completionHandler(products);
+			GoogleIABManager.RaiseQueryInventorySucceeded(new List<GooglePurchase>(), skus);
+			if (completionHandler != null)
+			{
+				completionHandler(products);
+			}
+		});
+	}
+
+	// The store answers on a later frame, not inside the call.
+	class Answer : UnityEngine.MonoBehaviour
+	{
+		public Action answer;
+
+		void Update()
+		{
+			UnityEngine.Object.Destroy(gameObject);
+			answer();
 		}
+	}
+
+	static void Later(Action answer)
+	{
+		UnityEngine.GameObject go = new UnityEngine.GameObject("IAPAnswer");
+		UnityEngine.Object.DontDestroyOnLoad(go);
+		go.AddComponent<Answer>().answer = answer;
 	}
 
 	public static void purchaseNonconsumableProduct(string productId, Action<bool> completionHandler)

@@ -193,6 +193,12 @@ namespace UnityEngine
 				return;
 			}
 			Type type = f.FieldType;
+			if (type.IsArray && f.GetValue(owner) == null)
+			{
+				// an inspector array left unwired is empty, not null
+				f.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
+				return;
+			}
 			bool isObject = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			if (!isObject || type.IsAbstract || (Object)f.GetValue(owner) != null)
 			{

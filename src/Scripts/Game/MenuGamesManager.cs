@@ -96,12 +96,18 @@ public class MenuGamesManager
 	{
 		menuGame.state = MenuGame.EMenuGameState.Waiting;
 		UpdateGame(menuGame);
+
+		// The friend gets the game to play: a crew relay to rescue, or his turn of a duo
+		MenuGame sentGame = MenuGame.menuGameFromJson(menuGame.getGameJson());
+		sentGame.state = (menuGame.mode == MenuGame.EMenuGameMode.Duo) ? MenuGame.EMenuGameState.AwaitingTurn : MenuGame.EMenuGameState.Relay;
+		SendGame(menuGame.relayPlayer, "gameRelay", sentGame);
 	}
 
 	// The player finished a friend's relay (state Won or Lost set by the caller)
 	public void OnGameRelayCompleted(MenuGame menuGame)
 	{
 		UpdateGame(menuGame);
+		SendGame(menuGame.owner, "gameRelayCompleted", menuGame);
 
 		if (OnlineNotificationsManager.instance != null)
 		{
@@ -221,6 +227,15 @@ public class MenuGamesManager
 
 		PlayerParameters.getInstance().saveGame(menuGame);
 		SaveAndNotify();
+	}
+
+	// A relay notification to the other player ({ "dataType", "gameInfo" }, as OnlineNotificationsManager resends them)
+	private void SendGame(string receiver, string dataType, MenuGame menuGame)
+	{
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data["dataType"] = dataType;
+		data["gameInfo"] = MiniJSON.Json.Deserialize(menuGame.getGameJson());
+		CloudBuilder.instance.SendNotification(receiver, MiniJSON.Json.Serialize(data), CloudBuilder.ENotifType.RelayCompleted);
 	}
 
 	private void RemoveGame(string gameId)

@@ -79,6 +79,7 @@ public class FrontendSceneManager : MonoBehaviour {
     public void Init()
 	{
         Debug.Log("Init FrontendSceneManager");
+		TutosManager tutosManager = TutosManager.instance;
 
 		initialized = false;
 		firstUpdate = 0;

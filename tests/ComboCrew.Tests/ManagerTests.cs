@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ManagerTests
+{
+	const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
+	const string Kot = "FrontendScene/KingOfTheTowerScreen/";
+
+	// Welcome -> Main -> King of the Tower -> floor 1 -> Fight -> the character, as a player does.
+	static void ToKotFight(string character)
+	{
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		Play.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Click("FrontendScene/MainMenuScreen/SoloButton");
+		Assert.Equal(MenuManager.EMenuState.KingOfTheTowerScene, MenuManager.getInstance().menuState);
+		Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
+		Play.Click(Kot + "FightButton");
+		Play.Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/" + character);
+	}
+
+	[Fact]
+	public void KingOfTheTowerFightsTheChosenFloorWithTheChosenCharacter()
+	{
+		Play.ToWelcome();
+		ToKotFight("dolph");
+
+		Play.Until(() => EngineLoop.loadedLevelName == "Arena", 5f);
+		MenuGame game = MenuManager.getInstance().currentMenuGame;
+		Assert.Equal(MenuGame.EMenuGameMode.Solo, game.mode);
+		Assert.Equal(1, game.round);
+		Assert.Equal("dolph", game.currentCharacter);
+		Assert.Equal(MenuManager.EMenuState.IngameScene, MenuManager.getInstance().menuState);
+	}
+
+	// A Solo fight on floor 1 chosen in King of the Tower, through the pre-fight screens, until it runs.
+	static void ToRunningFight(string character)
+	{
+		ToKotFight(character);
+		Play.Until(() => GUIManager.GetInstance() != null && GUIManager.GetInstance().menuState == GUIManager.MenuState.ChallengesReminder, 5f);
+		Play.Until(() => { GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider"); return GUIManager.GetInstance().menuState != GUIManager.MenuState.ChallengesReminder; }, 5f);
+		if (GUIManager.GetInstance().menuState == GUIManager.MenuState.KotDialog)
+			Play.Click("KotDialogScreen(Clone)");
+		Play.Until(() => GUIManager.GetInstance().menuState == GUIManager.MenuState.GameRunning, 5f);
+	}
+
+	// Hits enemies with the test keys until that many more of them are knocked out.
+	static void Defeat(int enemies)
+	{
+		int knockedOut = 0;
+		GameEventManager.GameObjectEvent counter = go => { if (go.GetComponent<PawnAI>() != null) knockedOut++; };
+		GameEventManager.OnHpZero += counter;
+		for (int i = 0; i < 200 && knockedOut < enemies; i++)
+		{
+			Play.Key(i % 2 == 0 ? KeyCode.F : KeyCode.H);
+			Play.Wait(0.3f);
+		}
+		GameEventManager.OnHpZero -= counter;
+		Assert.Equal(enemies, knockedOut);
+	}
+
+	static void QuitFight()
+	{
+		Play.Click("HUD/pauseButton");
+		Play.Click("PauseScreen(Clone)/Quit");
+	}
+
+	static List<string> Current()
+	{
+		return new List<Challenge>(ChallengesManager.instance.currentChallenges).ConvertAll(c => c.challengeName);
+	}
+
+	[Fact]
+	public void TheListsRollWhenTheRoundEndsAndATrophyUnlocksAtItsThreshold()
+	{
+		Play.ToWelcome();
+		Challenge fiveEnemies = ChallengesManager.instance.GetChallenge(1);
+		fiveEnemies.currentOccurences = 4;
+		Play.Profile.SaveChallenge(fiveEnemies);
+		Play.Relaunch();
+		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
+
+		ToRunningFight("parker");
+		Assert.Equal(new List<string> { "kot_floor_1", "defeat_five_enemies", "combo_twenty" }, Current());
+		Trophie firstSteps = ChallengesManager.instance.trophiesList.Find(t => t.threshold == 1);
+		Assert.Equal(PlayerParameters.EStatusLocked.Locked, firstSteps.statusLocked);
+		Defeat(1);
+		Assert.Equal(PlayerParameters.EStatusLocked.Unlocked, firstSteps.statusLocked);
+		Assert.Equal(new List<string> { "kot_floor_1", "defeat_five_enemies", "combo_twenty" }, Current());
+
+		QuitFight();
+		Assert.Equal(new List<string> { "kot_floor_1", "counter_three_hits", "reach_floor_three" }, Current());
+	}
+
+	[Fact]
+	public void AChallengeThatReachesItsOccurrencesUnlocksPaysAndIsSaved()
+	{
+		Play.ToWelcome();
+		ToRunningFight("parker");
+		int coins = Play.Profile.getMoneyCoin();
+		int fists = Play.Profile.getMoneyFist();
+		Challenge floorOne = ChallengesManager.instance.GetChallengeForKOTLevel(1);
+		Defeat(1);
+		Assert.Equal(PlayerParameters.EStatusLocked.Locked, floorOne.statusLocked);
+		Defeat(1);
+		Assert.Equal(PlayerParameters.EStatusLocked.Unlocked, floorOne.statusLocked);
+		List<Challenge> won = ChallengesManager.instance.challengesList.FindAll(c => c.statusLocked == PlayerParameters.EStatusLocked.Unlocked);
+		Assert.Equal(coins + won.Sum(c => c.goldReward), Play.Profile.getMoneyCoin());
+		Assert.Equal(fists + won.Sum(c => c.fistReward), Play.Profile.getMoneyFist());
+
+		Play.Relaunch();
+		Assert.Equal(PlayerParameters.EStatusLocked.Unlocked, ChallengesManager.instance.GetChallengeForKOTLevel(1).statusLocked);
+		Assert.Equal(coins + won.Sum(c => c.goldReward), Play.Profile.getMoneyCoin());
+	}
+
+	[Fact]
+	public void AMenuTutoRunsWhenItsConditionIsMetAndCompletesOnce()
+	{
+		Play.ToWelcome();
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		Play.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Assert.Equal("fighters", TutosManager.instance.currentTuto.tutoName);
+		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.FightersScene, 3f);
+		Assert.True(Play.Profile.hasTutoBeenCompleted("fighters"));
+
+		Play.Relaunch();
+		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		Assert.Null(TutosManager.instance.tutosList.Find(t => t.tutoName == "fighters"));
+		Assert.True(TutosManager.instance.currentTuto == null || TutosManager.instance.currentTuto.tutoName != "fighters");
+	}
+}
