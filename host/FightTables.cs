@@ -61,14 +61,6 @@ public static partial class GameHost
 			"VictoryScreen.rescuePanel=VictoryScreen/rescuePanel", "VictoryScreen.messagePanel=VictoryScreen/messagePanel",
 			"VictoryScreen.lostPanel=VictoryScreen/lostPanel", "VictoryScreen.soloContinuePanel=VictoryScreen/soloContinuePanel",
 			"VictoryScreen/scorePanel/coins:UILabel,IncrementingLabel", "VictoryScreen/scorePanel.coins=VictoryScreen/scorePanel/coins",
-			"VictoryScreen/scorePanel/tapHandSprite:TapHandSprite", "VictoryScreen/scorePanel/tapHandSprite/spriteObject:UISprite",
-			"VictoryScreen/scorePanel.tapHandSprite=VictoryScreen/scorePanel/tapHandSprite",
-			"VictoryScreen/scorePanel/tapHandSprite.spriteObject=VictoryScreen/scorePanel/tapHandSprite/spriteObject",
-			"VictoryScreen/medalPanel/tapHandSprite:TapHandSprite", "VictoryScreen/medalPanel/tapHandSprite/spriteObject:UISprite",
-			"VictoryScreen/medalPanel.tapHandSprite=VictoryScreen/medalPanel/tapHandSprite",
-			"VictoryScreen/medalPanel/tapHandSprite.spriteObject=VictoryScreen/medalPanel/tapHandSprite/spriteObject",
-			"VictoryScreen/scorePanel/tap>VictoryScreen/scorePanel.OnTap", "VictoryScreen/medalPanel/tap>VictoryScreen/medalPanel.OnTap",
-			"VictoryScreen/lostPanel/tap>VictoryScreen/lostPanel.OnTap",
 		} },
 		{ "Screens/ScreenElements/MedalCompletion", new[] { "MedalCompletion:MedalCompletion" } },
 	};
@@ -88,6 +80,14 @@ public static partial class GameHost
 		{
 			string path = "VictoryScreen/scorePanel/" + score;
 			victory.AddRange(new[] { path + ":ScoreObject", path + "/scoreLabel:UILabel,IncrementingLabel", path + "/description:UILabel", "VictoryScreen/scorePanel." + score + "=" + path });
+		}
+		foreach (string panel in new[] { "scorePanel", "medalPanel", "lostPanel" })
+		{
+			string path = "VictoryScreen/" + panel;
+			victory.AddRange(new[] {
+				path + "/tapHandSprite:TapHandSprite", path + "/tapHandSprite/spriteObject:UISprite", path + ".tapHandSprite=" + path + "/tapHandSprite",
+				path + "/tapHandSprite.spriteObject=" + path + "/tapHandSprite/spriteObject", path + "/tap>" + path + ".OnTap",
+			});
 		}
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		foreach (string name in players)

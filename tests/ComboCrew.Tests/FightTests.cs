@@ -56,24 +56,126 @@ public class FightTests
 		Assert.Equal(GUIManager.MenuState.GameWin, Gui);
 	}
 
+	// Presses the key until the player lands a hit of that kind (a counter needs an attacking enemy, an air
+	// attack a juggled one).
+	static bool Lands(KeyCode key, Pawn.AttackInput attackInput, KeyCode launcher = KeyCode.None)
+	{
+		bool landed = false;
+		GameEventManager.AttackInputBoolIntEvent onHit = (input, charged, damage) => landed |= input == attackInput;
+		GameEventManager.OnPlayerTargetHitSuccess += onHit;
+		for (int n = 0; n < 60 && !landed && Gui == GUIManager.MenuState.GameRunning; n++)
+		{
+			if (launcher != KeyCode.None)
+				Play.Key(launcher);
+			for (int frame = 0; frame < (launcher != KeyCode.None ? 45 : 6); frame++)
+				Play.Key(key);
+		}
+		Play.Wait(1f);
+		GameEventManager.OnPlayerTargetHitSuccess -= onHit;
+		return landed;
+	}
+
+	// Taps through the result screen's panels and answers its popups with that button, until done.
+	static void ThroughResults(string popupButton, Func<bool> done)
+	{
+		Play.Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 10f);
+		string[] taps = { "VictoryScreen(Clone)/scorePanel/tap", "VictoryScreen(Clone)/medalPanel/tap", "VictoryScreen(Clone)/lostPanel/tap",
+			Popups + "LeaderboardsPanel(Clone)/" + popupButton, Popups + "InformationPanel(Clone)/ValidateButton" };
+		for (int n = 0; n < 40 && !done(); n++)
+		{
+			foreach (string tap in taps)
+				GameHost.Click(tap);
+			Play.Wait(1f);
+		}
+		Assert.True(done(), GameHost.State());
+	}
+
 	[Fact]
-	public void TestKeysLandHitsThatTakeEnemiesHpDown()
+	public void TheTestKeysLandNormalHitsPowerMovesACounterAndAnAirAttack()
+	{
+		ToFight(3, "parker");
+		int hp = EnemiesHp;
+		Assert.True(Lands(KeyCode.F, Pawn.AttackInput.Normal));
+		Assert.True(EnemiesHp < hp);
+		Assert.True(Lands(KeyCode.H, Pawn.AttackInput.Normal));
+		Assert.True(Lands(KeyCode.Y, Pawn.AttackInput.PowerMoveA1));
+		Assert.True(Lands(KeyCode.R, Pawn.AttackInput.PowerMoveA2));
+		Assert.True(Lands(KeyCode.N, Pawn.AttackInput.PowerMoveB1));
+		Assert.True(Lands(KeyCode.V, Pawn.AttackInput.PowerMoveB2));
+		Assert.True(Lands(KeyCode.G, Pawn.AttackInput.Counter));
+		Assert.True(Lands(KeyCode.J, Pawn.AttackInput.Air, KeyCode.R));
+	}
+
+	[Fact]
+	public void HitsRaiseScoreAndComboAndAFinishedWaveSpawnsTheNext()
+	{
+		ToFight(2, "parker");
+		Assert.Equal(1, FightManager.GetInstance().currentWave);
+		Play.Key(KeyCode.F);
+		Play.Wait(1f);
+		Assert.True(ScoreManager.GetInstance().score > 0);
+		Assert.True(ScoreManager.GetInstance().currentComboStreak > 0);
+		for (int n = 0; n < 40 && FightManager.GetInstance().currentWave == 1; n++)
+		{
+			Play.Key(n % 2 == 0 ? KeyCode.Y : KeyCode.F);
+			Play.Wait(0.5f);
+		}
+		Assert.Equal(2, FightManager.GetInstance().currentWave);
+		Play.Wait(1f);
+		Assert.Contains(GameObject.FindObjectsOfType<PawnAI>(), enemy => enemy.pawnType == "Punk");
+	}
+
+	[Fact]
+	public void AWonFloorAddsCoinsSavesBestScoreAndMedalAndNextGoesToTheNextFloor()
 	{
 		ToFight(1, "parker");
-		List<Pawn.AttackInput> hits = new List<Pawn.AttackInput>();
-		GameEventManager.OnPlayerTargetHitSuccess += (attackInput, charged, damage) => hits.Add(attackInput);
+		int coins = Play.Profile.getMoneyCoin();
+		bool won = false;
+		GameEventManager.OnGameWin += () => won = true;
+		WinFight();
+		Assert.True(won);
+		long score = ScoreManager.GetInstance().scoreTotal;
+		ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "Arena" && MenuManager.getInstance().currentMenuGame.round == 2);
+		Assert.True(Play.Profile.getMoneyCoin() > coins);
+		Assert.Equal(score, Play.Profile.getBestScoreSoloForFloor(1));
+		Assert.True(score >= GameParameters.GetInstance().roundLists[0].bronze_score);
+	}
 
-		foreach (KeyCode key in new[] { KeyCode.F, KeyCode.H, KeyCode.Y })
-		{
-			int hp = EnemiesHp;
-			Play.Key(key);
-			Play.Wait(1f);
-			Assert.True(EnemiesHp < hp, key + " took no HP");
-		}
-		Play.Key(KeyCode.V);
+	[Fact]
+	public void ThePlayerKnockedOutLosesAndGoesBackToKingOfTheTower()
+	{
+		ToFight(1, "parker");
+		bool lost = false;
+		GameEventManager.OnGameLose += () => lost = true;
+		Play.Until(() => Gui == GUIManager.MenuState.GameLose, 300f);
+		Assert.True(lost);
+		Assert.Equal(0, PawnManager.GetInstance().GetPlayerPawn().hp);
+		ThroughResults("CancelButton", () => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene && EngineLoop.loadedLevelName == "FrontendScene");
+		Assert.Equal(0, Play.Profile.getBestScoreSoloForFloor(1));
+	}
+
+	[Fact]
+	public void PauseFreezesTimeResumeGoesOnAndQuitGoesToKingOfTheTower()
+	{
+		ToFight(1, "parker");
+		Play.Click("HUD/pauseButton");
+		Assert.Equal(GUIManager.MenuState.GamePaused, Gui);
+		Assert.Equal(0f, Time.timeScale);
+		Play.Click("PauseScreen(Clone)/Continue");
+		Play.Until(() => Gui == GUIManager.MenuState.GameRunning && Time.timeScale == 1f, 5f);
+		Play.Click("HUD/pauseButton");
+		Play.Click("PauseScreen(Clone)/Quit");
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene && EngineLoop.loadedLevelName == "FrontendScene", 10f);
+	}
+
+	[Fact]
+	public void AfterTheLastFloorTheEndingShowsThePlayedCharacter()
+	{
+		ToFight(9, "gina");
+		WinFight();
+		ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "ToBeContinued");
 		Play.Wait(1f);
-		Assert.Contains(Pawn.AttackInput.Normal, hits);
-		Assert.Contains(Pawn.AttackInput.PowerMoveA1, hits);
-		Assert.Contains(Pawn.AttackInput.PowerMoveB2, hits);
+		Assert.True(GameObject.Find("Ending/ginaEnding") != null);
+		Assert.Null(GameObject.Find("Ending/parkerEnding"));
 	}
 }

@@ -118,8 +118,13 @@ public class ManagerTests
 	public void AMenuTutoRunsWhenItsConditionIsMetAndCompletesOnce()
 	{
 		Play.ToWelcome();
+		Play.Profile.setBestScoreForFloor(600, 1, "parker", true);
+		Play.Profile.Save();
+		Play.Relaunch();
+		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		Play.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Wait(0.5f);
 		Assert.Equal("fighters", TutosManager.instance.currentTuto.tutoName);
 		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.FightersScene, 3f);
@@ -130,5 +135,66 @@ public class ManagerTests
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
 		Assert.Null(TutosManager.instance.tutosList.Find(t => t.tutoName == "fighters"));
 		Assert.True(TutosManager.instance.currentTuto == null || TutosManager.instance.currentTuto.tutoName != "fighters");
+	}
+
+	[Fact]
+	public void ResetProfileBringsBackANewProfile()
+	{
+		Play.ToWelcome();
+		int coins = Play.Profile.getMoneyCoin();
+		Play.Profile.addMoneyCoin(1000);
+		Play.Profile.getCharacter("gina").statusLocked = PlayerParameters.EStatusLocked.Unlocked;
+		Challenge first = ChallengesManager.instance.GetChallenge(1);
+		first.statusLocked = PlayerParameters.EStatusLocked.Unlocked;
+		Play.Profile.SaveChallenge(first);
+		Play.Profile.tutoHasBeenCompleted("fighters");
+		MenuGamesManager.getInstance().LaunchNewGame("parker", MenuGame.EMenuGameMode.Multi);
+		Play.Profile.Save();
+		Play.Relaunch();
+		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
+		Assert.NotEmpty(MenuGamesManager.getInstance().games);
+
+		Play.Click("FrontendScene/WelcomeScreen/OptionsButton");
+		Play.Click("FrontendScene/OtherOptionsScreen/androidResetGameButton");
+		Play.Click(Popups + "ResetPPConfirmationPanel(Clone)/ValidateButton");
+
+		Assert.Equal(coins, Play.Profile.getMoneyCoin());
+		Assert.NotEqual(PlayerParameters.EStatusLocked.Unlocked, Play.Profile.getCharacter("gina").statusLocked);
+		Assert.Equal(PlayerParameters.EStatusLocked.Locked, ChallengesManager.instance.GetChallenge(1).statusLocked);
+		Assert.False(Play.Profile.hasTutoBeenCompleted("fighters"));
+		Assert.Empty(MenuGamesManager.getInstance().games);
+		Play.Relaunch();
+		Assert.Equal(coins, Play.Profile.getMoneyCoin());
+	}
+
+	[Fact]
+	public void CoinsUpCheatAddsHalfAMillionCoinsAndSavesThem()
+	{
+		Play.ToWelcome();
+		int coins = Play.Profile.getMoneyCoin();
+		CheatCodesManager cheats = new GameObject("CheatCodes").AddComponent<CheatCodesManager>();
+		cheats.Show();
+		Play.Wait(0.1f);
+		cheats.ApplyCheat();
+		Assert.Equal(coins + 500000, Play.Profile.getMoneyCoin());
+
+		Play.Relaunch();
+		Assert.Equal(coins + 500000, Play.Profile.getMoneyCoin());
+	}
+
+	[Fact]
+	public void EachHiddenRewardRewardsOnce()
+	{
+		Play.ToWelcome();
+		int fists = Play.Profile.getMoneyFist();
+		Assert.True(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Assert.False(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Assert.True(HiddenRewardsManager.instance.EarnedGoldMedal(1));
+		Assert.False(HiddenRewardsManager.instance.EarnedGoldMedal(1));
+		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
+
+		Play.Relaunch();
+		Assert.False(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
 	}
 }

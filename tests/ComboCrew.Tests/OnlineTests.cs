@@ -121,7 +121,9 @@ public class OnlineTests
 		// No input: the enemies win, then the rescue panel asks for a friend and a message.
 		bool tapped = false;
 		Play.Until(() => tapped || (tapped = GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider")), 10f);
+		List<string> log = new List<string>(); EngineLoop.logSink = line => log.Add(line);
 		for (int k = 0; k < 20; k++) { Play.Wait(10f); output.WriteLine(k + " " + GameHost.State() + " hp " + PawnManager.GetInstance().GetPlayerPawn().hp + " enemies " + GameObject.FindObjectsOfType<PawnAI>().Length); }
+		foreach (string l in log.Distinct()) if (!l.StartsWith("[warn] Can't")) output.WriteLine(l.Length > 800 ? l.Substring(0, 800) : l);
 		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 300f);
 		Play.Click(Popups + "LeaderboardsPanel(Clone)/ValidateButton");
 		Play.Click(Popups + "InformationPanel(Clone)/ValidateButton");
