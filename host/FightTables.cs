@@ -43,8 +43,18 @@ public static partial class GameHost
 			"ChallengesReminderScreen/tapHandSprite.spriteObject=ChallengesReminderScreen/tapHandSprite/spriteObject",
 			"ChallengesReminderScreen/tapCollider>ChallengesReminderScreen.OnTap",
 		} },
-		{ "Screens/UsableBoostersScreen", new[] { "UsableBoostersScreen:UsableBoostersScreen", "UsableBoostersScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot" } },
-		{ "Screens/InventoryScreen", new[] { "InventoryScreen:InventoryScreen", "InventoryScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot" } },
+		{ "Screens/UsableBoostersScreen", new[] {
+			"UsableBoostersScreen:UsableBoostersScreen", "UsableBoostersScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot",
+			"UsableBoostersScreen/useItButton:UIImageButton,BoxCollider", "UsableBoostersScreen/useItButton/background:UISprite",
+			"UsableBoostersScreen.useItButton=UsableBoostersScreen/useItButton",
+			"UsableBoostersScreen/useItButton>UsableBoostersScreen.OnUseIt", "UsableBoostersScreen/doneButton>UsableBoostersScreen.OnDone",
+		} },
+		{ "Screens/InventoryScreen", new[] {
+			"InventoryScreen:InventoryScreen", "InventoryScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot",
+			"InventoryScreen/doneButton>InventoryScreen.OnDone",
+		} },
+		{ "FlyingPaddosIngame", new[] { "FlyingPaddosIngame:FlyingPaddos,UISprite" } },
+		{ "FlyingCoinIngame", new[] { "FlyingCoinIngame:FlyingPaddos,UISprite" } },
 		{ "Screens/ScreenElements/InventorySlot", new[] { "InventorySlot:InventoryItemSlot,UIButtonMessage", "InventorySlot.functionName='OnTap" } },
 		{ "Screens/RefillScreen", new[] { "RefillScreen:RefillScreen", "RefillScreen/refillPanel:RefillPanel", "RefillScreen/refillPanel/scoreLabel:UILabel,IncrementingLabel", "RefillScreen/refillPanel.scoreLabel=RefillScreen/refillPanel/scoreLabel" } },
 		{ "Screens/PauseScreen", new[] {
@@ -54,7 +64,7 @@ public static partial class GameHost
 		{ "Screens/VictoryScreen", new[] {
 			"VictoryScreen:VictoryScreen",
 			"VictoryScreen/scorePanel:ScorePanel", "VictoryScreen/medalPanel:MedalPanel", "VictoryScreen/refillPanel:RefillPanel",
-			"VictoryScreen/challengesPanel:ChallengesPanel", "VictoryScreen/rescuePanel:RescuePanel", "VictoryScreen/messagePanel:MessagePanel",
+			"VictoryScreen/challengesPanel:ChallengesPanel,UIPanel", "VictoryScreen/rescuePanel:RescuePanel", "VictoryScreen/messagePanel:MessagePanel",
 			"VictoryScreen/lostPanel:LostPanel", "VictoryScreen/soloContinuePanel:SoloContinuePanel",
 			"VictoryScreen.scorePanel=VictoryScreen/scorePanel", "VictoryScreen.medalPanel=VictoryScreen/medalPanel",
 			"VictoryScreen.refillPanel=VictoryScreen/refillPanel", "VictoryScreen.challengesPanel=VictoryScreen/challengesPanel",
@@ -62,7 +72,6 @@ public static partial class GameHost
 			"VictoryScreen.lostPanel=VictoryScreen/lostPanel", "VictoryScreen.soloContinuePanel=VictoryScreen/soloContinuePanel",
 			"VictoryScreen/scorePanel/coins:UILabel,IncrementingLabel", "VictoryScreen/scorePanel.coins=VictoryScreen/scorePanel/coins",
 		} },
-		{ "Screens/ScreenElements/MedalCompletion", new[] { "MedalCompletion:MedalCompletion" } },
 	};
 
 	// The fight pawns: Pawns/players/<Name> and Pawns/enemies/<Type>, each with its blank mesh Meshes/<Name>.
@@ -79,9 +88,12 @@ public static partial class GameHost
 		foreach (string score in new[] { "baseScore", "perfectBonus", "gameTotalScore", "highScore", "rescueScore" })
 		{
 			string path = "VictoryScreen/scorePanel/" + score;
-			victory.AddRange(new[] { path + ":ScoreObject", path + "/scoreLabel:UILabel,IncrementingLabel", path + "/description:UILabel", "VictoryScreen/scorePanel." + score + "=" + path });
+			victory.AddRange(new[] {
+				path + ":ScoreObject", path + "/scoreLabel:UILabel,IncrementingLabel", path + "/description:UILabel", "VictoryScreen/scorePanel." + score + "=" + path,
+				path + ".scoreLabel=" + path + "/scoreLabel", path + ".descriptionLabel=" + path + "/description",
+			});
 		}
-		foreach (string panel in new[] { "scorePanel", "medalPanel", "lostPanel" })
+		foreach (string panel in new[] { "scorePanel", "medalPanel", "lostPanel", "challengesPanel", "refillPanel" })
 		{
 			string path = "VictoryScreen/" + panel;
 			victory.AddRange(new[] {
@@ -89,11 +101,39 @@ public static partial class GameHost
 				path + "/tapHandSprite.spriteObject=" + path + "/tapHandSprite/spriteObject", path + "/tap>" + path + ".OnTap",
 			});
 		}
+		foreach (string challenge in new[] { "firstChallenge", "secondChallenge", "thirdChallenge", "firstNewChallenge", "secondNewChallenge", "thirdNewChallenge" })
+		{
+			string path = "VictoryScreen/challengesPanel/" + challenge;
+			victory.AddRange(new[] {
+				path + ":ChallengeObject", path + "/challengeProgressLabel:UILabel,IncrementingLabel", path + "/wonSprite:UISprite",
+				path + ".challengeProgressLabel=" + path + "/challengeProgressLabel", path + ".wonSprite=" + path + "/wonSprite",
+				"VictoryScreen/challengesPanel." + challenge + "=" + path,
+			});
+		}
+		victory.AddRange(MedalCompletion("VictoryScreen/medalPanel/medalCompletion"));
+		victory.Add("VictoryScreen/medalPanel.medalCompletionScript=VictoryScreen/medalPanel/medalCompletion");
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
+		prefabs["Screens/ScreenElements/MedalCompletion"] = MedalCompletion("MedalCompletion").ToArray();
 		foreach (string name in players)
 			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnAnimController,Skins,PawnSetup");
 		foreach (string name in enemies)
 			AddPawn("Pawns/enemies/", name, "PawnAI,Hitable,Rigidbody,PawnAIController,PawnAIAnimController,Skins,PawnSetup");
+	}
+
+	// The medal bar: its doors and its three medals.
+	static List<string> MedalCompletion(string path)
+	{
+		List<string> entries = new List<string> {
+			path + ":MedalCompletion", path + "/doors:MedalCompletionDoors", path + "/paddosSprite:UISprite", path + ".paddosSprite=" + path + "/paddosSprite",
+		};
+		foreach (string medal in new[] { "bronzeMedal", "silverMedal", "goldMedal" })
+			entries.AddRange(new[] {
+				path + "/" + medal + ":MedalCompletionMedalObject", path + "/" + medal + "/alreadyHaveMedalSprite:UISprite",
+				path + "/" + medal + "/earnMedal:UISprite", path + "/" + medal + "/fxMedal:UISprite", path + "." + medal + "=" + path + "/" + medal,
+				path + "/" + medal + ".alreadyHaveMedalSprite=" + path + "/" + medal + "/alreadyHaveMedalSprite",
+				path + "/" + medal + ".earnMedal=" + path + "/" + medal + "/earnMedal", path + "/" + medal + ".fxMedal=" + path + "/" + medal + "/fxMedal",
+			});
+		return entries;
 	}
 
 	static void AddPawn(string folder, string name, string components)

@@ -306,7 +306,11 @@ public static partial class GameHost
 		{ "PopUpPanels/CharacterSelectionPanel", Popup("CharacterSelectionPanel", "CharacterSelectionPanel", 1, "CharacterSelectionPanel/charactersSection", "CharacterSelectionPanel.charactersSection=CharacterSelectionPanel/charactersSection", "CharacterSelectionPanel.characterButtonPrefab=@Menu/CharacterSelectionButton") },
 		   // buttons: CharacterSelectionPanel(Clone)/charactersSection/<character>; Cancel = no character
 		{ "PopUpPanels/ResetPPConfirmationPanel", Popup("ResetPPConfirmationPanel", "PopUpPanel", 2) },
-		{ "PopUpPanels/ManageCrewPanel", Popup("ManageCrewPanel", "ManageCrewPanel", 2) },
+		{ "PopUpPanels/ManageCrewPanel", Popup("ManageCrewPanel", "ManageCrewPanel", 2,   // J16: crew list (FriendItem(Clone) under friendsListRoot), remove, invite
+			"ManageCrewPanel/manageCrewSection/friendsPanel/friendsListRoot", "ManageCrewPanel.friendsListRoot=ManageCrewPanel/manageCrewSection/friendsPanel/friendsListRoot",
+			"ManageCrewPanel.friendItemPrefab=@Menu/FriendItem", "ManageCrewPanel/manageCrewSection/AnimatedDots:AnimatedDots,UILabel",
+			"ManageCrewPanel/manageCrewSection/mcRemoveButton:UIImageButton,BoxCollider", "ManageCrewPanel.mcRemoveButton=ManageCrewPanel/manageCrewSection/mcRemoveButton",
+			"ManageCrewPanel/manageCrewSection/mcRemoveButton>ManageCrewPanel.OnRemove", "ManageCrewPanel/manageCrewSection/InviteButton>ManageCrewPanel.OnInvite") },
 		{ "PopUpPanels/LoadingPanel", Popup("LoadingPanel", "LoadingPanel", 0) },
 		{ "PopUpPanels/LogoutConfirmationPanel", Popup("LogoutConfirmationPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/QuitGameConfirmation", Popup("QuitGameConfirmation", "PopUpPanel", 2) },
@@ -318,7 +322,11 @@ public static partial class GameHost
 		   // language items: LanguagePanel(Clone)/languagesSection/LanguageItem(Clone) (LanguageItem.Click)
 
 		// Items the menus make from prefabs (Resources paths chosen here, wired above with "@"):
-		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider,UIButtonMessage", "TowerGameItem.mainButton=TowerGameItem/mainButton" } },
+		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider,UIButtonMessage", "TowerGameItem.mainButton=TowerGameItem/mainButton",
+			// crew games (J8): the main button's label, the two health bars (a HealthBar with a UISlider below it)
+			"TowerGameItem/mainButton/Label:UILabel",
+			"TowerGameItem/myHealthBar:HealthBar", "TowerGameItem/myHealthBar/bar:UISlider", "TowerGameItem.myHealthBar=TowerGameItem/myHealthBar",
+			"TowerGameItem/otherHealthBar:HealthBar", "TowerGameItem/otherHealthBar/bar:UISlider", "TowerGameItem.otherHealthBar=TowerGameItem/otherHealthBar" } },
 		{ "Menu/FighterDraggableItem", new[] {
 			"FighterDraggableItem:FighterDraggableItem",
 			"FighterDraggableItem/characterButton:UIImageButton,BoxCollider",

@@ -474,10 +474,11 @@ public class CloudBuilder : MonoBehaviour
 	// A first sending: OnlineNotificationsManager keeps it as unsent until it was delivered.
 	public void SendNotification(string receiver, string data, ENotifType type)
 	{
+		OnlineNotificationsManager notifications = OnlineNotificationsManager.instance;
 		Answer(delegate
 		{
-			string reference = OnlineNotificationsManager.instance.GetNotificationReference();
-			OnlineNotificationsManager.instance.DidSendNotification(reference, receiver, data, type);
+			string reference = notifications.GetNotificationReference();
+			notifications.DidSendNotification(reference, receiver, data, type);
 			ResendNotification(receiver, data, reference, type);
 		});
 	}

@@ -67,8 +67,13 @@ public class FightTests
 		{
 			if (launcher != KeyCode.None)
 				Play.Key(launcher);
-			for (int frame = 0; frame < (launcher != KeyCode.None ? 45 : 6); frame++)
-				Play.Key(key);
+			for (int frame = 0; frame < 45 && !landed; frame++)
+			{
+				if (launcher != KeyCode.None || frame == 0)
+					Play.Key(key);
+				else
+					Play.Wait(1f / 30f);
+			}
 		}
 		Play.Wait(1f);
 		GameEventManager.OnPlayerTargetHitSuccess -= onHit;
@@ -79,12 +84,13 @@ public class FightTests
 	static void ThroughResults(string popupButton, Func<bool> done)
 	{
 		Play.Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 10f);
-		string[] taps = { "VictoryScreen(Clone)/scorePanel/tap", "VictoryScreen(Clone)/medalPanel/tap", "VictoryScreen(Clone)/lostPanel/tap",
-			Popups + "LeaderboardsPanel(Clone)/" + popupButton, Popups + "InformationPanel(Clone)/ValidateButton" };
 		for (int n = 0; n < 40 && !done(); n++)
 		{
-			foreach (string tap in taps)
-				GameHost.Click(tap);
+			VictoryScreen results = GameObject.FindObjectOfType<VictoryScreen>();
+			if (MenuManager.getInstance().popUpType != PopUpMainPanel.EPopUpType.NoPopUp)
+				GameHost.Click(Popups + MenuManager.getInstance().popUpType + "Panel(Clone)/" + popupButton);
+			else if (results != null)
+				GameHost.Click("VictoryScreen(Clone)/" + typeof(VictoryScreen).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(results) + "Panel/tap");
 			Play.Wait(1f);
 		}
 		Assert.True(done(), GameHost.State());
@@ -93,16 +99,16 @@ public class FightTests
 	[Fact]
 	public void TheTestKeysLandNormalHitsPowerMovesACounterAndAnAirAttack()
 	{
-		ToFight(3, "parker");
+		ToFight(9, "parker");
 		int hp = EnemiesHp;
 		Assert.True(Lands(KeyCode.F, Pawn.AttackInput.Normal));
 		Assert.True(EnemiesHp < hp);
+		Assert.True(Lands(KeyCode.G, Pawn.AttackInput.Counter));
 		Assert.True(Lands(KeyCode.H, Pawn.AttackInput.Normal));
 		Assert.True(Lands(KeyCode.Y, Pawn.AttackInput.PowerMoveA1));
 		Assert.True(Lands(KeyCode.R, Pawn.AttackInput.PowerMoveA2));
 		Assert.True(Lands(KeyCode.N, Pawn.AttackInput.PowerMoveB1));
 		Assert.True(Lands(KeyCode.V, Pawn.AttackInput.PowerMoveB2));
-		Assert.True(Lands(KeyCode.G, Pawn.AttackInput.Counter));
 		Assert.True(Lands(KeyCode.J, Pawn.AttackInput.Air, KeyCode.R));
 	}
 
@@ -138,7 +144,7 @@ public class FightTests
 		ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "Arena" && MenuManager.getInstance().currentMenuGame.round == 2);
 		Assert.True(Play.Profile.getMoneyCoin() > coins);
 		Assert.Equal(score, Play.Profile.getBestScoreSoloForFloor(1));
-		Assert.True(score >= GameParameters.GetInstance().roundLists[0].bronze_score);
+		Assert.True(score >= GameParameters.GetInstance().roundLists[0].bronzeScore);
 	}
 
 	[Fact]
@@ -177,5 +183,34 @@ public class FightTests
 		Play.Wait(1f);
 		Assert.True(GameObject.Find("Ending/ginaEnding") != null);
 		Assert.Null(GameObject.Find("Ending/parkerEnding"));
+	}
+
+	static void TapSlot(string itemName)
+	{
+		GameObject.FindObjectsOfType<InventoryItemSlot>().First(slot => slot.itemName == itemName).SendMessage("OnClick");
+		Play.Wait(0.5f);
+	}
+
+	[Fact]
+	public void ABoosterChosenBeforeTheFightIsUsedAndItsAmountGoesDown()
+	{
+		Play.ToWelcome();
+		Play.Profile.AddItemAmount("health", 1);
+		EngineLoop.logSink = line => Console.WriteLine("LOG " + line);
+		MenuGamesManager.getInstance().LaunchNewGameDuo("parker", MenuGame.EMenuGameMode.Duo, "friend");
+		Play.Until(() => Gui == GUIManager.MenuState.InventoryConstitution, 5f);
+		TapSlot("health");
+		Play.Click("InventoryScreen(Clone)/doneButton");
+		MenuGame game = MenuManager.getInstance().currentMenuGame;
+		Assert.Equal(1, System.Convert.ToInt32(game.inventory["health"]));
+		Assert.Equal(GUIManager.MenuState.UsingBoosters, Gui);
+		List<BoostersManager.BoosterType> used = new List<BoostersManager.BoosterType>();
+		GameEventManager.OnUseBooster += type => used.Add(type);
+		TapSlot("health");
+		Play.Click("UsableBoostersScreen(Clone)/useItButton");
+		Play.Click("UsableBoostersScreen(Clone)/doneButton");
+		Assert.Single(used);
+		Assert.False(game.inventory.ContainsKey("health"));
+		Assert.NotEqual(GUIManager.MenuState.UsingBoosters, Gui);
 	}
 }

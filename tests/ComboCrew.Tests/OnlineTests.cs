@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // Online jobs (issue 4): account, cloud save, friends, leaderboards, crew relay and news, through the CloudBuilder stand-in.
 public class OnlineTests
 {
 	const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
 	const string Account = "FrontendScene/OtherAccountScreen/ConnexionPanel/";
-
-	ITestOutputHelper output;
-	public OnlineTests(ITestOutputHelper output) { this.output = output; }
+	const string Kot = "FrontendScene/KingOfTheTowerScreen/";
 
 	static CloudBuilder.ECloudBuilderState CBState
 	{
@@ -35,6 +32,17 @@ public class OnlineTests
 		GameObject.Find(Popups + "EmailConnectPanelV2(Clone)/emailInput").GetComponent<UIInput>().text = email;
 		GameObject.Find(Popups + "EmailConnectPanelV2(Clone)/passwordInput").GetComponent<UIInput>().text = password;
 		Play.Click(Popups + "EmailConnectPanelV2(Clone)/ValidateButton");
+	}
+
+	// Another device: the game starts on a new profile, on the same service (its store file goes along).
+	static void ToOtherDevice()
+	{
+		string cloud = Play.prefsPath + ".cloud";
+		Play.prefsPath = Play.prefsPath + ".other";
+		System.IO.File.Copy(cloud, Play.prefsPath + ".cloud");
+		Play.Relaunch();
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.WelcomeScene && EngineLoop.loadedLevelName == "FrontendScene", 10f);
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
 	}
 
 	[Fact]
@@ -66,12 +74,7 @@ public class OnlineTests
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged, 2f);
 		Assert.Equal("Ann", Play.Profile.getCloudBuilderDisplayName());
 
-		// Another device: a new profile on the same service.
-		string cloud = Play.prefsPath + ".cloud";
-		Play.prefsPath = Play.prefsPath + ".other";
-		System.IO.File.Copy(cloud, Play.prefsPath + ".cloud");
-		Play.Relaunch();
-		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.WelcomeScene && EngineLoop.loadedLevelName == "FrontendScene", 10f);
+		ToOtherDevice();
 		Assert.NotEqual(coins, Play.Profile.getMoneyCoin());
 		ToAccount();
 		LogIn("ann@crew.test", "secret1");
@@ -118,13 +121,12 @@ public class OnlineTests
 		Assert.Contains(MenuGamesManager.getInstance().games, g => g.id == game.id);
 		Assert.Contains(Play.Profile.GetGamesJsonList(), j => j.Contains(game.id));
 
-		// No input: the enemies win, then the rescue panel asks for a friend and a message.
+		// A weak player loses to the enemies; then the rescue panel asks for a friend and a message.
 		bool tapped = false;
 		Play.Until(() => tapped || (tapped = GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider")), 10f);
-		List<string> log = new List<string>(); EngineLoop.logSink = line => log.Add(line);
-		for (int k = 0; k < 20; k++) { Play.Wait(10f); output.WriteLine(k + " " + GameHost.State() + " hp " + PawnManager.GetInstance().GetPlayerPawn().hp + " enemies " + GameObject.FindObjectsOfType<PawnAI>().Length); }
-		foreach (string l in log.Distinct()) if (!l.StartsWith("[warn] Can't")) output.WriteLine(l.Length > 800 ? l.Substring(0, 800) : l);
-		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 300f);
+		Pawn player = PawnManager.GetInstance().GetPlayerPawn();
+		player.applyDamage(player.hp - 1);   // the enemies' next blow ends the fight
+		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 60f);
 		Play.Click(Popups + "LeaderboardsPanel(Clone)/ValidateButton");
 		Play.Click(Popups + "InformationPanel(Clone)/ValidateButton");
 		PopUpMainPanel.FriendChosen("bob@crew.test");
@@ -133,45 +135,138 @@ public class OnlineTests
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.MainMenuScene, 10f);
 		Assert.Equal(MenuGame.EMenuGameState.Waiting, MenuGamesManager.getInstance().games.Single(g => g.id == game.id).state);
 		Play.Wait(1f);
+		Assert.Single(GameObject.FindObjectsOfType<TowerGameItem>(), item => !item.isNewGame());
 
-		// Bob finds the relay waiting for him.
-		CloudBuilder.instance.Logout();
-		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
+		// Bob, on his own device, finds the relay waiting for him.
+		ToOtherDevice();
 		SignIn("bob@crew.test", "pw-bob");
 		Play.Until(() => MenuGamesManager.getInstance().games.Any(g => g.id == game.id), 3f);
 		MenuGame relay = MenuGamesManager.getInstance().games.Single(g => g.id == game.id);
 		Assert.Equal(MenuGame.EMenuGameState.Relay, relay.state);
 		Assert.Equal("ann@crew.test", relay.owner);
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		TowerGameItem listed = GameObject.FindObjectsOfType<TowerGameItem>().Single(item => !item.isNewGame());
+		Assert.StartsWith(string.Format(Localization.instance.Get("main_menu_game_item_take_relay_for"), "ann"), listed.mainButton.GetComponentInChildren<UILabel>().text);
+	}
+
+	static GUIManager.MenuState Gui
+	{
+		get { return GUIManager.GetInstance() != null ? GUIManager.GetInstance().menuState : GUIManager.MenuState.NotSetupYet; }
+	}
+
+	static string Pseudos(List<object> scores)
+	{
+		return string.Join(",", scores.Select(entry => ((Dictionary<string, object>)entry).ContainsKey("pseudo") ? ((Dictionary<string, object>)entry)["pseudo"] + "=" + ((Dictionary<string, object>)entry)["score"] : "me"));
 	}
 
 	[Fact]
-	public void Scratch()
+	public void BestScoreOfAWonFloorComesBackInTheFriendsAndWorldListsWithARank()
 	{
-		List<string> log = new List<string>();
 		Play.ToWelcome();
-		ToAccount();
-		LogIn("ann@crew.test", "secret1");
-		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged, 2f);
-		Play.Click(Popups + "DisplayNameChoicePanel(Clone)/CancelButton");
-		int lastFloor = (int)(long)((Dictionary<string, object>)GameParameters.GetInstance().chaptersSettings[0])["chEnd"];
-		Play.Profile.setBestScoreForFloor(GameParameters.GetInstance().roundLists[lastFloor - 1].bronzeScore, lastFloor, "parker", false);
-		Play.Profile.PlayerJustSawUnlockedCCMode();
-		Play.Key(KeyCode.Escape); Play.Wait(0.5f);
-		Play.Key(KeyCode.Escape); Play.Wait(0.5f);
-		output.WriteLine(GameHost.State() + " popup " + MenuManager.getInstance().popUpType);
-		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton"); Play.Wait(0.5f);
-		EngineLoop.logSink = line => log.Add(line);
-		output.WriteLine("click " + GameHost.Click("FrontendScene/MainMenuScreen/comboCrewButton"));
-		Play.Wait(0.5f);
-		output.WriteLine(GameHost.State() + " popup " + MenuManager.getInstance().popUpType);
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
+		SignUp("ann@crew.test", "pw-ann");
+		SignIn("bob@crew.test", "pw-bob");   // Bob, a friend of Ann's, holds a high score on floor 1
+		CloudBuilder.instance.SetNewHighScore("1", 10000000, "gina");
+		CloudBuilder.instance.AddFriend("ann@crew.test");
+		CloudBuilder.instance.Logout();
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
+		SignIn("ann@crew.test", "pw-ann");
+
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Click("FrontendScene/MainMenuScreen/SoloButton");
+		Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
+		Play.Click(Kot + "FightButton");
 		Play.Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/parker");
-		for (int i = 0; i < 110; i++)
+		bool tapped = false;
+		Play.Until(() => tapped || (tapped = GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider")), 10f);
+		Play.Until(() => Gui != GUIManager.MenuState.ChallengesReminder, 3f);
+		if (Gui == GUIManager.MenuState.KotDialog)
+			Play.Click("KotDialogScreen(Clone)");
+		Play.Until(() => Gui == GUIManager.MenuState.GameRunning, 5f);
+		KeyCode[] keys = { KeyCode.F, KeyCode.H, KeyCode.Y, KeyCode.V };
+		for (int n = 0; n < 200 && Gui == GUIManager.MenuState.GameRunning; n++)
 		{
-			Play.Wait(2f);
-			GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider");
-			output.WriteLine(i + " " + GameHost.State() + " popup " + MenuManager.getInstance().popUpType + " ts " + Time.timeScale + " hp " + (PawnManager.GetInstance() != null && PawnManager.GetInstance().GetPlayerPawn() != null ? PawnManager.GetInstance().GetPlayerPawn().hp : -1));
-			foreach (GameObject g in GameObject.FindObjectsOfType<GameObject>()) if (i > 80 && g.transform.parent == null) output.WriteLine("   root " + g.name + " " + g.activeSelf);
+			Play.Key(keys[n % keys.Length]);
+			Play.Wait(0.5f);
 		}
-		foreach (string l in log.Distinct()) if (!l.StartsWith("[warn] Can't")) output.WriteLine(l.Length > 600 ? l.Substring(0, 600) : l);
+		Assert.Equal(GUIManager.MenuState.GameWin, Gui);
+		long best = ScoreManager.GetInstance().scoreTotal;
+		Play.Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 5f);
+		for (int n = 0; n < 30 && MenuManager.getInstance().popUpType != PopUpMainPanel.EPopUpType.Leaderboards; n++)
+		{
+			GameHost.Click(Popups + "InformationPanel(Clone)/ValidateButton");
+			GameHost.Click("VictoryScreen(Clone)/" + typeof(VictoryScreen).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.FindObjectOfType<VictoryScreen>()) + "Panel/tap");
+			Play.Wait(1f);
+		}
+		Play.Click(Popups + "LeaderboardsPanel(Clone)/CancelButton");
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene, 10f);
+		Assert.Equal(best, Play.Profile.getBestScoreSoloForFloor(1));
+
+		// Next launch: the floor's friends and world lists and the rank come from the service.
+		Play.Relaunch();
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged && EngineLoop.loadedLevelName == "FrontendScene", 10f);
+		Play.Wait(1f);
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Click("FrontendScene/MainMenuScreen/SoloButton");
+		Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
+		Play.Until(() => OnlineScoreManager.instance.GetRank(1) > 0, 3f);
+		Assert.Equal(2, OnlineScoreManager.instance.GetRank(1));
+		Assert.Equal("bob@crew.test=10000000,ann@crew.test=" + best, Pseudos(OnlineScoreManager.instance.GetWorldSortedScores("1")));
+		Assert.Contains("bob@crew.test=10000000", Pseudos(OnlineScoreManager.instance.GetSortedScores("1")));
+	}
+
+	[Fact]
+	public void DownloadedNewsScrollInTheMainMenuTickerWithTheirHighlights()
+	{
+		Play.ToWelcome();
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		GameObject ticker = GameObject.Find("FrontendScene/MainMenuScreen/newsLabelContainer");
+		Play.Until(() => ticker.GetComponentsInChildren<UILabel>().Length > 2, 3f);
+		UILabel[] labels = ticker.GetComponentsInChildren<UILabel>().Where(label => label.name != "newsLabel").ToArray();
+		Assert.Equal("Welcome to Combo Crew!" + Tweakables.newsSeparator + "Climb the King of the Tower and rescue your crew", string.Concat(labels.Select(label => label.text)));
+		Assert.Equal(new[] { "Combo Crew", "King of the Tower" }, labels.Where(label => label.color == Tweakables.newsHighlightColor).Select(label => label.text));
+		float x = ticker.transform.localPosition.x;
+		Play.Wait(1f);
+		Assert.True(ticker.transform.localPosition.x < x);
+	}
+
+	[Fact]
+	public void FriendJoinsTheCrewUnderHisDisplayNameAndIsRemovedFromIt()
+	{
+		Play.ToWelcome();
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
+		SignIn("bob@crew.test", "pw-bob");
+		CloudBuilder.instance.SendUserDisplayname("Bob");
+		CloudBuilder.instance.Logout();
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
+		SignIn("ann@crew.test", "pw-ann");
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Wait(0.5f);
+		Play.Click("FrontendScene/MainMenuScreen/manageCrewButton");
+		Assert.Equal(PopUpMainPanel.EPopUpType.ManageCrew, MenuManager.getInstance().popUpType);
+
+		// Bob, found by the service, is chosen (as a found player's "add" button does: the search itself is missing);
+		// the crew list shows him under the display name the service keeps.
+		Dictionary<string, object> found = new Dictionary<string, object>();
+		found["pseudo"] = "bob@crew.test";
+		FriendsManager.instance.searchedFriend = found;
+		FriendsManager.instance.DidUseSearchedFriend(true);
+		Play.Wait(0.5f);
+		const string List = Popups + "ManageCrewPanel(Clone)/manageCrewSection/friendsPanel/friendsListRoot/";
+		Assert.Equal("Bob", GameObject.Find(List + "FriendItem(Clone)").GetComponent<FriendItem>().nameLabel.text);
+
+		Play.Click(List + "FriendItem(Clone)");
+		Play.Click(Popups + "ManageCrewPanel(Clone)/manageCrewSection/mcRemoveButton");
+		Assert.Null(GameObject.Find(List + "FriendItem(Clone)"));
+
+		// Bob's crew lost Ann too.
+		CloudBuilder.instance.Logout();
+		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
+		SignIn("bob@crew.test", "pw-bob");
+		Play.Until(() => !FriendsManager.instance.isChecking, 2f);
+		Assert.Equal(0, FriendsManager.instance.GetAllFriendsCount());
 	}
 }

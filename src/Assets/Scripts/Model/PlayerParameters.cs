@@ -738,6 +738,7 @@ public class PlayerParameters
 		if (notify)
 		{
 			GameEventManager.SetBestScoreForFloor(score, floor);
+			OnlineScoreManager.instance.NewHighScore(floorKey, score, characterName);
 		}
 	}
 
