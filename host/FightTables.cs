@@ -10,7 +10,7 @@ public static partial class GameHost
 			"Main Camera:Camera",
 			"Main Camera.tag='MainCamera",
 			"Floor:BoxCollider",
-			"Floor.layer=9", "Floor.size=40,1,40", "Floor.center=0,-0.5,0",
+			"Floor.layer=9", "Floor.size=400,1,400", "Floor.center=0,-0.5,0",
 			"Managers:HitableManager,PawnManager,GUIManager,FightManager,ScoreManager,CoordinateManager,CameraManager,GameController,CameraShake",
 			"Managers.arenaLimits=-7,-4,14,5", "Managers.superMoveTimerMax=3",
 			"HUD:HUDManager",

@@ -24,6 +24,7 @@ public class FightTests
 	static void ToFight(int floor, string character)
 	{
 		Play.ToWelcome();
+		UnityEngine.Random.seed = 1; // the same fight on every run
 		if (floor == 1)
 		{
 			Play.Click("FrontendScene/WelcomeScreen/PlayButton");
@@ -99,16 +100,16 @@ public class FightTests
 	[Fact]
 	public void TheTestKeysLandNormalHitsPowerMovesACounterAndAnAirAttack()
 	{
-		ToFight(9, "parker");
+		ToFight(8, "parker");
 		int hp = EnemiesHp;
 		Assert.True(Lands(KeyCode.F, Pawn.AttackInput.Normal));
 		Assert.True(EnemiesHp < hp);
-		Assert.True(Lands(KeyCode.G, Pawn.AttackInput.Counter));
-		Assert.True(Lands(KeyCode.H, Pawn.AttackInput.Normal));
 		Assert.True(Lands(KeyCode.Y, Pawn.AttackInput.PowerMoveA1));
 		Assert.True(Lands(KeyCode.R, Pawn.AttackInput.PowerMoveA2));
 		Assert.True(Lands(KeyCode.N, Pawn.AttackInput.PowerMoveB1));
 		Assert.True(Lands(KeyCode.V, Pawn.AttackInput.PowerMoveB2));
+		Assert.True(Lands(KeyCode.H, Pawn.AttackInput.Normal));
+		Assert.True(Lands(KeyCode.G, Pawn.AttackInput.Counter));
 		Assert.True(Lands(KeyCode.J, Pawn.AttackInput.Air, KeyCode.R));
 	}
 
@@ -196,9 +197,9 @@ public class FightTests
 	{
 		Play.ToWelcome();
 		Play.Profile.AddItemAmount("health", 1);
-		EngineLoop.logSink = line => Console.WriteLine("LOG " + line);
 		MenuGamesManager.getInstance().LaunchNewGameDuo("parker", MenuGame.EMenuGameMode.Duo, "friend");
 		Play.Until(() => Gui == GUIManager.MenuState.InventoryConstitution, 5f);
+		Play.Wait(0.5f);
 		TapSlot("health");
 		Play.Click("InventoryScreen(Clone)/doneButton");
 		MenuGame game = MenuManager.getInstance().currentMenuGame;
