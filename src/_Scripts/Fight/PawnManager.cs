@@ -90,6 +90,7 @@ public class PawnManager : MonoBehaviour
 		else if (!initializedDone && playerSpawned)
 		{
 			initializedDone = true;
+			ChallengesManager challengesManager = ChallengesManager.instance;	// its challenges listen to GameStart
 			GameEventManager.GameStart();
 		}
 	}
