@@ -144,7 +144,6 @@ public static partial class GameHost
 		};
 		prefabs["Meshes/" + name] = new[] { name + "Mesh:Animation,SkinnedMeshRenderer,LoopingClips", name + "Mesh.clipPrefix='" + (folder == "Pawns/players/" ? name.ToLower() : name) };
 	}
-
 }
 
 // Stands in for the loop flag that the model files set on their idle, move, dizzy and on-the-ground clips.

@@ -66,13 +66,9 @@ public static partial class GameHost
 	// Starts the game from its first scene, with the profile kept in prefsPath.
 	public static void Start(string prefsPath)
 	{
-		for (int i = 0; i < 2; i++)
-		{
-			EngineLoop.Reset();
-			ResetStatics();
-		}
+		EngineLoop.Reset();
+		ResetStatics();
 		EngineLoop.prefsPath = prefsPath;
-		EngineLoop.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		EngineLoop.sceneBuilder = BuildScene;
 		EngineLoop.prefabBuilder = BuildPrefab;
 		JsonDownloader.folder = Path.Combine(EngineLoop.resourcesPath, "Downloads");
@@ -127,10 +123,8 @@ public static partial class GameHost
 	{
 		Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
 		GameObject first = null;
-		foreach (string entry in entries.Where(e => !e.Contains("=")))
+		foreach (string entry in entries.Where(e => !e.Contains("=") && !e.Contains(">")))
 		{
-			if (entry.Contains(">"))
-				continue;
 			string[] parts = entry.Split(':');
 			bool inactive = parts[0].StartsWith("!");
 			GameObject go = Make(parts[0].TrimStart('!'), made);
@@ -154,7 +148,8 @@ public static partial class GameHost
 		{
 			string[] parts = entry.Split('>');
 			int dot = parts[1].LastIndexOf('.');
-			UIButtonMessage button = Make(parts[0], made).GetComponent<UIButtonMessage>() ?? Make(parts[0], made).AddComponent<UIButtonMessage>();
+			GameObject buttonObject = Make(parts[0], made);
+			UIButtonMessage button = buttonObject.GetComponent<UIButtonMessage>() ?? buttonObject.AddComponent<UIButtonMessage>();
 			button.target = Make(parts[1].Substring(0, dot), made);
 			button.functionName = parts[1].Substring(dot + 1);
 		}

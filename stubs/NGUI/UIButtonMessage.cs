@@ -1,22 +1,10 @@
-// Stand-in for NGUI's UIButtonMessage: on its trigger (a click, press, release or double click sent to
-// its object) it sends functionName, with its own object as argument, to target (or target's children).
+// Stand-in for NGUI's UIButtonMessage: a click sent to its object sends functionName, with its own object as
+// argument, to target.
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger
-	{
-		OnClick,
-		OnMouseOver,
-		OnMouseOut,
-		OnPress,
-		OnRelease,
-		OnDoubleClick,
-	}
-
 	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren = false;
 
 	GameObject mTarget;
 
@@ -29,42 +17,9 @@ public class UIButtonMessage : MonoBehaviour
 
 	void OnClick()
 	{
-		if (enabled && trigger == Trigger.OnClick) Send();
-	}
-
-	void OnDoubleClick()
-	{
-		if (enabled && trigger == Trigger.OnDoubleClick) Send();
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send();
-	}
-
-	void OnHover(bool isOver)
-	{
-		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut))) Send();
-	}
-
-	void Send()
-	{
-		if (string.IsNullOrEmpty(functionName))
+		if (enabled && !string.IsNullOrEmpty(functionName))
 		{
-			return;
-		}
-		GameObject receiver = target;
-		if (includeChildren)
-		{
-			Transform[] all = receiver.GetComponentsInChildren<Transform>();
-			foreach (Transform t in all)
-			{
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-		else
-		{
-			receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

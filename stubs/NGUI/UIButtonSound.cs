@@ -6,10 +6,7 @@ public class UIButtonSound : MonoBehaviour
 	public enum Trigger
 	{
 		OnClick,
-		OnMouseOver,
-		OnMouseOut,
 		OnPress,
-		OnRelease,
 	}
 
 	public AudioClip audioClip;
