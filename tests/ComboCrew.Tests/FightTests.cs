@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -6,14 +5,6 @@ using Xunit;
 
 public class FightTests
 {
-	const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
-	const string Kot = "FrontendScene/KingOfTheTowerScreen/";
-
-	static GUIManager.MenuState Gui
-	{
-		get { return GUIManager.GetInstance() != null ? GUIManager.GetInstance().menuState : GUIManager.MenuState.NotSetupYet; }
-	}
-
 	static int EnemiesHp
 	{
 		get { return GameObject.FindObjectsOfType<PawnAI>().Sum(enemy => enemy.hp); }
@@ -26,35 +17,10 @@ public class FightTests
 		Play.ToWelcome();
 		UnityEngine.Random.seed = 1; // the same fight on every run
 		if (floor == 1)
-		{
-			Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-			Play.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
-			Play.Click("FrontendScene/MainMenuScreen/SoloButton");
-			Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
-			Play.Click(Kot + "FightButton");
-			Play.Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/" + character);
-		}
+			Play.ToKotFight(character);
 		else
 			MenuGamesManager.getInstance().LaunchNewGameSolo(floor, character);
-		Play.Until(() => Gui == GUIManager.MenuState.ChallengesReminder, 5f);
-		Play.Until(() => GameObject.Find("ChallengesReminderScreen(Clone)/tapCollider").GetComponent<Collider>().enabled, 3f);
-		Play.Click("ChallengesReminderScreen(Clone)/tapCollider");
-		Play.Until(() => Gui != GUIManager.MenuState.ChallengesReminder, 3f);
-		if (Gui == GUIManager.MenuState.KotDialog)
-			Play.Click("KotDialogScreen(Clone)");
-		Play.Until(() => Gui == GUIManager.MenuState.GameRunning, 5f);
-	}
-
-	// Hits with the test keys until the fight is won.
-	static void WinFight()
-	{
-		KeyCode[] keys = { KeyCode.F, KeyCode.H, KeyCode.Y, KeyCode.V };
-		for (int n = 0; n < 200 && Gui == GUIManager.MenuState.GameRunning; n++)
-		{
-			Play.Key(keys[n % keys.Length]);
-			Play.Wait(0.5f);
-		}
-		Assert.Equal(GUIManager.MenuState.GameWin, Gui);
+		Play.ThroughPreFight();
 	}
 
 	// Presses the key until the player lands a hit of that kind (a counter needs an attacking enemy, an air
@@ -64,7 +30,7 @@ public class FightTests
 		bool landed = false;
 		GameEventManager.AttackInputBoolIntEvent onHit = (input, charged, damage) => landed |= input == attackInput;
 		GameEventManager.OnPlayerTargetHitSuccess += onHit;
-		for (int n = 0; n < 60 && !landed && Gui == GUIManager.MenuState.GameRunning; n++)
+		for (int n = 0; n < 60 && !landed && Play.Gui == GUIManager.MenuState.GameRunning; n++)
 		{
 			if (launcher != KeyCode.None)
 				Play.Key(launcher);
@@ -82,21 +48,6 @@ public class FightTests
 	}
 
 	// Taps through the result screen's panels and answers its popups with that button, until done.
-	static void ThroughResults(string popupButton, Func<bool> done)
-	{
-		Play.Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 10f);
-		for (int n = 0; n < 40 && !done(); n++)
-		{
-			VictoryScreen results = GameObject.FindObjectOfType<VictoryScreen>();
-			if (MenuManager.getInstance().popUpType != PopUpMainPanel.EPopUpType.NoPopUp)
-				GameHost.Click(Popups + MenuManager.getInstance().popUpType + "Panel(Clone)/" + popupButton);
-			else if (results != null)
-				GameHost.Click("VictoryScreen(Clone)/" + typeof(VictoryScreen).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(results) + "Panel/tap");
-			Play.Wait(1f);
-		}
-		Assert.True(done(), GameHost.State());
-	}
-
 	[Fact]
 	public void TheTestKeysLandNormalHitsPowerMovesACounterAndAnAirAttack()
 	{
@@ -139,10 +90,10 @@ public class FightTests
 		int coins = Play.Profile.getMoneyCoin();
 		bool won = false;
 		GameEventManager.OnGameWin += () => won = true;
-		WinFight();
+		Play.WinFight();
 		Assert.True(won);
 		long score = ScoreManager.GetInstance().scoreTotal;
-		ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "Arena" && MenuManager.getInstance().currentMenuGame.round == 2);
+		Play.ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "Arena" && MenuManager.getInstance().currentMenuGame.round == 2);
 		Assert.True(Play.Profile.getMoneyCoin() > coins);
 		Assert.Equal(score, Play.Profile.getBestScoreSoloForFloor(1));
 		Assert.True(score >= GameParameters.GetInstance().roundLists[0].bronzeScore);
@@ -154,10 +105,10 @@ public class FightTests
 		ToFight(1, "parker");
 		bool lost = false;
 		GameEventManager.OnGameLose += () => lost = true;
-		Play.Until(() => Gui == GUIManager.MenuState.GameLose, 300f);
+		Play.Until(() => Play.Gui == GUIManager.MenuState.GameLose, 300f);
 		Assert.True(lost);
 		Assert.Equal(0, PawnManager.GetInstance().GetPlayerPawn().hp);
-		ThroughResults("CancelButton", () => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene && EngineLoop.loadedLevelName == "FrontendScene");
+		Play.ThroughResults("CancelButton", () => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene && EngineLoop.loadedLevelName == "FrontendScene");
 		Assert.Equal(0, Play.Profile.getBestScoreSoloForFloor(1));
 	}
 
@@ -166,10 +117,10 @@ public class FightTests
 	{
 		ToFight(1, "parker");
 		Play.Click("HUD/pauseButton");
-		Assert.Equal(GUIManager.MenuState.GamePaused, Gui);
+		Assert.Equal(GUIManager.MenuState.GamePaused, Play.Gui);
 		Assert.Equal(0f, Time.timeScale);
 		Play.Click("PauseScreen(Clone)/Continue");
-		Play.Until(() => Gui == GUIManager.MenuState.GameRunning && Time.timeScale == 1f, 5f);
+		Play.Until(() => Play.Gui == GUIManager.MenuState.GameRunning && Time.timeScale == 1f, 5f);
 		Play.Click("HUD/pauseButton");
 		Play.Click("PauseScreen(Clone)/Quit");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene && EngineLoop.loadedLevelName == "FrontendScene", 10f);
@@ -179,8 +130,8 @@ public class FightTests
 	public void AfterTheLastFloorTheEndingShowsThePlayedCharacter()
 	{
 		ToFight(9, "gina");
-		WinFight();
-		ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "ToBeContinued");
+		Play.WinFight();
+		Play.ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "ToBeContinued");
 		Play.Wait(1f);
 		Assert.True(GameObject.Find("Ending/ginaEnding") != null);
 		Assert.Null(GameObject.Find("Ending/parkerEnding"));
@@ -198,13 +149,13 @@ public class FightTests
 		Play.ToWelcome();
 		Play.Profile.AddItemAmount("health", 1);
 		MenuGamesManager.getInstance().LaunchNewGameDuo("parker", MenuGame.EMenuGameMode.Duo, "friend");
-		Play.Until(() => Gui == GUIManager.MenuState.InventoryConstitution, 5f);
+		Play.Until(() => Play.Gui == GUIManager.MenuState.InventoryConstitution, 5f);
 		Play.Wait(0.5f);
 		TapSlot("health");
 		Play.Click("InventoryScreen(Clone)/doneButton");
 		MenuGame game = MenuManager.getInstance().currentMenuGame;
 		Assert.Equal(1, System.Convert.ToInt32(game.inventory["health"]));
-		Assert.Equal(GUIManager.MenuState.UsingBoosters, Gui);
+		Assert.Equal(GUIManager.MenuState.UsingBoosters, Play.Gui);
 		List<BoostersManager.BoosterType> used = new List<BoostersManager.BoosterType>();
 		GameEventManager.OnUseBooster += type => used.Add(type);
 		TapSlot("health");
@@ -212,6 +163,6 @@ public class FightTests
 		Play.Click("UsableBoostersScreen(Clone)/doneButton");
 		Assert.Single(used);
 		Assert.False(game.inventory.ContainsKey("health"));
-		Assert.NotEqual(GUIManager.MenuState.UsingBoosters, Gui);
+		Assert.NotEqual(GUIManager.MenuState.UsingBoosters, Play.Gui);
 	}
 }

@@ -5,26 +5,12 @@ using Xunit;
 
 public class ManagerTests
 {
-	const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
-	const string Kot = "FrontendScene/KingOfTheTowerScreen/";
-
-	// Welcome -> Main -> King of the Tower -> floor 1 -> Fight -> the character, as a player does.
-	static void ToKotFight(string character)
-	{
-		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		Play.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
-		Play.Click("FrontendScene/MainMenuScreen/SoloButton");
-		Assert.Equal(MenuManager.EMenuState.KingOfTheTowerScene, MenuManager.getInstance().menuState);
-		Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
-		Play.Click(Kot + "FightButton");
-		Play.Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/" + character);
-	}
 
 	[Fact]
 	public void KingOfTheTowerFightsTheChosenFloorWithTheChosenCharacter()
 	{
 		Play.ToWelcome();
-		ToKotFight("dolph");
+		Play.ToKotFight("dolph");
 
 		Play.Until(() => EngineLoop.loadedLevelName == "Arena", 5f);
 		MenuGame game = MenuManager.getInstance().currentMenuGame;
@@ -37,12 +23,8 @@ public class ManagerTests
 	// A Solo fight on floor 1 chosen in King of the Tower, through the pre-fight screens, until it runs.
 	static void ToRunningFight(string character)
 	{
-		ToKotFight(character);
-		Play.Until(() => GUIManager.GetInstance() != null && GUIManager.GetInstance().menuState == GUIManager.MenuState.ChallengesReminder, 5f);
-		Play.Until(() => { GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider"); return GUIManager.GetInstance().menuState != GUIManager.MenuState.ChallengesReminder; }, 5f);
-		if (GUIManager.GetInstance().menuState == GUIManager.MenuState.KotDialog)
-			Play.Click("KotDialogScreen(Clone)");
-		Play.Until(() => GUIManager.GetInstance().menuState == GUIManager.MenuState.GameRunning, 5f);
+		Play.ToKotFight(character);
+		Play.ThroughPreFight();
 	}
 
 	// Hits enemies with the test keys until that many more of them are knocked out.
@@ -123,7 +105,7 @@ public class ManagerTests
 		Play.Relaunch();
 		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
 		Play.Wait(0.5f);
 		Assert.Equal("fighters", TutosManager.instance.currentTuto.tutoName);
 		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
@@ -156,7 +138,7 @@ public class ManagerTests
 
 		Play.Click("FrontendScene/WelcomeScreen/OptionsButton");
 		Play.Click("FrontendScene/OtherOptionsScreen/androidResetGameButton");
-		Play.Click(Popups + "ResetPPConfirmationPanel(Clone)/ValidateButton");
+		Play.Click(Play.Popups + "ResetPPConfirmationPanel(Clone)/ValidateButton");
 
 		Assert.Equal(coins, Play.Profile.getMoneyCoin());
 		Assert.NotEqual(PlayerParameters.EStatusLocked.Unlocked, Play.Profile.getCharacter("gina").statusLocked);

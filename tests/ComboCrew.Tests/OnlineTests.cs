@@ -7,9 +7,7 @@ using Xunit;
 // Online jobs (issue 4): account, cloud save, friends, leaderboards, crew relay and news, through the CloudBuilder stand-in.
 public class OnlineTests
 {
-	const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
 	const string Account = "FrontendScene/OtherAccountScreen/ConnexionPanel/";
-	const string Kot = "FrontendScene/KingOfTheTowerScreen/";
 
 	static CloudBuilder.ECloudBuilderState CBState
 	{
@@ -28,10 +26,10 @@ public class OnlineTests
 	static void LogIn(string email, string password)
 	{
 		Play.Click(Account + "CBUnloggedPanel/LoginButton");
-		Play.Click(Popups + "WelcomePanelV2(Clone)/ValidateButton");
-		GameObject.Find(Popups + "EmailConnectPanelV2(Clone)/emailInput").GetComponent<UIInput>().text = email;
-		GameObject.Find(Popups + "EmailConnectPanelV2(Clone)/passwordInput").GetComponent<UIInput>().text = password;
-		Play.Click(Popups + "EmailConnectPanelV2(Clone)/ValidateButton");
+		Play.Click(Play.Popups + "WelcomePanelV2(Clone)/ValidateButton");
+		GameObject.Find(Play.Popups + "EmailConnectPanelV2(Clone)/emailInput").GetComponent<UIInput>().text = email;
+		GameObject.Find(Play.Popups + "EmailConnectPanelV2(Clone)/passwordInput").GetComponent<UIInput>().text = password;
+		Play.Click(Play.Popups + "EmailConnectPanelV2(Clone)/ValidateButton");
 	}
 
 	// Another device: the game starts on a new profile, on the same service (its store file goes along).
@@ -52,8 +50,8 @@ public class OnlineTests
 		ToAccount();
 		LogIn("ann@crew.test", "secret1");
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged, 2f);
-		GameObject.Find(Popups + "DisplayNameChoicePanel(Clone)/usernameInput").GetComponent<UIInput>().text = "Ann";
-		Play.Click(Popups + "DisplayNameChoicePanel(Clone)/ValidateButton");
+		GameObject.Find(Play.Popups + "DisplayNameChoicePanel(Clone)/usernameInput").GetComponent<UIInput>().text = "Ann";
+		Play.Click(Play.Popups + "DisplayNameChoicePanel(Clone)/ValidateButton");
 		Assert.Equal("Ann", Play.Profile.getCloudBuilderDisplayName());
 		Play.Profile.addMoneyCoin(777);
 		Play.Profile.Save();
@@ -68,7 +66,7 @@ public class OnlineTests
 		Play.Wait(0.5f);
 		Assert.Equal(CloudBuilder.ECloudBuilderState.Setup, CBState);
 		Assert.Equal(PopUpMainPanel.EPopUpType.CloudBuilderError, MenuManager.getInstance().popUpType);
-		Play.Click(Popups + "CBErrorPanel(Clone)/CancelButton");
+		Play.Click(Play.Popups + "CBErrorPanel(Clone)/CancelButton");
 
 		LogIn("ann@crew.test", "secret1");
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged, 2f);
@@ -111,11 +109,11 @@ public class OnlineTests
 		Play.Profile.setBestScoreForFloor(GameParameters.GetInstance().roundLists[lastFloor - 1].bronzeScore, lastFloor, "parker", false);
 		Play.Profile.PlayerJustSawUnlockedCCMode();
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
 		Play.Wait(0.5f);
 
 		Play.Click("FrontendScene/MainMenuScreen/comboCrewButton");
-		Play.Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/parker");
+		Play.Click(Play.Popups + "CharacterSelectionPanel(Clone)/charactersSection/parker");
 		MenuGame game = MenuManager.getInstance().currentMenuGame;
 		Assert.Equal(MenuGame.EMenuGameMode.Multi, game.mode);
 		Assert.Contains(MenuGamesManager.getInstance().games, g => g.id == game.id);
@@ -127,8 +125,8 @@ public class OnlineTests
 		Pawn player = PawnManager.GetInstance().GetPlayerPawn();
 		player.applyDamage(player.hp - 1);   // the enemies' next blow ends the fight
 		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 60f);
-		Play.Click(Popups + "LeaderboardsPanel(Clone)/ValidateButton");
-		Play.Click(Popups + "InformationPanel(Clone)/ValidateButton");
+		Play.Click(Play.Popups + "LeaderboardsPanel(Clone)/ValidateButton");
+		Play.Click(Play.Popups + "InformationPanel(Clone)/ValidateButton");
 		PopUpMainPanel.FriendChosen("bob@crew.test");
 		Play.Wait(0.5f);
 		GameObject.Find("VictoryScreen(Clone)/messagePanel").SendMessage("OnSend");
@@ -149,11 +147,6 @@ public class OnlineTests
 		Assert.StartsWith(string.Format(Localization.instance.Get("main_menu_game_item_take_relay_for"), "ann"), listed.mainButton.GetComponentInChildren<UILabel>().text);
 	}
 
-	static GUIManager.MenuState Gui
-	{
-		get { return GUIManager.GetInstance() != null ? GUIManager.GetInstance().menuState : GUIManager.MenuState.NotSetupYet; }
-	}
-
 	static string Pseudos(List<object> scores)
 	{
 		return string.Join(",", scores.Select(entry => ((Dictionary<string, object>)entry).ContainsKey("pseudo") ? ((Dictionary<string, object>)entry)["pseudo"] + "=" + ((Dictionary<string, object>)entry)["score"] : "me"));
@@ -172,34 +165,12 @@ public class OnlineTests
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
 		SignIn("ann@crew.test", "pw-ann");
 
-		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
-		Play.Click("FrontendScene/MainMenuScreen/SoloButton");
-		Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
-		Play.Click(Kot + "FightButton");
-		Play.Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/parker");
-		bool tapped = false;
-		Play.Until(() => tapped || (tapped = GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider")), 10f);
-		Play.Until(() => Gui != GUIManager.MenuState.ChallengesReminder, 3f);
-		if (Gui == GUIManager.MenuState.KotDialog)
-			Play.Click("KotDialogScreen(Clone)");
-		Play.Until(() => Gui == GUIManager.MenuState.GameRunning, 5f);
-		KeyCode[] keys = { KeyCode.F, KeyCode.H, KeyCode.Y, KeyCode.V };
-		for (int n = 0; n < 200 && Gui == GUIManager.MenuState.GameRunning; n++)
-		{
-			Play.Key(keys[n % keys.Length]);
-			Play.Wait(0.5f);
-		}
-		Assert.Equal(GUIManager.MenuState.GameWin, Gui);
+		Play.ToKotFight("parker");
+		Play.ThroughPreFight();
+		Play.WinFight();
 		long best = ScoreManager.GetInstance().scoreTotal;
-		Play.Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 5f);
-		for (int n = 0; n < 30 && MenuManager.getInstance().popUpType != PopUpMainPanel.EPopUpType.Leaderboards; n++)
-		{
-			GameHost.Click(Popups + "InformationPanel(Clone)/ValidateButton");
-			GameHost.Click("VictoryScreen(Clone)/" + typeof(VictoryScreen).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.FindObjectOfType<VictoryScreen>()) + "Panel/tap");
-			Play.Wait(1f);
-		}
-		Play.Click(Popups + "LeaderboardsPanel(Clone)/CancelButton");
+		Play.ThroughResults("ValidateButton", () => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards);
+		Play.Click(Play.Popups + "LeaderboardsPanel(Clone)/CancelButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene, 10f);
 		Assert.Equal(best, Play.Profile.getBestScoreSoloForFloor(1));
 
@@ -208,9 +179,9 @@ public class OnlineTests
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged && EngineLoop.loadedLevelName == "FrontendScene", 10f);
 		Play.Wait(1f);
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
 		Play.Click("FrontendScene/MainMenuScreen/SoloButton");
-		Play.Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
+		Play.Click(Play.Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
 		Play.Until(() => OnlineScoreManager.instance.GetRank(1) > 0, 3f);
 		Assert.Equal(2, OnlineScoreManager.instance.GetRank(1));
 		Assert.Equal("bob@crew.test=10000000,ann@crew.test=" + best, Pseudos(OnlineScoreManager.instance.GetWorldSortedScores("1")));
@@ -243,7 +214,7 @@ public class OnlineTests
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
 		SignIn("ann@crew.test", "pw-ann");
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		GameHost.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
 		Play.Wait(0.5f);
 		Play.Click("FrontendScene/MainMenuScreen/manageCrewButton");
 		Assert.Equal(PopUpMainPanel.EPopUpType.ManageCrew, MenuManager.getInstance().popUpType);
@@ -255,11 +226,11 @@ public class OnlineTests
 		FriendsManager.instance.searchedFriend = found;
 		FriendsManager.instance.DidUseSearchedFriend(true);
 		Play.Wait(0.5f);
-		const string List = Popups + "ManageCrewPanel(Clone)/manageCrewSection/friendsPanel/friendsListRoot/";
+		const string List = Play.Popups + "ManageCrewPanel(Clone)/manageCrewSection/friendsPanel/friendsListRoot/";
 		Assert.Equal("Bob", GameObject.Find(List + "FriendItem(Clone)").GetComponent<FriendItem>().nameLabel.text);
 
 		Play.Click(List + "FriendItem(Clone)");
-		Play.Click(Popups + "ManageCrewPanel(Clone)/manageCrewSection/mcRemoveButton");
+		Play.Click(Play.Popups + "ManageCrewPanel(Clone)/manageCrewSection/mcRemoveButton");
 		Assert.Null(GameObject.Find(List + "FriendItem(Clone)"));
 
 		// Bob's crew lost Ann too.

@@ -5,8 +5,6 @@ using Xunit;
 // Frontend jobs, part B: shop, options, language, credits and external links, clicked as a player does.
 public class OptionsTests
 {
-	const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
-
 	// From a fresh profile to the Other screen (Welcome's Other button).
 	static void ToOther()
 	{
@@ -20,11 +18,11 @@ public class OptionsTests
 	{
 		Play.ToWelcome();
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		Play.Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
 		Play.Click("FrontendScene/MainMenuScreen/ShopButton");
 		Play.Click("FrontendScene/ShopScene/ItemsButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.ShopDetailScene, 2f);
-		Play.Click(Popups + "InformationPanel(Clone)/ValidateButton");
+		Play.Click(Play.Popups + "InformationPanel(Clone)/ValidateButton");
 	}
 
 	[Fact]
@@ -44,7 +42,7 @@ public class OptionsTests
 		Play.Click("FrontendScene/ShopScene/ComfortButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.ShopDetailScene, 2f);
 		Play.Click("FrontendScene/ShopDetailScene/purchaseButton");
-		Assert.Equal("This purchase is not available right now.", GameObject.Find(Popups + "InformationPanel(Clone)/contentLabel").GetComponent<UILabel>().text);
+		Assert.Equal("This purchase is not available right now.", GameObject.Find(Play.Popups + "InformationPanel(Clone)/contentLabel").GetComponent<UILabel>().text);
 		Assert.Equal(0, Play.Profile.GetItemAmount("comfort_coins_pack"));
 	}
 
@@ -83,11 +81,11 @@ public class OptionsTests
 		Play.Click("FrontendScene/OtherOptionsScreen/languageButton");
 		Play.Wait(0.5f);
 		string other = Localization.instance.currentLanguage == "French" ? "English" : "French";
-		GameObject section = GameObject.Find(Popups + "LanguagePanel(Clone)/languagesSection");
+		GameObject section = GameObject.Find(Play.Popups + "LanguagePanel(Clone)/languagesSection");
 		LanguageItem item = section.GetComponentsInChildren<LanguageItem>().First(i => i.languageName == other);
 		item.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Play.Wait(0.5f);
-		Play.Click(Popups + "LanguagePanel(Clone)/ValidateButton");
+		Play.Click(Play.Popups + "LanguagePanel(Clone)/ValidateButton");
 		Assert.Equal(other, Localization.instance.currentLanguage);
 		Assert.Equal(other, PlayerPrefs.GetString("language"));
 

@@ -8,6 +8,9 @@ using Xunit;
 // Drives the game through the host's start, scenes and input, as a player does.
 public static class Play
 {
+	public const string Popups = "PopUpRoot(Clone)/Camera/Anchor/";
+	public const string Kot = "FrontendScene/KingOfTheTowerScreen/";
+
 	public static string prefsPath;
 
 	// A first launch on a new profile file.
@@ -59,5 +62,60 @@ public static class Play
 	public static PlayerParameters Profile
 	{
 		get { return PlayerParameters.getInstance(); }
+	}
+
+	public static GUIManager.MenuState Gui
+	{
+		get { return GUIManager.GetInstance() != null ? GUIManager.GetInstance().menuState : GUIManager.MenuState.NotSetupYet; }
+	}
+
+	// Welcome -> Main -> King of the Tower -> floor 1 -> Fight -> the character, as a player does.
+	public static void ToKotFight(string character)
+	{
+		Click("FrontendScene/WelcomeScreen/PlayButton");
+		Click(Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Click("FrontendScene/MainMenuScreen/SoloButton");
+		Assert.Equal(MenuManager.EMenuState.KingOfTheTowerScene, MenuManager.getInstance().menuState);
+		Click(Kot + "scrollPanel/FloorList/Chapter1/floorsPanel/FloorMenuItem(Clone)/button");
+		Click(Kot + "FightButton");
+		Click(Popups + "CharacterSelectionPanel(Clone)/charactersSection/" + character);
+	}
+
+	// Through the pre-fight screens (challenges reminder, KoT dialog, ready) until the fight runs.
+	public static void ThroughPreFight()
+	{
+		Until(() => Gui == GUIManager.MenuState.ChallengesReminder, 5f);
+		Until(() => { GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider"); return Gui != GUIManager.MenuState.ChallengesReminder; }, 5f);
+		if (Gui == GUIManager.MenuState.KotDialog)
+			Click("KotDialogScreen(Clone)");
+		Until(() => Gui == GUIManager.MenuState.GameRunning, 5f);
+	}
+
+	// Hits with the test keys until the fight is won.
+	public static void WinFight()
+	{
+		KeyCode[] keys = { KeyCode.F, KeyCode.H, KeyCode.Y, KeyCode.V };
+		for (int n = 0; n < 200 && Gui == GUIManager.MenuState.GameRunning; n++)
+		{
+			Key(keys[n % keys.Length]);
+			Wait(0.5f);
+		}
+		Assert.Equal(GUIManager.MenuState.GameWin, Gui);
+	}
+
+	// Taps the results screen's current panel, or that button of the open popup, until done.
+	public static void ThroughResults(string popupButton, Func<bool> done)
+	{
+		Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 10f);
+		for (int n = 0; n < 40 && !done(); n++)
+		{
+			VictoryScreen results = GameObject.FindObjectOfType<VictoryScreen>();
+			if (MenuManager.getInstance().popUpType != PopUpMainPanel.EPopUpType.NoPopUp)
+				GameHost.Click(Popups + MenuManager.getInstance().popUpType + "Panel(Clone)/" + popupButton);
+			else if (results != null)
+				GameHost.Click("VictoryScreen(Clone)/" + typeof(VictoryScreen).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(results) + "Panel/tap");
+			Wait(1f);
+		}
+		Assert.True(done(), GameHost.State());
 	}
 }
