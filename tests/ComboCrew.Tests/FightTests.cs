@@ -47,7 +47,6 @@ public class FightTests
 		return landed;
 	}
 
-	// Taps through the result screen's panels and answers its popups with that button, until done.
 	[Fact]
 	public void TheTestKeysLandNormalHitsPowerMovesACounterAndAnAirAttack()
 	{

@@ -120,6 +120,42 @@ public class ManagerTests
 	}
 
 	[Fact]
+	public void TheSuperMoveTutoFreezesTheFightUntilTheSuperButtonAndCountsOnceTheFloorIsWon()
+	{
+		Play.ToWelcome();
+		Play.Profile.tutoHasBeenCompleted("swipe");
+		Play.Profile.Save();
+		Play.Relaunch();
+		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
+		Random.seed = 1;
+		MenuGamesManager.getInstance().LaunchNewGameSolo(9, "parker");
+		Play.ThroughPreFight();
+		Assert.Equal("superMove", TutosManager.instance.currentTuto.tutoName);
+		bool frozen = false;
+		GameEventManager.OnTutoFreezeGame += () => frozen = true;
+		KeyCode[] moves = { KeyCode.F, KeyCode.Y, KeyCode.H, KeyCode.R, KeyCode.F, KeyCode.N, KeyCode.H, KeyCode.V };
+		for (int n = 0; n < 100 && !frozen; n++)
+		{
+			Play.Key(moves[n % moves.Length]);
+			Play.Wait(0.3f);
+		}
+		Assert.True(TutosManager.instance.tutoHasFrozenScreen);
+		Play.Wait(1f);
+		long score = ScoreManager.GetInstance().score;
+		Play.Key(KeyCode.F);
+		Play.Wait(1f);
+		Assert.Equal(score, ScoreManager.GetInstance().score);
+
+		Play.Click("HUD/superButton");
+		Assert.False(TutosManager.instance.tutoHasFrozenScreen);
+		Assert.Equal(FightManager.SuperMoveState.WaitingInput, FightManager.GetInstance().superMoveState);
+		Assert.Null(TutosManager.instance.tutosList.Find(t => t.tutoName == "superMove"));
+		Assert.False(Play.Profile.hasTutoBeenCompleted("superMove"));
+		Play.WinFight();
+		Assert.True(Play.Profile.hasTutoBeenCompleted("superMove"));
+	}
+
+	[Fact]
 	public void ResetProfileBringsBackANewProfile()
 	{
 		Play.ToWelcome();
