@@ -229,10 +229,26 @@ public static partial class GameHost
 		return go;
 	}
 
+	// Finds the active object at that path; "Name#n" picks the n-th active child of that name (from 1), "Name" the first.
+	public static GameObject Find(string path)
+	{
+		Transform found = null;
+		foreach (string part in path.Split('/'))
+		{
+			string[] nameAndIndex = part.Split('#');
+			int n = nameAndIndex.Length > 1 ? int.Parse(nameAndIndex[1]) : 1;
+			IEnumerable<Transform> level = found == null ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null) : found.Cast<Transform>();
+			found = level.Where(t => t.name == nameAndIndex[0] && t.gameObject.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+			if (found == null)
+				return null;
+		}
+		return found.gameObject;
+	}
+
 	// Sends OnClick to the object at that path, as a tap on an NGUI button does.
 	public static bool Click(string path)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		if (go == null)
 			return false;
 		Collider collider = go.GetComponent<Collider>();
@@ -240,6 +256,38 @@ public static partial class GameHost
 			return false;
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
+	}
+
+	// Puts the text into that object's UIInput as the phone keyboard does, and submits it.
+	public static bool Type(string path, string text)
+	{
+		GameObject go = Find(path);
+		UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+		if (input == null)
+			return false;
+		go.SendMessage("OnSelect", true);
+		input.text = text;
+		go.SendMessage("OnInput", "\n");
+		go.SendMessage("OnSelect", false);
+		return true;
+	}
+
+	// Sets that UISlider's value (0 to 1) as a drag does.
+	public static bool Slide(string path, float value)
+	{
+		GameObject go = Find(path);
+		UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+		if (slider == null)
+			return false;
+		slider.sliderValue = value;
+		return true;
+	}
+
+	// The texts of the active labels at and under that object, or null when there is no such object.
+	public static string[] Texts(string path)
+	{
+		GameObject go = Find(path);
+		return go == null ? null : go.GetComponentsInChildren<UILabel>().Where(label => label.enabled).Select(label => label.text).ToArray();
 	}
 
 	public static string State()

@@ -41,6 +41,7 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			EngineLoop.openedUrls.Add(url);
+			Debug.Log("open url: " + url);
 		}
 
 		public static void Quit()
