@@ -115,7 +115,7 @@ public static partial class GameHost
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		prefabs["Screens/ScreenElements/MedalCompletion"] = MedalCompletion("MedalCompletion").ToArray();
 		foreach (string name in players)
-			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnAnimController,Skins,PawnSetup");
+			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnPlayerAnimController,Skins,PawnSetup");
 		foreach (string name in enemies)
 			AddPawn("Pawns/enemies/", name, "PawnAI,Hitable,Rigidbody,PawnAIController,PawnAIAnimController,Skins,PawnSetup");
 	}

@@ -290,6 +290,39 @@ public static partial class GameHost
 		return go == null ? null : go.GetComponentsInChildren<UILabel>().Where(label => label.enabled).Select(label => label.text).ToArray();
 	}
 
+	const float frameTime = 1f / 30f;
+
+	// A finger on that screen point, lifted after that many seconds (a tap when none).
+	public static void Touch(Vector2 point, float seconds)
+	{
+		EngineLoop.Touch(point, TouchPhase.Began);
+		EngineLoop.Frame(frameTime);
+		for (float held = 0f; held < seconds; held += frameTime)
+		{
+			EngineLoop.Touch(point, TouchPhase.Stationary);
+			EngineLoop.Frame(frameTime);
+		}
+		EngineLoop.Touch(point, TouchPhase.Ended);
+		EngineLoop.Frame(frameTime);
+	}
+
+	// Each finger moves through its points, four frames a stretch, all fingers at once; each lifts at its end.
+	public static void Swipe(params Vector2[][] fingers)
+	{
+		int steps = fingers.Max(points => points.Length - 1) * 4;
+		for (int step = 0; step <= steps + 1; step++)
+		{
+			for (int finger = 0; finger < fingers.Length; finger++)
+			{
+				Vector2[] points = fingers[finger];
+				int stretch = Math.Min(Math.Max(step - 1, 0) / 4, points.Length - 2);
+				Vector2 at = Vector2.Lerp(points[stretch], points[stretch + 1], Math.Min((step - 4 * stretch) / 4f, 1f));
+				EngineLoop.Touch(at, step == 0 ? TouchPhase.Began : step > steps ? TouchPhase.Ended : TouchPhase.Moved, finger);
+			}
+			EngineLoop.Frame(frameTime);
+		}
+	}
+
 	public static string State()
 	{
 		string gui = GUIManager.GetInstance() != null ? GUIManager.GetInstance().menuState.ToString() : "-";

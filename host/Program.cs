@@ -1,7 +1,6 @@
 // The console start: starts the game, runs frames at 30 a second and reads typed commands, one a line.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -53,24 +52,6 @@ public static class Program
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
-	// Moves one finger a path ("x1 y1 x2 y2 ..."), four steps a stretch; the fingers move at once, and each lifts at its end.
-	static void Swipe(string[] paths)
-	{
-		List<Vector2[]> fingers = paths.Select(path => path.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Number).Chunk(2).Select(xy => new Vector2(xy[0], xy[1])).ToArray()).ToList();
-		int steps = fingers.Max(points => points.Length - 1) * 4;
-		for (int step = 0; step <= steps + 1; step++)
-		{
-			for (int finger = 0; finger < fingers.Count; finger++)
-			{
-				Vector2[] points = fingers[finger];
-				int stretch = Math.Min(Math.Max(step - 1, 0) / 4, points.Length - 2);
-				Vector2 at = Vector2.Lerp(points[stretch], points[stretch + 1], Math.Min((step - 4 * stretch) / 4f, 1f));
-				EngineLoop.Touch(at, step == 0 ? TouchPhase.Began : step > steps ? TouchPhase.Ended : TouchPhase.Moved, finger);
-			}
-			EngineLoop.Frame(frameTime);
-		}
-	}
-
 	// Runs one typed command; false ends the program.
 	static bool Execute(string command)
 	{
@@ -106,19 +87,10 @@ public static class Program
 					Console.WriteLine(texts == null ? "no object " + words[1] : string.Join("\n", texts));
 					break;
 				case "touch":
-					Vector2 point = new Vector2(Number(words[1]), Number(words[2]));
-					EngineLoop.Touch(point, TouchPhase.Began);
-					EngineLoop.Frame(frameTime);
-					for (float held = 0f; words.Length > 3 && held < Number(words[3]); held += frameTime)
-					{
-						EngineLoop.Touch(point, TouchPhase.Stationary);
-						EngineLoop.Frame(frameTime);
-					}
-					EngineLoop.Touch(point, TouchPhase.Ended);
-					EngineLoop.Frame(frameTime);
+					GameHost.Touch(new Vector2(Number(words[1]), Number(words[2])), words.Length > 3 ? Number(words[3]) : 0f);
 					break;
 				case "swipe":
-					Swipe(command.Substring(command.IndexOf(' ') + 1).Split('+'));
+					GameHost.Swipe(command.Substring(command.IndexOf(' ') + 1).Split('+').Select(finger => finger.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Number).Chunk(2).Select(xy => new Vector2(xy[0], xy[1])).ToArray()).ToArray());
 					break;
 				case "wait":
 					EngineLoop.Run(Number(words[1]), frameTime);

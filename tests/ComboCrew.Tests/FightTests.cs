@@ -64,6 +64,22 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AHeldTouchLandsAChargedHitAndTwoFingersSwipedDownLandTheDownDownPowerMove()
+	{
+		ToFight(8, "parker");
+		List<string> hits = new List<string>();
+		GameEventManager.AttackInputBoolIntEvent onHit = (input, charged, damage) => hits.Add(input + (charged ? " charged" : ""));
+		GameEventManager.OnPlayerTargetHitSuccess += onHit;
+		GameHost.Touch(Camera.main.WorldToScreenPoint(GameObject.FindObjectOfType<PawnAI>().transform.position), 2f);
+		Play.Wait(2f);
+		Assert.Contains("Normal charged", hits);
+		GameHost.Swipe(new[] { new Vector2(300, 400), new Vector2(300, 100) }, new[] { new Vector2(500, 400), new Vector2(500, 100) });
+		Play.Wait(2f);
+		GameEventManager.OnPlayerTargetHitSuccess -= onHit;
+		Assert.Contains("PowerMoveA1", hits);
+	}
+
+	[Fact]
 	public void HitsRaiseScoreAndComboAndAFinishedWaveSpawnsTheNext()
 	{
 		ToFight(2, "parker");

@@ -115,7 +115,7 @@ public class MenuTests
 		Play.Profile.addMoneyCoin(600 - Play.Profile.getMoneyCoin());
 		Play.Click(FighterItem("parker") + "/UnlockedElements/TrainButton");
 		Arrive(MenuManager.EMenuState.TrainScene);
-		Tap(Object.FindObjectsOfType<TrainAttackItem>().First(i => i.attack.attackName == "dragon_punch"));
+		Play.Click(Screens + "TrainScreen/AttackList/TrainAttackItem(Clone)#5");   // sweep, uppercut, spin kick, rising knee, dragon punch
 		Play.Click(Screens + "TrainScreen/UnlockedAttackPanel/NotBoughtPanel/BuyButton");
 		Play.Click(Screens + "TrainScreen/UnlockedAttackPanel/BoughtPanel/EquipButton");
 		Play.Click(Screens + "TrainScreen/AssignedMovesUIRoot/Move2/Button");

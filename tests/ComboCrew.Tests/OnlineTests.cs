@@ -27,8 +27,8 @@ public class OnlineTests
 	{
 		Play.Click(Account + "CBUnloggedPanel/LoginButton");
 		Play.Click(Play.Popups + "WelcomePanelV2(Clone)/ValidateButton");
-		GameObject.Find(Play.Popups + "EmailConnectPanelV2(Clone)/emailInput").GetComponent<UIInput>().text = email;
-		GameObject.Find(Play.Popups + "EmailConnectPanelV2(Clone)/passwordInput").GetComponent<UIInput>().text = password;
+		Assert.True(GameHost.Type(Play.Popups + "EmailConnectPanelV2(Clone)/emailInput", email));
+		Assert.True(GameHost.Type(Play.Popups + "EmailConnectPanelV2(Clone)/passwordInput", password));
 		Play.Click(Play.Popups + "EmailConnectPanelV2(Clone)/ValidateButton");
 	}
 
@@ -50,7 +50,7 @@ public class OnlineTests
 		ToAccount();
 		LogIn("ann@crew.test", "secret1");
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged, 2f);
-		GameObject.Find(Play.Popups + "DisplayNameChoicePanel(Clone)/usernameInput").GetComponent<UIInput>().text = "Ann";
+		Assert.True(GameHost.Type(Play.Popups + "DisplayNameChoicePanel(Clone)/usernameInput", "Ann"));
 		Play.Click(Play.Popups + "DisplayNameChoicePanel(Clone)/ValidateButton");
 		Assert.Equal("Ann", Play.Profile.getCloudBuilderDisplayName());
 		Play.Profile.addMoneyCoin(777);

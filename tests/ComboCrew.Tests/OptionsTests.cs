@@ -62,8 +62,8 @@ public class OptionsTests
 		ToOther();
 		Play.Click("FrontendScene/OtherScreen/optionsButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.OtherOptionsScene, 2f);
-		GameObject.Find("FrontendScene/OtherOptionsScreen/MusicSlider").GetComponent<UISlider>().sliderValue = 0.25f;
-		GameObject.Find("FrontendScene/OtherOptionsScreen/SoundSlider").GetComponent<UISlider>().sliderValue = 0.5f;
+		Assert.True(GameHost.Slide("FrontendScene/OtherOptionsScreen/MusicSlider", 0.25f));
+		Assert.True(GameHost.Slide("FrontendScene/OtherOptionsScreen/SoundSlider", 0.5f));
 		Assert.Equal(0.25f, SoundManager.Instance.volumeMusic);
 		Assert.Equal(0.5f, SoundManager.Instance.volumeSound);
 
