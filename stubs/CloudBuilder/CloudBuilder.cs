@@ -219,7 +219,7 @@ public class CloudBuilder : MonoBehaviour
 		updateState = ECloudBuilderUpdateState.NotChecked;
 		SetState(ECloudBuilderState.Logged);
 
-		OnlineScoreManager.instance.PlayerDidLog();
+		Answer(OnlineScoreManager.instance.PlayerDidLog);
 		if (registered)
 		{
 			// Nothing to read from a new account: the local profile goes up on the next write.

@@ -370,7 +370,7 @@ public class CheatCodesManager : MonoBehaviour
 		{
 			foreach (var challenge in ChallengesManager.instance.currentChallenges)
 			{
-				while(challenge.statusLocked != PlayerParameters.EStatusLocked.Bought)
+				while(challenge.statusLocked != PlayerParameters.EStatusLocked.Unlocked)
 					{
 						challenge.OnValidOccurence();
 					}

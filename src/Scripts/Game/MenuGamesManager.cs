@@ -229,12 +229,23 @@ public class MenuGamesManager
 		SaveAndNotify();
 	}
 
-	// A relay notification to the other player ({ "dataType", "gameInfo" }, as OnlineNotificationsManager resends them)
+	// A relay notification to the other player ({ "dataType", "gameInfo" }, as OnlineNotificationsManager resends them).
+	// The game goes as the receiver reads it: the receiver's side as current, the sender's as other.
 	private void SendGame(string receiver, string dataType, MenuGame menuGame)
 	{
+		MenuGame sentGame = MenuGame.menuGameFromJson(menuGame.getGameJson());
+		sentGame.currentCharacter = menuGame.otherCharacter;
+		sentGame.newCurrentCharacter = menuGame.newOtherCharacter;
+		sentGame.currentHealth = menuGame.otherHealth;
+		sentGame.currentHealthMax = menuGame.otherHealthMax;
+		sentGame.otherCharacter = menuGame.currentCharacter;
+		sentGame.newOtherCharacter = menuGame.newCurrentCharacter;
+		sentGame.otherHealth = menuGame.currentHealth;
+		sentGame.otherHealthMax = menuGame.currentHealthMax;
+
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data["dataType"] = dataType;
-		data["gameInfo"] = MiniJSON.Json.Deserialize(menuGame.getGameJson());
+		data["gameInfo"] = MiniJSON.Json.Deserialize(sentGame.getGameJson());
 		CloudBuilder.instance.SendNotification(receiver, MiniJSON.Json.Serialize(data), CloudBuilder.ENotifType.RelayCompleted);
 	}
 
