@@ -46,6 +46,12 @@ public static partial class GameHost
 			"FrontendScene/WelcomeScreen/PlayButton>FrontendScene/WelcomeScreen.GoToMainScene",
 			"FrontendScene/WelcomeScreen/OptionsButton>FrontendScene/WelcomeScreen.OnOptions",
 			"FrontendScene/WelcomeScreen/OtherButton>FrontendScene/WelcomeScreen.OnOther",
+			// hidden rewards (J24): elements that a tap switches; each gives a fist the first time
+			"FrontendScene/WelcomeScreen/lamp:WelcomeInteractivObject,BoxCollider,UIButtonMessage", "FrontendScene/WelcomeScreen/lamp/Sprite:UISprite",
+			"FrontendScene/WelcomeScreen/lamp.isHiddenReward=1", "FrontendScene/WelcomeScreen/lamp.hiddenRewardName='lamp", "FrontendScene/WelcomeScreen/lamp.functionName='OnTap",
+			"FrontendScene/WelcomeScreen/cat:WelcomeInteractiveAnimation,BoxCollider,UIButtonMessage", "FrontendScene/WelcomeScreen/cat/Sprite:UISprite,UISpriteAnimation",
+			"FrontendScene/WelcomeScreen/cat.isHiddenReward=1", "FrontendScene/WelcomeScreen/cat.hiddenRewardName='cat", "FrontendScene/WelcomeScreen/cat.functionName='OnTap",
+			"FrontendScene/WelcomeScreen/cat.initiallyActive=0",
 
 			// Main menu (J2, J10, J12)
 			"FrontendScene/MainMenuScreen/panelGamesScrollView:UIPanel,UIDraggablePanel",

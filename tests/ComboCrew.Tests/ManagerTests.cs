@@ -205,14 +205,16 @@ public class ManagerTests
 	{
 		Play.ToWelcome();
 		int fists = Play.Profile.getMoneyFist();
-		Assert.True(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
-		Assert.False(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Play.Click("FrontendScene/WelcomeScreen/lamp");
+		Assert.Equal(fists + 1, Play.Profile.getMoneyFist());
+		Play.Click("FrontendScene/WelcomeScreen/lamp");
 		Assert.True(HiddenRewardsManager.instance.EarnedGoldMedal(1));
 		Assert.False(HiddenRewardsManager.instance.EarnedGoldMedal(1));
 		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
 
 		Play.Relaunch();
-		Assert.False(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.WelcomeScene && EngineLoop.loadedLevelName == "FrontendScene", 10f);
+		Play.Click("FrontendScene/WelcomeScreen/lamp");
 		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
 	}
 }
