@@ -303,7 +303,11 @@ public static partial class GameHost
 		{ "PopUpPanels/InformationPanel", Popup("InformationPanel", "InformationPanel", 1) },
 		{ "PopUpPanels/NewAppVersionPanel", Popup("NewAppVersionPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/AppiraterPanel", Popup("AppiraterPanel", "PopUpPanel", 3) },
-		{ "PopUpPanels/LeaderboardsPanel", Popup("LeaderboardsPanel", "LeaderboardsPanel", 2) },
+		{ "PopUpPanels/LeaderboardsPanel", Popup("LeaderboardsPanel", "LeaderboardsPanel", 3,   // after a floor: Validate continues, Cancel quits, Third restarts
+			"LeaderboardsPanel/ValidateButton:UIImageButton,BoxCollider,UISprite", "LeaderboardsPanel.soloContinueButton=LeaderboardsPanel/ValidateButton",
+			"LeaderboardsPanel/CancelButton:UIImageButton,BoxCollider,UISprite", "LeaderboardsPanel.soloMenuButton=LeaderboardsPanel/CancelButton",
+			"LeaderboardsPanel/ThirdButton:UIImageButton,BoxCollider,UISprite", "LeaderboardsPanel.soloRestartButton=LeaderboardsPanel/ThirdButton",
+			"LeaderboardsPanel.popupLeaderboardScoreItemPrefab=@Menu/PopupLeaderboardScoreItem") },   // items under scoresSection
 		{ "PopUpPanels/DisplayNameChoicePanel", Popup("DisplayNameChoicePanel", "DisplayNameChoicePanel", 2) }, // usernameInput
 		{ "PopUpPanels/BetaTestPopUpPanel", Popup("BetaTestPopUpPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/NoSynchAppVersionPanel", Popup("NoSynchAppVersionPanel", "PopUpPanel", 2) },
@@ -363,6 +367,10 @@ public static partial class GameHost
 			"ChapterItem:ChapterItem", "ChapterItem/openButton:BoxCollider", "ChapterItem/openButton>ChapterItem.OnOpen",
 			"ChapterItem.floorMenuItemPrefab=@Menu/FloorMenuItem",
 		} },
+		{ "Menu/PopupLeaderboardScoreItem", new[] { "PopupLeaderboardScoreItem:PopupLeaderboardScoreItem",
+			"PopupLeaderboardScoreItem/namePart:UILabel", "PopupLeaderboardScoreItem.namePart=PopupLeaderboardScoreItem/namePart",
+			"PopupLeaderboardScoreItem/scorePart:UILabel", "PopupLeaderboardScoreItem.scorePart=PopupLeaderboardScoreItem/scorePart",
+			"PopupLeaderboardScoreItem/scorePart.localPosition=400,0,0" } },   // room for the name before the score
 		{ "Menu/ScoreElement", new[] { "ScoreElement:ScoreElement", "ScoreElement/namePart:UILabel", "ScoreElement/scorePart:UILabel", "ScoreElement.namePart=ScoreElement/namePart", "ScoreElement.scorePart=ScoreElement/scorePart" } },
 		{ "Menu/FloorMenuItem", new[] {
 			"FloorMenuItem:FloorMenuItem",

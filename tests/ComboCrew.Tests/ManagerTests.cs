@@ -217,4 +217,17 @@ public class ManagerTests
 		Play.Click("FrontendScene/WelcomeScreen/lamp");
 		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
 	}
+
+	[Fact]
+	public void AfterALostFloorContinueIsDisabledAndRestartFightsItAgain()
+	{
+		Play.ToWelcome();
+		ToRunningFight("parker");
+		Play.Until(() => Play.Gui == GUIManager.MenuState.GameLose, 300f);
+		Play.ThroughResults("CancelButton", () => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards);
+		Assert.False(GameHost.Click(Play.Popups + "LeaderboardsPanel(Clone)/ValidateButton"));
+		Play.Click(Play.Popups + "LeaderboardsPanel(Clone)/ThirdButton");
+		Play.Until(() => Play.Gui == GUIManager.MenuState.ChallengesReminder, 10f);
+		Assert.Equal(1, MenuManager.getInstance().currentMenuGame.round);
+	}
 }
