@@ -188,6 +188,8 @@ public static partial class GameHost
 			"FrontendScene/KingOfTheTowerScreen/friendsLBButton:UIImageButton,BoxCollider",
 			"FrontendScene/KingOfTheTowerScreen.worldLBButton=FrontendScene/KingOfTheTowerScreen/worldLBButton",
 			"FrontendScene/KingOfTheTowerScreen.friendsLBButton=FrontendScene/KingOfTheTowerScreen/friendsLBButton",
+			"FrontendScene/KingOfTheTowerScreen/worldLBButton>FrontendScene/KingOfTheTowerScreen.OnWorldLB",   // OnWorldLB switches the list
+			"FrontendScene/KingOfTheTowerScreen/friendsLBButton>FrontendScene/KingOfTheTowerScreen.OnWorldLB",  // (the shown one's collider is off)
 			"FrontendScene/KingOfTheTowerScreen/FightButton>FrontendScene/KingOfTheTowerScreen.OnFight",
 			"FrontendScene/KingOfTheTowerScreen/findFriendButton:UIImageButton,BoxCollider", "FrontendScene/KingOfTheTowerScreen/findFriendButton/Background:UISprite",
 			"FrontendScene/KingOfTheTowerScreen.findFriendButton=FrontendScene/KingOfTheTowerScreen/findFriendButton",
