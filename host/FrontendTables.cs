@@ -294,7 +294,10 @@ public static partial class GameHost
 		// OnFourthButtonPressed to the root, which hand them to PopUpMainPanel.
 		{ "PopUpPanels/WelcomePanelV2", Popup("WelcomePanelV2", "PopUpPanel", 4) },
 		{ "PopUpPanels/EmailConnectPanelV2", Popup("EmailConnectPanelV2", "EmailConnectPanel", 4) },   // fields emailInput, passwordInput (UIInput, filled)
-		{ "PopUpPanels/PartnerSelectionPanel", Popup("PartnerSelectionPanel", "PartnerSelectionPanel", 2) },
+		{ "PopUpPanels/PartnerSelectionPanel", Popup("PartnerSelectionPanel", "PartnerSelectionPanel", 2,   // the recent friends, Facebook, find a friend
+			"PartnerSelectionPanel/FirstFriendButton>PartnerSelectionPanel.OnFirstFriendSelected", "PartnerSelectionPanel/SecondFriendButton>PartnerSelectionPanel.OnSecondFriendSelected",
+			"PartnerSelectionPanel/ThirdFriendButton>PartnerSelectionPanel.OnThirdFriendSelected", "PartnerSelectionPanel/FourthFriendButton>PartnerSelectionPanel.OnFourthFriendSelected",
+			"PartnerSelectionPanel/FriendFBButton>PartnerSelectionPanel.OnFriendFB", "PartnerSelectionPanel/FindFriendButton>PartnerSelectionPanel.OnFindFriend") },
 		{ "PopUpPanels/FacebookFriendsPanel", Popup("FacebookFriendsPanel", "FacebookFriendsPanel", 2, "FacebookFriendsPanel/friendsSection", "FacebookFriendsPanel.friendsSection=FacebookFriendsPanel/friendsSection", "FacebookFriendsPanel.friendItemPrefab=@Menu/FriendItem") },
 		{ "PopUpPanels/FindFriendPanel", Popup("FindFriendPanel", "FriendSelectionPanel,PopUpPanel", 2) },
 		{ "PopUpPanels/CBErrorPanel", Popup("CBErrorPanel", "PopUpPanel", 2) },
@@ -326,7 +329,10 @@ public static partial class GameHost
 		{ "PopUpPanels/LoadingPanel", Popup("LoadingPanel", "LoadingPanel", 0) },
 		{ "PopUpPanels/LogoutConfirmationPanel", Popup("LogoutConfirmationPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/QuitGameConfirmation", Popup("QuitGameConfirmation", "PopUpPanel", 2) },
-		{ "PopUpPanels/InviteFriendsPanel", Popup("InviteFriendsPanel", "InviteFriendsPanel", 2) },
+		{ "PopUpPanels/InviteFriendsPanel", Popup("InviteFriendsPanel", "InviteFriendsPanel", 2,
+			"InviteFriendsPanel/fbButton>InviteFriendsPanel.OnFacebook", "InviteFriendsPanel.fbButton=InviteFriendsPanel/fbButton",
+			"InviteFriendsPanel/googlePlusButton>InviteFriendsPanel.OnGooglePlus", "InviteFriendsPanel.googlePlusButton=InviteFriendsPanel/googlePlusButton",
+			"InviteFriendsPanel/TypeMailButton>InviteFriendsPanel.OnTypeMail") },
 		{ "PopUpPanels/InviteNetworkFriendsPanel", Popup("InviteNetworkFriendsPanel", "InviteNetworkFriendsPanel", 1, "InviteNetworkFriendsPanel/AnimatedDots:AnimatedDots,UILabel", "InviteNetworkFriendsPanel.friendItemPrefab=@Menu/FriendItem") },
 		{ "PopUpPanels/CancelRelayConfirmationPanel", Popup("CancelRelayConfirmationPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/GPGSNotConnectedPanel", Popup("GPGSNotConnectedPanel", "PopUpPanel", 1) },
@@ -334,7 +340,9 @@ public static partial class GameHost
 		   // language items: LanguagePanel(Clone)/languagesSection/LanguageItem(Clone) (LanguageItem.Click)
 
 		// Items the menus make from prefabs (Resources paths chosen here, wired above with "@"):
-		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider,UIButtonMessage", "TowerGameItem.mainButton=TowerGameItem/mainButton",
+		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider", "TowerGameItem.mainButton=TowerGameItem/mainButton",
+			"TowerGameItem/mainButton>TowerGameItem.OnMainButtonPressed",
+			"TowerGameItem/cancelButton:BoxCollider", "TowerGameItem/cancelButton>TowerGameItem.OnCancelPressed", "TowerGameItem.cancelButton=TowerGameItem/cancelButton",
 			// crew games (J8): the main button's label, the two health bars (a HealthBar with a UISlider below it)
 			"TowerGameItem/mainButton/Label:UILabel",
 			"TowerGameItem/myHealthBar:HealthBar", "TowerGameItem/myHealthBar/bar:UISlider", "TowerGameItem.myHealthBar=TowerGameItem/myHealthBar",
