@@ -7,6 +7,16 @@ public static partial class GameHost
 	static readonly Dictionary<string, string[]> frontendScenes = new Dictionary<string, string[]>
 	{
 		{ "FrontendScene", new[] {
+			// menu tutorials (J23): a copy of the tuto's button over the screens; placed before FrontendSceneManager, so that
+			// its Start (which hides it) runs before FrontendSceneManager.Init can show it
+			"FrontendTutosPanel:FrontendTutosPanel", "FrontendTutosPanel/Camera:Camera", "FrontendTutosPanel/rootPanel:UIPanel",
+			"FrontendTutosPanel/rootPanel/tutoExplanation/explanationLabel:UILabel",
+			"FrontendTutosPanel.rootPanel=FrontendTutosPanel/rootPanel", "FrontendTutosPanel.tutoExplanation=FrontendTutosPanel/rootPanel/tutoExplanation",
+			"FrontendTutosPanel.explanationLabel=FrontendTutosPanel/rootPanel/tutoExplanation/explanationLabel",
+			"FrontendTutosPanel.FightersButton=FrontendScene/MainMenuScreen/FightersButton",
+			"FrontendTutosPanel.buyPowerMoveButton=FrontendScene/TrainScreen/UnlockedAttackPanel/NotBoughtPanel/BuyButton",
+			"FrontendTutosPanel.equipPowerMoveButton=FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/EquipButton",
+			"FrontendTutosPanel.assignedMovesPanelButton1=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1/Button",
 			"FrontendScene:FrontendSceneManager",
 			// one screen per menu state (inactive: FrontendSceneManager.Init activates MenuManager.newFrontendScene)
 			"!FrontendScene/WelcomeScreen:MenuScene,UIPanel",
