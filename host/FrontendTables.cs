@@ -254,7 +254,7 @@ public static partial class GameHost
 			"FrontendScene/ShopScene/ComfortButton>FrontendScene/ShopScene.OnComfort",
 			"FrontendScene/ShopScene/SkinsButton>FrontendScene/ShopScene.OnSkins",
 			"FrontendScene/ShopScene/CheatPacksButton>FrontendScene/ShopScene.OnCheatPacks",
-			// ShopDetail: items "item<i>" under purchaseList (PurchaseItem.OnClick on the item itself)
+			// ShopDetail: items "item<i>" under purchaseList (a tap on item<i>/bgCollider)
 			"FrontendScene/ShopDetailScene/purchaseList",
 			"FrontendScene/ShopDetailScene/purchaseButton:UIImageButton,BoxCollider", "FrontendScene/ShopDetailScene/purchaseButton>FrontendScene/ShopDetailScene.OnPurchase",
 			"FrontendScene/ShopDetailScene.purchaseList=FrontendScene/ShopDetailScene/purchaseList",
@@ -373,7 +373,9 @@ public static partial class GameHost
 		} },
 		{ "Menu/TrainAttackItem", new[] { "TrainAttackItem:TrainAttackItem,BoxCollider", "TrainAttackItem/BackgroundButton:UIImageButtonDisabled,BoxCollider", "TrainAttackItem.BackgroundButton=TrainAttackItem/BackgroundButton" } },
 		{ "Menu/TrainSubhitObject", new[] { "TrainSubhitObject:TrainSubhitObject", "TrainSubhitObject/Label:UILabel" } },
-		{ "Menu/PurchaseItem", new[] { "PurchaseItem:PurchaseItem,BoxCollider,UIButtonMessage", "PurchaseItem/checkSprite:UISprite", "PurchaseItem.checkSprite=PurchaseItem/checkSprite" } },
+		{ "Menu/PurchaseItem", new[] { "PurchaseItem:PurchaseItem", "PurchaseItem/checkSprite:UISprite", "PurchaseItem.checkSprite=PurchaseItem/checkSprite",
+			// the tap: on a child, whose button message Desactivate turns off for a locked item
+			"PurchaseItem/bgCollider:BoxCollider", "PurchaseItem/bgCollider>PurchaseItem.OnClick", "PurchaseItem.bgCollider=PurchaseItem/bgCollider" } },
 		{ "Menu/SkinItem", new[] { "SkinItem:SkinItem,BoxCollider,UIButtonMessage", "SkinItem/checkSprite:UISprite", "SkinItem.checkSprite=SkinItem/checkSprite" } },
 		{ "Menu/PurchaseItemUnlockSeparator", new[] { "PurchaseItemUnlockSeparator:PurchaseItemUnlockSeparator" } },
 		{ "Menu/ShopFlyingItem", new[] { "ShopFlyingItem:ShopFlyingItem,UISprite" } },

@@ -32,7 +32,7 @@ public class OptionsTests
 		Play.Profile.addMoneyCoin(1000);
 		int coins = Play.Profile.getMoneyCoin();
 		GameObject health = GameObject.Find("FrontendScene/ShopDetailScene/purchaseList").GetComponentsInChildren<PurchaseItem>().First(i => i.itemName == "health").gameObject;
-		Play.Click("FrontendScene/ShopDetailScene/purchaseList/" + health.name);
+		Play.Click("FrontendScene/ShopDetailScene/purchaseList/" + health.name + "/bgCollider");
 		Play.Click("FrontendScene/ShopDetailScene/purchaseButton");
 		Assert.Equal(1, Play.Profile.GetItemAmount("health"));
 		Assert.Equal(coins - 300, Play.Profile.getMoneyCoin());
