@@ -116,7 +116,7 @@ public static partial class GameHost
 			"!FrontendScene/OtherOptionsScreen/helpPanel",
 			"FrontendScene/OtherOptionsScreen/helpPanel/contentContainer",
 			"FrontendScene/OtherOptionsScreen/helpPanel/leftArrow>FrontendScene/OtherOptionsScreen.OnPreviousHelp",
-			"FrontendScene/OtherOptionsScreen/helpPanel/rightArrow>FrontendScene/OtherOptionsScreen.OnNextHelp",
+			"FrontendScene/OtherOptionsScreen/helpPanel/rightArrow:TweenScale", "FrontendScene/OtherOptionsScreen/helpPanel/rightArrow>FrontendScene/OtherOptionsScreen.OnNextHelp",
 			"FrontendScene/OtherOptionsScreen/helpPanel/CloseButton>FrontendScene/OtherOptionsScreen.OnCloseHelp",
 			"FrontendScene/OtherOptionsScreen/restorePurchaseButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/restorePurchaseButton>FrontendScene/OtherOptionsScreen.OnRestorePurchases",
 			"FrontendScene/OtherOptionsScreen/languageButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/languageButton>FrontendScene/OtherOptionsScreen.OnLanguage",
