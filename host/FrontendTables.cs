@@ -7,6 +7,16 @@ public static partial class GameHost
 	static readonly Dictionary<string, string[]> frontendScenes = new Dictionary<string, string[]>
 	{
 		{ "FrontendScene", new[] {
+			// menu tutorials (J23): a copy of the tuto's button over the screens; placed before FrontendSceneManager, so that
+			// its Start (which hides it) runs before FrontendSceneManager.Init can show it
+			"FrontendTutosPanel:FrontendTutosPanel", "FrontendTutosPanel/Camera:Camera", "FrontendTutosPanel/rootPanel:UIPanel",
+			"FrontendTutosPanel/rootPanel/tutoExplanation/explanationLabel:UILabel",
+			"FrontendTutosPanel.rootPanel=FrontendTutosPanel/rootPanel", "FrontendTutosPanel.tutoExplanation=FrontendTutosPanel/rootPanel/tutoExplanation",
+			"FrontendTutosPanel.explanationLabel=FrontendTutosPanel/rootPanel/tutoExplanation/explanationLabel",
+			"FrontendTutosPanel.FightersButton=FrontendScene/MainMenuScreen/FightersButton",
+			"FrontendTutosPanel.buyPowerMoveButton=FrontendScene/TrainScreen/UnlockedAttackPanel/NotBoughtPanel/BuyButton",
+			"FrontendTutosPanel.equipPowerMoveButton=FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/EquipButton",
+			"FrontendTutosPanel.assignedMovesPanelButton1=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move1/Button",
 			"FrontendScene:FrontendSceneManager",
 			// one screen per menu state (inactive: FrontendSceneManager.Init activates MenuManager.newFrontendScene)
 			"!FrontendScene/WelcomeScreen:MenuScene,UIPanel",
@@ -46,6 +56,12 @@ public static partial class GameHost
 			"FrontendScene/WelcomeScreen/PlayButton>FrontendScene/WelcomeScreen.GoToMainScene",
 			"FrontendScene/WelcomeScreen/OptionsButton>FrontendScene/WelcomeScreen.OnOptions",
 			"FrontendScene/WelcomeScreen/OtherButton>FrontendScene/WelcomeScreen.OnOther",
+			// hidden rewards (J24): elements that a tap switches; each gives a fist the first time
+			"FrontendScene/WelcomeScreen/lamp:WelcomeInteractivObject,BoxCollider,UIButtonMessage", "FrontendScene/WelcomeScreen/lamp/Sprite:UISprite",
+			"FrontendScene/WelcomeScreen/lamp.isHiddenReward=1", "FrontendScene/WelcomeScreen/lamp.hiddenRewardName='lamp", "FrontendScene/WelcomeScreen/lamp.functionName='OnTap",
+			"FrontendScene/WelcomeScreen/cat:WelcomeInteractiveAnimation,BoxCollider,UIButtonMessage", "FrontendScene/WelcomeScreen/cat/Sprite:UISprite,UISpriteAnimation",
+			"FrontendScene/WelcomeScreen/cat.isHiddenReward=1", "FrontendScene/WelcomeScreen/cat.hiddenRewardName='cat", "FrontendScene/WelcomeScreen/cat.functionName='OnTap",
+			"FrontendScene/WelcomeScreen/cat.initiallyActive=0",
 
 			// Main menu (J2, J10, J12)
 			"FrontendScene/MainMenuScreen/panelGamesScrollView:UIPanel,UIDraggablePanel",
@@ -100,7 +116,7 @@ public static partial class GameHost
 			"!FrontendScene/OtherOptionsScreen/helpPanel",
 			"FrontendScene/OtherOptionsScreen/helpPanel/contentContainer",
 			"FrontendScene/OtherOptionsScreen/helpPanel/leftArrow>FrontendScene/OtherOptionsScreen.OnPreviousHelp",
-			"FrontendScene/OtherOptionsScreen/helpPanel/rightArrow>FrontendScene/OtherOptionsScreen.OnNextHelp",
+			"FrontendScene/OtherOptionsScreen/helpPanel/rightArrow:TweenScale", "FrontendScene/OtherOptionsScreen/helpPanel/rightArrow>FrontendScene/OtherOptionsScreen.OnNextHelp",
 			"FrontendScene/OtherOptionsScreen/helpPanel/CloseButton>FrontendScene/OtherOptionsScreen.OnCloseHelp",
 			"FrontendScene/OtherOptionsScreen/restorePurchaseButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/restorePurchaseButton>FrontendScene/OtherOptionsScreen.OnRestorePurchases",
 			"FrontendScene/OtherOptionsScreen/languageButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/languageButton>FrontendScene/OtherOptionsScreen.OnLanguage",
@@ -182,6 +198,8 @@ public static partial class GameHost
 			"FrontendScene/KingOfTheTowerScreen/friendsLBButton:UIImageButton,BoxCollider",
 			"FrontendScene/KingOfTheTowerScreen.worldLBButton=FrontendScene/KingOfTheTowerScreen/worldLBButton",
 			"FrontendScene/KingOfTheTowerScreen.friendsLBButton=FrontendScene/KingOfTheTowerScreen/friendsLBButton",
+			"FrontendScene/KingOfTheTowerScreen/worldLBButton>FrontendScene/KingOfTheTowerScreen.OnWorldLB",   // OnWorldLB switches the list
+			"FrontendScene/KingOfTheTowerScreen/friendsLBButton>FrontendScene/KingOfTheTowerScreen.OnWorldLB",  // (the shown one's collider is off)
 			"FrontendScene/KingOfTheTowerScreen/FightButton>FrontendScene/KingOfTheTowerScreen.OnFight",
 			"FrontendScene/KingOfTheTowerScreen/findFriendButton:UIImageButton,BoxCollider", "FrontendScene/KingOfTheTowerScreen/findFriendButton/Background:UISprite",
 			"FrontendScene/KingOfTheTowerScreen.findFriendButton=FrontendScene/KingOfTheTowerScreen/findFriendButton",
@@ -236,7 +254,7 @@ public static partial class GameHost
 			"FrontendScene/ShopScene/ComfortButton>FrontendScene/ShopScene.OnComfort",
 			"FrontendScene/ShopScene/SkinsButton>FrontendScene/ShopScene.OnSkins",
 			"FrontendScene/ShopScene/CheatPacksButton>FrontendScene/ShopScene.OnCheatPacks",
-			// ShopDetail: items "item<i>" under purchaseList (PurchaseItem.OnClick on the item itself)
+			// ShopDetail: items "item<i>" under purchaseList (a tap on item<i>/bgCollider)
 			"FrontendScene/ShopDetailScene/purchaseList",
 			"FrontendScene/ShopDetailScene/purchaseButton:UIImageButton,BoxCollider", "FrontendScene/ShopDetailScene/purchaseButton>FrontendScene/ShopDetailScene.OnPurchase",
 			"FrontendScene/ShopDetailScene.purchaseList=FrontendScene/ShopDetailScene/purchaseList",
@@ -286,7 +304,10 @@ public static partial class GameHost
 		// OnFourthButtonPressed to the root, which hand them to PopUpMainPanel.
 		{ "PopUpPanels/WelcomePanelV2", Popup("WelcomePanelV2", "PopUpPanel", 4) },
 		{ "PopUpPanels/EmailConnectPanelV2", Popup("EmailConnectPanelV2", "EmailConnectPanel", 4) },   // fields emailInput, passwordInput (UIInput, filled)
-		{ "PopUpPanels/PartnerSelectionPanel", Popup("PartnerSelectionPanel", "PartnerSelectionPanel", 2) },
+		{ "PopUpPanels/PartnerSelectionPanel", Popup("PartnerSelectionPanel", "PartnerSelectionPanel", 2,   // the recent friends, Facebook, find a friend
+			"PartnerSelectionPanel/FirstFriendButton>PartnerSelectionPanel.OnFirstFriendSelected", "PartnerSelectionPanel/SecondFriendButton>PartnerSelectionPanel.OnSecondFriendSelected",
+			"PartnerSelectionPanel/ThirdFriendButton>PartnerSelectionPanel.OnThirdFriendSelected", "PartnerSelectionPanel/FourthFriendButton>PartnerSelectionPanel.OnFourthFriendSelected",
+			"PartnerSelectionPanel/FriendFBButton>PartnerSelectionPanel.OnFriendFB", "PartnerSelectionPanel/FindFriendButton>PartnerSelectionPanel.OnFindFriend") },
 		{ "PopUpPanels/FacebookFriendsPanel", Popup("FacebookFriendsPanel", "FacebookFriendsPanel", 2, "FacebookFriendsPanel/friendsSection", "FacebookFriendsPanel.friendsSection=FacebookFriendsPanel/friendsSection", "FacebookFriendsPanel.friendItemPrefab=@Menu/FriendItem") },
 		{ "PopUpPanels/FindFriendPanel", Popup("FindFriendPanel", "FriendSelectionPanel,PopUpPanel", 2) },
 		{ "PopUpPanels/CBErrorPanel", Popup("CBErrorPanel", "PopUpPanel", 2) },
@@ -297,7 +318,11 @@ public static partial class GameHost
 		{ "PopUpPanels/InformationPanel", Popup("InformationPanel", "InformationPanel", 1) },
 		{ "PopUpPanels/NewAppVersionPanel", Popup("NewAppVersionPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/AppiraterPanel", Popup("AppiraterPanel", "PopUpPanel", 3) },
-		{ "PopUpPanels/LeaderboardsPanel", Popup("LeaderboardsPanel", "LeaderboardsPanel", 2) },
+		{ "PopUpPanels/LeaderboardsPanel", Popup("LeaderboardsPanel", "LeaderboardsPanel", 3,   // after a floor: Validate continues, Cancel quits, Third restarts
+			"LeaderboardsPanel/ValidateButton:UIImageButton,BoxCollider,UISprite", "LeaderboardsPanel.soloContinueButton=LeaderboardsPanel/ValidateButton",
+			"LeaderboardsPanel/CancelButton:UIImageButton,BoxCollider,UISprite", "LeaderboardsPanel.soloMenuButton=LeaderboardsPanel/CancelButton",
+			"LeaderboardsPanel/ThirdButton:UIImageButton,BoxCollider,UISprite", "LeaderboardsPanel.soloRestartButton=LeaderboardsPanel/ThirdButton",
+			"LeaderboardsPanel.popupLeaderboardScoreItemPrefab=@Menu/PopupLeaderboardScoreItem") },   // items under scoresSection
 		{ "PopUpPanels/DisplayNameChoicePanel", Popup("DisplayNameChoicePanel", "DisplayNameChoicePanel", 2) }, // usernameInput
 		{ "PopUpPanels/BetaTestPopUpPanel", Popup("BetaTestPopUpPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/NoSynchAppVersionPanel", Popup("NoSynchAppVersionPanel", "PopUpPanel", 2) },
@@ -314,7 +339,10 @@ public static partial class GameHost
 		{ "PopUpPanels/LoadingPanel", Popup("LoadingPanel", "LoadingPanel", 0) },
 		{ "PopUpPanels/LogoutConfirmationPanel", Popup("LogoutConfirmationPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/QuitGameConfirmation", Popup("QuitGameConfirmation", "PopUpPanel", 2) },
-		{ "PopUpPanels/InviteFriendsPanel", Popup("InviteFriendsPanel", "InviteFriendsPanel", 2) },
+		{ "PopUpPanels/InviteFriendsPanel", Popup("InviteFriendsPanel", "InviteFriendsPanel", 2,
+			"InviteFriendsPanel/fbButton>InviteFriendsPanel.OnFacebook", "InviteFriendsPanel.fbButton=InviteFriendsPanel/fbButton",
+			"InviteFriendsPanel/googlePlusButton>InviteFriendsPanel.OnGooglePlus", "InviteFriendsPanel.googlePlusButton=InviteFriendsPanel/googlePlusButton",
+			"InviteFriendsPanel/TypeMailButton>InviteFriendsPanel.OnTypeMail") },
 		{ "PopUpPanels/InviteNetworkFriendsPanel", Popup("InviteNetworkFriendsPanel", "InviteNetworkFriendsPanel", 1, "InviteNetworkFriendsPanel/AnimatedDots:AnimatedDots,UILabel", "InviteNetworkFriendsPanel.friendItemPrefab=@Menu/FriendItem") },
 		{ "PopUpPanels/CancelRelayConfirmationPanel", Popup("CancelRelayConfirmationPanel", "PopUpPanel", 2) },
 		{ "PopUpPanels/GPGSNotConnectedPanel", Popup("GPGSNotConnectedPanel", "PopUpPanel", 1) },
@@ -322,7 +350,9 @@ public static partial class GameHost
 		   // language items: LanguagePanel(Clone)/languagesSection/LanguageItem(Clone) (LanguageItem.Click)
 
 		// Items the menus make from prefabs (Resources paths chosen here, wired above with "@"):
-		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider,UIButtonMessage", "TowerGameItem.mainButton=TowerGameItem/mainButton",
+		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider", "TowerGameItem.mainButton=TowerGameItem/mainButton",
+			"TowerGameItem/mainButton>TowerGameItem.OnMainButtonPressed",
+			"TowerGameItem/cancelButton:BoxCollider", "TowerGameItem/cancelButton>TowerGameItem.OnCancelPressed", "TowerGameItem.cancelButton=TowerGameItem/cancelButton",
 			// crew games (J8): the main button's label, the two health bars (a HealthBar with a UISlider below it)
 			"TowerGameItem/mainButton/Label:UILabel",
 			"TowerGameItem/myHealthBar:HealthBar", "TowerGameItem/myHealthBar/bar:UISlider", "TowerGameItem.myHealthBar=TowerGameItem/myHealthBar",
@@ -343,7 +373,9 @@ public static partial class GameHost
 		} },
 		{ "Menu/TrainAttackItem", new[] { "TrainAttackItem:TrainAttackItem,BoxCollider", "TrainAttackItem/BackgroundButton:UIImageButtonDisabled,BoxCollider", "TrainAttackItem.BackgroundButton=TrainAttackItem/BackgroundButton" } },
 		{ "Menu/TrainSubhitObject", new[] { "TrainSubhitObject:TrainSubhitObject", "TrainSubhitObject/Label:UILabel" } },
-		{ "Menu/PurchaseItem", new[] { "PurchaseItem:PurchaseItem,BoxCollider,UIButtonMessage", "PurchaseItem/checkSprite:UISprite", "PurchaseItem.checkSprite=PurchaseItem/checkSprite" } },
+		{ "Menu/PurchaseItem", new[] { "PurchaseItem:PurchaseItem", "PurchaseItem/checkSprite:UISprite", "PurchaseItem.checkSprite=PurchaseItem/checkSprite",
+			// the tap: on a child, whose button message Desactivate turns off for a locked item
+			"PurchaseItem/bgCollider:BoxCollider", "PurchaseItem/bgCollider>PurchaseItem.OnClick", "PurchaseItem.bgCollider=PurchaseItem/bgCollider" } },
 		{ "Menu/SkinItem", new[] { "SkinItem:SkinItem,BoxCollider,UIButtonMessage", "SkinItem/checkSprite:UISprite", "SkinItem.checkSprite=SkinItem/checkSprite" } },
 		{ "Menu/PurchaseItemUnlockSeparator", new[] { "PurchaseItemUnlockSeparator:PurchaseItemUnlockSeparator" } },
 		{ "Menu/ShopFlyingItem", new[] { "ShopFlyingItem:ShopFlyingItem,UISprite" } },
@@ -357,6 +389,10 @@ public static partial class GameHost
 			"ChapterItem:ChapterItem", "ChapterItem/openButton:BoxCollider", "ChapterItem/openButton>ChapterItem.OnOpen",
 			"ChapterItem.floorMenuItemPrefab=@Menu/FloorMenuItem",
 		} },
+		{ "Menu/PopupLeaderboardScoreItem", new[] { "PopupLeaderboardScoreItem:PopupLeaderboardScoreItem",
+			"PopupLeaderboardScoreItem/namePart:UILabel", "PopupLeaderboardScoreItem.namePart=PopupLeaderboardScoreItem/namePart",
+			"PopupLeaderboardScoreItem/scorePart:UILabel", "PopupLeaderboardScoreItem.scorePart=PopupLeaderboardScoreItem/scorePart",
+			"PopupLeaderboardScoreItem/scorePart.localPosition=400,0,0" } },   // room for the name before the score
 		{ "Menu/ScoreElement", new[] { "ScoreElement:ScoreElement", "ScoreElement/namePart:UILabel", "ScoreElement/scorePart:UILabel", "ScoreElement.namePart=ScoreElement/namePart", "ScoreElement.scorePart=ScoreElement/scorePart" } },
 		{ "Menu/FloorMenuItem", new[] {
 			"FloorMenuItem:FloorMenuItem",

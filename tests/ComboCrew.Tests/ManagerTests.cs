@@ -205,14 +205,29 @@ public class ManagerTests
 	{
 		Play.ToWelcome();
 		int fists = Play.Profile.getMoneyFist();
-		Assert.True(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
-		Assert.False(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Play.Click("FrontendScene/WelcomeScreen/lamp");
+		Assert.Equal(fists + 1, Play.Profile.getMoneyFist());
+		Play.Click("FrontendScene/WelcomeScreen/lamp");
 		Assert.True(HiddenRewardsManager.instance.EarnedGoldMedal(1));
 		Assert.False(HiddenRewardsManager.instance.EarnedGoldMedal(1));
 		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
 
 		Play.Relaunch();
-		Assert.False(HiddenRewardsManager.instance.TapInteractiveWelcomeElement("lamp"));
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.WelcomeScene && EngineLoop.loadedLevelName == "FrontendScene", 10f);
+		Play.Click("FrontendScene/WelcomeScreen/lamp");
 		Assert.Equal(fists + 2, Play.Profile.getMoneyFist());
+	}
+
+	[Fact]
+	public void AfterALostFloorContinueIsDisabledAndRestartFightsItAgain()
+	{
+		Play.ToWelcome();
+		ToRunningFight("parker");
+		Play.Until(() => Play.Gui == GUIManager.MenuState.GameLose, 300f);
+		Play.ThroughResults("CancelButton", () => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards);
+		Assert.False(GameHost.Click(Play.Popups + "LeaderboardsPanel(Clone)/ValidateButton"));
+		Play.Click(Play.Popups + "LeaderboardsPanel(Clone)/ThirdButton");
+		Play.Until(() => Play.Gui == GUIManager.MenuState.ChallengesReminder, 10f);
+		Assert.Equal(1, MenuManager.getInstance().currentMenuGame.round);
 	}
 }
