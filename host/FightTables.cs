@@ -114,6 +114,8 @@ public static partial class GameHost
 		victory.Add("VictoryScreen/medalPanel.medalCompletionScript=VictoryScreen/medalPanel/medalCompletion");
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		prefabs["Screens/ScreenElements/MedalCompletion"] = MedalCompletion("MedalCompletion").ToArray();
+		foreach (string sfx in new[] { "ShadowSprite", "HitSprite", "ChargeAnimations", "SuperMoveAuraParticles", "RescueAuraParticles", "AlertAnimation", "DizzyAnimation", "TagSprite" })
+			prefabs["SFX Prefabs/" + sfx] = new[] { sfx };
 		foreach (string name in players)
 			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnAnimController,Skins,PawnSetup");
 		foreach (string name in enemies)
@@ -155,5 +157,15 @@ public class LoopingClips : MonoBehaviour
 	{
 		foreach (string clip in new[] { "idle", "move", "dizzy", "idle_ground" })
 			GetComponent<Animation>()[clipPrefix + "_" + clip].wrapMode = WrapMode.Loop;
+	}
+}
+
+// Stands in for the clip that the music prefabs' AudioSource plays, looping (a blank clip: there is no sound here).
+public class MusicClip : MonoBehaviour
+{
+	void Awake()
+	{
+		audio.clip = Resources.Load<AudioClip>("Sounds/Music/" + name);
+		audio.loop = true;
 	}
 }

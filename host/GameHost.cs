@@ -17,6 +17,10 @@ public static partial class GameHost
 		{ "SplashScreen", new[] {
 			"SplashScreen:SplashScreen",
 			"SoundManager:SoundManager,AudioSource",
+			"SoundManager.audioSourceMusicMenu=@Sounds/AudioSources/Music/AudioSourceMusicMenu",
+			"SoundManager.audioSourceMusicBoss=@Sounds/AudioSources/Music/AudioSourceMusicBoss",
+			"SoundManager.audioSourceMusicCredits=@Sounds/AudioSources/Music/AudioSourceMusicCredits",
+			"SoundManager.audioSourceMusicCinematic=@Sounds/AudioSources/Music/AudioSourceMusicCinematic",
 			"TweakablesManager:TweakablesManager",
 			"PopUpManager:PopUpManager",
 			"PopUpManager.PopUpRoot=@PopUpRoot",
@@ -46,6 +50,12 @@ public static partial class GameHost
 		{ "Sounds/Containers/AlwaysLoadedAudioContainer", new[] { "AlwaysLoadedAudioContainer:AlwaysLoadedAudioContainer" } },
 		{ "Sounds/Containers/FrontEndAudioContainer", new[] { "FrontEndAudioContainer:FrontEndAudioContainer" } },
 		{ "Sounds/Containers/InGameAudioSourceContainer", new[] { "InGameAudioSourceContainer:InGameAudioSourceContainer" } },
+		{ "Sounds/AudioSources/Music/AudioSourceMusicMenu", new[] { "AudioSourceMusicMenu:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicMenu.audioType='Music" } },
+		{ "Sounds/AudioSources/Music/AudioSourceMusicBoss", new[] { "AudioSourceMusicBoss:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicBoss.audioType='Music" } },
+		{ "Sounds/AudioSources/Music/AudioSourceMusicCredits", new[] { "AudioSourceMusicCredits:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicCredits.audioType='Music" } },
+		{ "Sounds/AudioSources/Music/AudioSourceMusicCinematic", new[] { "AudioSourceMusicCinematic:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicCinematic.audioType='Music" } },
+		{ "Sounds/AudioSources/Music/AudioSourceMusicGameplay01", new[] { "AudioSourceMusicGameplay01:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicGameplay01.audioType='Music" } },
+		{ "Sounds/AudioSources/Music/AudioSourceMusicGameplay02", new[] { "AudioSourceMusicGameplay02:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicGameplay02.audioType='Music" } },
 	};
 
 	static GameHost()

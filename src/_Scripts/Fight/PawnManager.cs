@@ -91,6 +91,7 @@ public class PawnManager : MonoBehaviour
 		{
 			initializedDone = true;
 			ChallengesManager challengesManager = ChallengesManager.instance;	// its challenges listen to GameStart
+			GameEventManager.PlayMusic(SoundManager.MusicType.Gameplay, currentRoundInfo.musicPrefabName);
 			GameEventManager.GameStart();
 		}
 	}
