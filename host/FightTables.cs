@@ -71,6 +71,9 @@ public static partial class GameHost
 			"VictoryScreen.rescuePanel=VictoryScreen/rescuePanel", "VictoryScreen.messagePanel=VictoryScreen/messagePanel",
 			"VictoryScreen.lostPanel=VictoryScreen/lostPanel", "VictoryScreen.soloContinuePanel=VictoryScreen/soloContinuePanel",
 			"VictoryScreen/scorePanel/coins:UILabel,IncrementingLabel", "VictoryScreen/scorePanel.coins=VictoryScreen/scorePanel/coins",
+			"VictoryScreen/medalPanel/pawn:MedalPawn", "VictoryScreen/medalPanel/pawn/pawnCamera:Camera", "VictoryScreen/medalPanel/pawn/pawn",
+			"VictoryScreen/medalPanel.pawn=VictoryScreen/medalPanel/pawn", "VictoryScreen/medalPanel/pawn.pawnCamera=VictoryScreen/medalPanel/pawn/pawnCamera",
+			"VictoryScreen/medalPanel/pawn.pawn=VictoryScreen/medalPanel/pawn/pawn",
 		} },
 	};
 
@@ -110,8 +113,6 @@ public static partial class GameHost
 				"VictoryScreen/challengesPanel." + challenge + "=" + path,
 			});
 		}
-		victory.AddRange(MedalCompletion("VictoryScreen/medalPanel/medalCompletion"));
-		victory.Add("VictoryScreen/medalPanel.medalCompletionScript=VictoryScreen/medalPanel/medalCompletion");
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		prefabs["Screens/ScreenElements/MedalCompletion"] = MedalCompletion("MedalCompletion").ToArray();
 		foreach (string sfx in new[] { "ShadowSprite", "HitSprite", "ChargeAnimations", "SuperMoveAuraParticles", "RescueAuraParticles", "AlertAnimation", "DizzyAnimation", "TagSprite" })

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class MedalPanel : MonoBehaviour {
 
+    [HideInInspector]
     public MedalCompletion medalCompletionScript;
     public TapHandSprite tapHandSprite;
     public MedalPawn pawn;
