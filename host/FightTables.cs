@@ -74,6 +74,8 @@ public static partial class GameHost
 			"VictoryScreen/medalPanel/pawn:MedalPawn", "VictoryScreen/medalPanel/pawn/pawnCamera:Camera", "VictoryScreen/medalPanel/pawn/pawn",
 			"VictoryScreen/medalPanel.pawn=VictoryScreen/medalPanel/pawn", "VictoryScreen/medalPanel/pawn.pawnCamera=VictoryScreen/medalPanel/pawn/pawnCamera",
 			"VictoryScreen/medalPanel/pawn.pawn=VictoryScreen/medalPanel/pawn/pawn",
+			"VictoryScreen/challengesPanel/fxTrophy:UISprite", "VictoryScreen/challengesPanel/trophyDarkBg:UISprite",
+			"VictoryScreen/challengesPanel.fxTrophy=VictoryScreen/challengesPanel/fxTrophy", "VictoryScreen/challengesPanel.trophyDarkBg=VictoryScreen/challengesPanel/trophyDarkBg",
 		} },
 	};
 

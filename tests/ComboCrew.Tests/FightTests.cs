@@ -99,6 +99,23 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TheTrophyOfFloorTwoShowsOnTheResultsAndTheWalkGoesOnToTheNextFloor()
+	{
+		ToFight(1, "parker");
+		Play.WinFight();
+		Play.ThroughResults("ValidateButton", () => EngineLoop.loadedLevelName == "Arena" && MenuManager.getInstance().currentMenuGame.round == 2);
+		Play.ThroughPreFight();
+		Play.WinFight();
+		bool shown = false;
+		Play.ThroughResults("ValidateButton", () =>
+		{
+			shown |= GameObject.FindObjectsOfType<TrophieSprite>().Any(trophy => trophy.transform.localScale.x >= 2f && trophy.GetComponentInChildren<UISprite>().spriteName == "iconTrophy01_bronze");
+			return EngineLoop.loadedLevelName == "Arena" && MenuManager.getInstance().currentMenuGame.round == 3;
+		});
+		Assert.True(shown);
+	}
+
+	[Fact]
 	public void ThePlayerKnockedOutLosesAndGoesBackToKingOfTheTower()
 	{
 		ToFight(1, "parker");
