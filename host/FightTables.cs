@@ -53,6 +53,7 @@ public static partial class GameHost
 			"InventoryScreen:InventoryScreen", "InventoryScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot",
 			"InventoryScreen/doneButton>InventoryScreen.OnDone",
 		} },
+		{ "MessageAvatars", new[] { "MessageAvatars:UIAtlas" } },
 		{ "FlyingPaddosIngame", new[] { "FlyingPaddosIngame:FlyingPaddos,UISprite" } },
 		{ "FlyingCoinIngame", new[] { "FlyingCoinIngame:FlyingPaddos,UISprite" } },
 		{ "Screens/ScreenElements/InventorySlot", new[] { "InventorySlot:InventoryItemSlot,UIButtonMessage", "InventorySlot.functionName='OnTap" } },
@@ -76,6 +77,15 @@ public static partial class GameHost
 			"VictoryScreen/medalPanel/pawn.pawn=VictoryScreen/medalPanel/pawn/pawn",
 			"VictoryScreen/challengesPanel/fxTrophy:UISprite", "VictoryScreen/challengesPanel/trophyDarkBg:UISprite",
 			"VictoryScreen/challengesPanel.fxTrophy=VictoryScreen/challengesPanel/fxTrophy", "VictoryScreen/challengesPanel.trophyDarkBg=VictoryScreen/challengesPanel/trophyDarkBg",
+			"VictoryScreen/rescuePanel/firstFriend>VictoryScreen/rescuePanel.OnFirstFriendSelected", "VictoryScreen/rescuePanel/secondFriend>VictoryScreen/rescuePanel.OnSecondFriendSelected",
+			"VictoryScreen/rescuePanel/thirdFriend>VictoryScreen/rescuePanel.OnThirdFriendSelected", "VictoryScreen/rescuePanel/fourthFriend>VictoryScreen/rescuePanel.OnFourthFriendSelected",
+			"VictoryScreen/rescuePanel/friendFB>VictoryScreen/rescuePanel.OnFriendFB", "VictoryScreen/rescuePanel/findFriend>VictoryScreen/rescuePanel.OnFindFriend",
+			"VictoryScreen/rescuePanel/continueSolo>VictoryScreen/rescuePanel.OnContinueSolo", "VictoryScreen/rescuePanel/saveAndQuit>VictoryScreen/rescuePanel.OnSaveAndQuit",
+			"VictoryScreen/rescuePanel/rescueHelp>VictoryScreen/rescuePanel.OnRescueHelp", "VictoryScreen/rescuePanel.saveAndQuitButton=VictoryScreen/rescuePanel/saveAndQuit",
+			"VictoryScreen/messagePanel/sendButton:UIImageButton,BoxCollider", "VictoryScreen/messagePanel/sendButton/background:UISprite",
+			"VictoryScreen/messagePanel.sendButton=VictoryScreen/messagePanel/sendButton", "VictoryScreen/messagePanel/sendButton>VictoryScreen/messagePanel.OnSend",
+			"VictoryScreen/messagePanel/skipButton>VictoryScreen/messagePanel.OnSkip", "VictoryScreen/messagePanel/input:UIInput",
+			"VictoryScreen/messagePanel/input.eventReceiver=VictoryScreen/messagePanel", "VictoryScreen/messagePanel/input.functionName='OnMessageSubmit",
 		} },
 	};
 
