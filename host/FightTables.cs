@@ -61,6 +61,9 @@ public static partial class GameHost
 		{ "Screens/PauseScreen", new[] {
 			"PauseScreen:PauseScreen",
 			"PauseScreen/Continue>PauseScreen.OnContinue", "PauseScreen/Restart>PauseScreen.OnRestart", "PauseScreen/Quit>PauseScreen.OnQuit",
+			"PauseScreen/cheatCodes:CheatCodesManager", "PauseScreen/cheatCodes/cheatLabel:UILabel", "PauseScreen/cheatCodes.cheatLabel=PauseScreen/cheatCodes/cheatLabel",
+			"PauseScreen/cheatCodes.visible=1", "PauseScreen/showCheats>PauseScreen/cheatCodes.Show", "PauseScreen/cheatCodes/previous>PauseScreen/cheatCodes.OnPrevious",
+			"PauseScreen/cheatCodes/next>PauseScreen/cheatCodes.OnNext", "PauseScreen/cheatCodes/apply>PauseScreen/cheatCodes.ApplyCheat",
 		} },
 		{ "Screens/VictoryScreen", new[] {
 			"VictoryScreen:VictoryScreen",

@@ -209,7 +209,7 @@ public static partial class GameHost
 		return true;
 	}
 
-	// "3" or "-7,-4,14,5": a number, a Vector3 or a Rect for an inspector field.
+	// "3" or "-7,-4,14,5": a number (1 or 0 for a flag), a Vector3 or a Rect for an inspector field.
 	static float[] Numbers(string text)
 	{
 		return text.Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
@@ -223,6 +223,8 @@ public static partial class GameHost
 			return new Vector3(n[0], n[1], n[2]);
 		if (type == typeof(int))
 			return (int)n[0];
+		if (type == typeof(bool))
+			return n[0] != 0;
 		return n[0];
 	}
 
