@@ -9,6 +9,7 @@ public class CinematicIntroManager : MonoBehaviour
 
 	void Start()
 	{
+		GameEventManager.PlayMusic(SoundManager.MusicType.Cinematic, null);
 		if (animation != null && animation.clip != null)
 		{
 			animation.Play();
