@@ -53,6 +53,7 @@ public static partial class GameHost
 			"InventoryScreen:InventoryScreen", "InventoryScreen.inventorySlotItemPrefab=@Screens/ScreenElements/InventorySlot",
 			"InventoryScreen/doneButton>InventoryScreen.OnDone",
 		} },
+		{ "MessageAvatars", new[] { "MessageAvatars:UIAtlas" } },
 		{ "FlyingPaddosIngame", new[] { "FlyingPaddosIngame:FlyingPaddos,UISprite" } },
 		{ "FlyingCoinIngame", new[] { "FlyingCoinIngame:FlyingPaddos,UISprite" } },
 		{ "Screens/ScreenElements/InventorySlot", new[] { "InventorySlot:InventoryItemSlot,UIButtonMessage", "InventorySlot.functionName='OnTap" } },
@@ -60,6 +61,9 @@ public static partial class GameHost
 		{ "Screens/PauseScreen", new[] {
 			"PauseScreen:PauseScreen",
 			"PauseScreen/Continue>PauseScreen.OnContinue", "PauseScreen/Restart>PauseScreen.OnRestart", "PauseScreen/Quit>PauseScreen.OnQuit",
+			"PauseScreen/cheatCodes:CheatCodesManager", "PauseScreen/cheatCodes/cheatLabel:UILabel", "PauseScreen/cheatCodes.cheatLabel=PauseScreen/cheatCodes/cheatLabel",
+			"PauseScreen/cheatCodes.visible=1", "PauseScreen/showCheats>PauseScreen/cheatCodes.Show", "PauseScreen/cheatCodes/previous>PauseScreen/cheatCodes.OnPrevious",
+			"PauseScreen/cheatCodes/next>PauseScreen/cheatCodes.OnNext", "PauseScreen/cheatCodes/apply>PauseScreen/cheatCodes.ApplyCheat",
 		} },
 		{ "Screens/VictoryScreen", new[] {
 			"VictoryScreen:VictoryScreen",
@@ -71,6 +75,20 @@ public static partial class GameHost
 			"VictoryScreen.rescuePanel=VictoryScreen/rescuePanel", "VictoryScreen.messagePanel=VictoryScreen/messagePanel",
 			"VictoryScreen.lostPanel=VictoryScreen/lostPanel", "VictoryScreen.soloContinuePanel=VictoryScreen/soloContinuePanel",
 			"VictoryScreen/scorePanel/coins:UILabel,IncrementingLabel", "VictoryScreen/scorePanel.coins=VictoryScreen/scorePanel/coins",
+			"VictoryScreen/medalPanel/pawn:MedalPawn", "VictoryScreen/medalPanel/pawn/pawnCamera:Camera", "VictoryScreen/medalPanel/pawn/pawn",
+			"VictoryScreen/medalPanel.pawn=VictoryScreen/medalPanel/pawn", "VictoryScreen/medalPanel/pawn.pawnCamera=VictoryScreen/medalPanel/pawn/pawnCamera",
+			"VictoryScreen/medalPanel/pawn.pawn=VictoryScreen/medalPanel/pawn/pawn",
+			"VictoryScreen/challengesPanel/fxTrophy:UISprite", "VictoryScreen/challengesPanel/trophyDarkBg:UISprite",
+			"VictoryScreen/challengesPanel.fxTrophy=VictoryScreen/challengesPanel/fxTrophy", "VictoryScreen/challengesPanel.trophyDarkBg=VictoryScreen/challengesPanel/trophyDarkBg",
+			"VictoryScreen/rescuePanel/firstFriend>VictoryScreen/rescuePanel.OnFirstFriendSelected", "VictoryScreen/rescuePanel/secondFriend>VictoryScreen/rescuePanel.OnSecondFriendSelected",
+			"VictoryScreen/rescuePanel/thirdFriend>VictoryScreen/rescuePanel.OnThirdFriendSelected", "VictoryScreen/rescuePanel/fourthFriend>VictoryScreen/rescuePanel.OnFourthFriendSelected",
+			"VictoryScreen/rescuePanel/friendFB>VictoryScreen/rescuePanel.OnFriendFB", "VictoryScreen/rescuePanel/findFriend>VictoryScreen/rescuePanel.OnFindFriend",
+			"VictoryScreen/rescuePanel/continueSolo>VictoryScreen/rescuePanel.OnContinueSolo", "VictoryScreen/rescuePanel/saveAndQuit>VictoryScreen/rescuePanel.OnSaveAndQuit",
+			"VictoryScreen/rescuePanel/rescueHelp>VictoryScreen/rescuePanel.OnRescueHelp", "VictoryScreen/rescuePanel.saveAndQuitButton=VictoryScreen/rescuePanel/saveAndQuit",
+			"VictoryScreen/messagePanel/sendButton:UIImageButton,BoxCollider", "VictoryScreen/messagePanel/sendButton/background:UISprite",
+			"VictoryScreen/messagePanel.sendButton=VictoryScreen/messagePanel/sendButton", "VictoryScreen/messagePanel/sendButton>VictoryScreen/messagePanel.OnSend",
+			"VictoryScreen/messagePanel/skipButton>VictoryScreen/messagePanel.OnSkip", "VictoryScreen/messagePanel/input:UIInput",
+			"VictoryScreen/messagePanel/input.eventReceiver=VictoryScreen/messagePanel", "VictoryScreen/messagePanel/input.functionName='OnMessageSubmit",
 		} },
 	};
 
@@ -110,10 +128,10 @@ public static partial class GameHost
 				"VictoryScreen/challengesPanel." + challenge + "=" + path,
 			});
 		}
-		victory.AddRange(MedalCompletion("VictoryScreen/medalPanel/medalCompletion"));
-		victory.Add("VictoryScreen/medalPanel.medalCompletionScript=VictoryScreen/medalPanel/medalCompletion");
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		prefabs["Screens/ScreenElements/MedalCompletion"] = MedalCompletion("MedalCompletion").ToArray();
+		foreach (string sfx in new[] { "ShadowSprite", "HitSprite", "ChargeAnimations", "SuperMoveAuraParticles", "RescueAuraParticles", "AlertAnimation", "DizzyAnimation", "TagSprite" })
+			prefabs["SFX Prefabs/" + sfx] = new[] { sfx };
 		foreach (string name in players)
 			AddPawn("Pawns/players/", name, "PawnPlayer,Hitable,Rigidbody,PawnPlayerController,PawnPlayerAnimController,Skins,PawnSetup");
 		foreach (string name in enemies)
@@ -155,5 +173,15 @@ public class LoopingClips : MonoBehaviour
 	{
 		foreach (string clip in new[] { "idle", "move", "dizzy", "idle_ground" })
 			GetComponent<Animation>()[clipPrefix + "_" + clip].wrapMode = WrapMode.Loop;
+	}
+}
+
+// Stands in for the clip that the music prefabs' AudioSource plays, looping (a blank clip: there is no sound here).
+public class MusicClip : MonoBehaviour
+{
+	void Awake()
+	{
+		audio.clip = Resources.Load<AudioClip>("Sounds/Music/" + name);
+		audio.loop = true;
 	}
 }
