@@ -128,6 +128,7 @@ public static partial class GameHost
 				"VictoryScreen/challengesPanel." + challenge + "=" + path,
 			});
 		}
+		victory.Add("VictoryScreen/medalPanel.medalCompletionScript=");
 		prefabs["Screens/VictoryScreen"] = victory.ToArray();
 		prefabs["Screens/ScreenElements/MedalCompletion"] = MedalCompletion("MedalCompletion").ToArray();
 		foreach (string sfx in new[] { "ShadowSprite", "HitSprite", "ChargeAnimations", "SuperMoveAuraParticles", "RescueAuraParticles", "AlertAnimation", "DizzyAnimation", "TagSprite" })

@@ -11,7 +11,7 @@ public static partial class GameHost
 {
 	// Each entry: "path/of/object:Component,Component" (path from the root, '/' for children; a leading '!' leaves
 	// the object inactive); "path.field=@Resources/path", "path.field=other/object/path", "path.field='text" or
-	// "path.field=1,2,3" to set an inspector field; "button/path>target/path.Function" for an NGUI button message.
+	// "path.field=1,2,3" to set an inspector field ("path.field=" leaves it empty for the code to fill); "button/path>target/path.Function" for an NGUI button message.
 	public static readonly Dictionary<string, string[]> scenes = new Dictionary<string, string[]>
 	{
 		{ "SplashScreen", new[] {
@@ -169,6 +169,12 @@ public static partial class GameHost
 			int dot = parts[0].LastIndexOf('.');
 			GameObject owner = made[parts[0].Substring(0, dot)];
 			string fieldName = parts[0].Substring(dot + 1);
+			if (parts[1].Length == 0)
+			{
+				foreach (Component component in owner.GetComponents<Component>())
+					EngineLoop.leftEmpty.Add(component.GetType().Name + "." + fieldName);
+				continue;
+			}
 			object value;
 			if (parts[1].StartsWith("'"))
 				value = parts[1].Substring(1);

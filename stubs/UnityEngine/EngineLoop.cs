@@ -16,6 +16,8 @@ namespace UnityEngine
 		public static Action<string> logSink = Console.WriteLine;
 		public static bool quitRequested;
 		public static List<string> openedUrls = new List<string>();
+		// Inspector fields ("Type.field") that the scenes and prefabs leave empty for the code to fill.
+		public static readonly HashSet<string> leftEmpty = new HashSet<string>();
 
 		internal static bool inFrame;
 		static readonly List<KeyValuePair<string, AsyncOperation>> pendingLoads = new List<KeyValuePair<string, AsyncOperation>>();
@@ -188,7 +190,7 @@ namespace UnityEngine
 		static void FillField(Component owner, FieldInfo f, int depth)
 		{
 			bool shown = f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute), false) : f.IsDefined(typeof(SerializeField), false);
-			if (!shown || f.IsInitOnly || f.IsDefined(typeof(HideInInspector), false))
+			if (!shown || f.IsInitOnly || f.IsDefined(typeof(HideInInspector), false) || leftEmpty.Contains(owner.GetType().Name + "." + f.Name))
 			{
 				return;
 			}

@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class MedalPanel : MonoBehaviour {
 
-    [HideInInspector]
     public MedalCompletion medalCompletionScript;
     public TapHandSprite tapHandSprite;
     public MedalPawn pawn;
