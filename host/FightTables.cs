@@ -33,7 +33,7 @@ public static partial class GameHost
 		{ "SFX Prefabs/Trails/SlashTrailObject", new[] { "SlashTrailObject:SlashTrail,TrailRenderer", "SlashTrailObject/Particles:ParticleSystem" } },
 		{ "SFX Prefabs/Trails/SwipeTrailObject", new[] { "SwipeTrailObject:TrailRenderer" } },
 		{ "Screens/ReadyScreen", new[] { "ReadyScreen:ReadyScreen" } },
-		{ "Screens/MessageScreen", new[] { "MessageScreen:MessageScreen" } },
+		{ "Screens/MessageScreen", new[] { "MessageScreen:MessageScreen", "MessageScreen>MessageScreen.OnTap" } },
 		{ "Screens/KotDialogScreen", new[] { "KotDialogScreen:KotDialogScreen", "KotDialogScreen>KotDialogScreen.OnTap" } },
 		{ "Screens/ChallengesReminderScreen", new[] {
 			"ChallengesReminderScreen:ChallengesReminderScreen", "ChallengesReminderScreen/tapCollider:BoxCollider",

@@ -29,6 +29,7 @@ public static partial class GameHost
 			"GCManager:GCManager",
 			"ArenaCrittercismInit:ArenaCrittercismInit",
 			"JsonDownloader:JsonDownloader",
+			"OnlineNotificationsManager:OnlineNotificationsManager",
 		} },
 		{ "CinematicIntro", new[] { "CinematicIntro:CinematicIntroManager" } },
 		{ "loadingScene", new[] { "Loader:LevelLoader", "Loader.levelName='Arena" } },

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,7 @@ public class OnlineTests
 	{
 		CloudBuilder.instance.RegisterOrLogin(email, password);
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged, 2f);
+		Play.Wait(0.5f);
 		MenuManager.getInstance().ClosePopUp();
 		CloudBuilder.instance.Logout();
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
@@ -94,17 +96,29 @@ public class OnlineTests
 	{
 		CloudBuilder.instance.RegisterOrLogin(email, password);
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Logged && OnlineAccountManager.instance.hasCheckedOnline, 3f);
+		Play.Wait(0.5f);
 		MenuManager.getInstance().ClosePopUp();
 		Play.Wait(0.5f);
 	}
 
+	// Loses the running fight: the enemies' next blow ends it.
+	static void Lose()
+	{
+		Pawn player = PawnManager.GetInstance().GetPlayerPawn();
+		player.applyDamage(player.hp - 1);
+		Play.Until(() => GameObject.FindObjectOfType<VictoryScreen>() != null, 60f);
+		Play.Wait(0.5f);
+	}
+
 	[Fact]
-	public void CrewGameIsListedSavedAndRelayedToAFriendAfterALoss()
+	public void ALostCrewGameIsRelayedToARecentFriendWhoTakesItWithHisOwnFighterAndSendsTheResultBack()
 	{
 		Play.ToWelcome();
 		Play.Until(() => CBState == CloudBuilder.ECloudBuilderState.Setup, 2f);
 		SignUp("bob@crew.test", "pw-bob");
 		SignIn("ann@crew.test", "pw-ann");
+		string annPrefs = Play.prefsPath;
+		Play.Profile.SetRecentFriendsArray(new List<object> { "bob@crew.test" });   // as a cloud save brings them
 		int lastFloor = (int)(long)((Dictionary<string, object>)GameParameters.GetInstance().chaptersSettings[0])["chEnd"];
 		Play.Profile.setBestScoreForFloor(GameParameters.GetInstance().roundLists[lastFloor - 1].bronzeScore, lastFloor, "parker", false);
 		Play.Profile.PlayerJustSawUnlockedCCMode();
@@ -116,35 +130,50 @@ public class OnlineTests
 		Play.Click(Play.Popups + "CharacterSelectionPanel(Clone)/charactersSection/parker");
 		MenuGame game = MenuManager.getInstance().currentMenuGame;
 		Assert.Equal(MenuGame.EMenuGameMode.Multi, game.mode);
-		Assert.Contains(MenuGamesManager.getInstance().games, g => g.id == game.id);
 		Assert.Contains(Play.Profile.GetGamesJsonList(), j => j.Contains(game.id));
 
-		// A weak player loses to the enemies; then the rescue panel asks for a friend and a message.
-		bool tapped = false;
-		Play.Until(() => tapped || (tapped = GameHost.Click("ChallengesReminderScreen(Clone)/tapCollider")), 10f);
-		Pawn player = PawnManager.GetInstance().GetPlayerPawn();
-		player.applyDamage(player.hp - 1);   // the enemies' next blow ends the fight
-		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 60f);
+		// Ann loses; the rescue panel offers her recent friend, then a message.
+		Play.ThroughPreFight();
+		Lose();
+		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 10f);
 		Play.Click(Play.Popups + "LeaderboardsPanel(Clone)/ValidateButton");
 		Play.Click(Play.Popups + "InformationPanel(Clone)/ValidateButton");
-		PopUpMainPanel.FriendChosen("bob@crew.test");
-		Play.Wait(0.5f);
-		GameObject.Find("VictoryScreen(Clone)/messagePanel").SendMessage("OnSend");
+		Play.Click("VictoryScreen(Clone)/rescuePanel/firstFriend");
+		Assert.True(GameHost.Type("VictoryScreen(Clone)/messagePanel/input", "Help me Bob"));
+		Play.Click("VictoryScreen(Clone)/messagePanel/sendButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.MainMenuScene, 10f);
 		Assert.Equal(MenuGame.EMenuGameState.Waiting, MenuGamesManager.getInstance().games.Single(g => g.id == game.id).state);
-		Play.Wait(1f);
-		Assert.Single(GameObject.FindObjectsOfType<TowerGameItem>(), item => !item.isNewGame());
 
-		// Bob, on his own device, finds the relay waiting for him.
+		// Bob, on his own device, takes the relay with his own fighter, at its full health, and reads Ann's message.
 		ToOtherDevice();
 		SignIn("bob@crew.test", "pw-bob");
 		Play.Until(() => MenuGamesManager.getInstance().games.Any(g => g.id == game.id), 3f);
-		MenuGame relay = MenuGamesManager.getInstance().games.Single(g => g.id == game.id);
-		Assert.Equal(MenuGame.EMenuGameState.Relay, relay.state);
-		Assert.Equal("ann@crew.test", relay.owner);
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		TowerGameItem listed = GameObject.FindObjectsOfType<TowerGameItem>().Single(item => !item.isNewGame());
-		Assert.StartsWith(string.Format(Localization.instance.Get("main_menu_game_item_take_relay_for"), "ann"), listed.mainButton.GetComponentInChildren<UILabel>().text);
+		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
+		string item = "FrontendScene/MainMenuScreen/panelGamesScrollView/TowerGameItem(Clone)/mainButton";
+		Assert.StartsWith(string.Format(Localization.instance.Get("main_menu_game_item_take_relay_for"), "ann"), GameHost.Texts(item)[0]);
+		Play.Click(item);
+		Play.Click(Play.Popups + "CharacterSelectionPanel(Clone)/charactersSection/dolph");
+		Play.Until(() => Play.Gui == GUIManager.MenuState.MessageShown, 10f);
+		Assert.Equal(new[] { "Help me Bob" }, GameHost.Texts("MessageScreen(Clone)"));
+		Play.Click("MessageScreen(Clone)");
+		Play.ThroughPreFight();
+		Pawn player = PawnManager.GetInstance().GetPlayerPawn();
+		Assert.Equal("dolph", player.pawnName);
+		Assert.Equal(Play.Profile.getCharacter("dolph").getMaxHealth(), player.hp);
+
+		// Bob loses too: the game goes back to Ann as lost, her fighter still hers.
+		Lose();
+		Play.ThroughResults("ValidateButton", () => GameObject.Find("VictoryScreen(Clone)/messagePanel") != null);
+		Play.Click("VictoryScreen(Clone)/messagePanel/skipButton");
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.MainMenuScene, 10f);
+		File.Copy(Play.prefsPath + ".cloud", annPrefs + ".cloud", true);
+		Play.prefsPath = annPrefs;
+		Play.Relaunch();
+		Play.Until(() => MenuGamesManager.getInstance().games.Single(g => g.id == game.id).state == MenuGame.EMenuGameState.Lost, 10f);
+		MenuGame back = MenuGamesManager.getInstance().games.Single(g => g.id == game.id);
+		Assert.Equal("parker", back.GetEffectivelyPlayedCurrentCharacter());
+		Assert.Equal("dolph", back.GetEffectivelyPlayedOtherCharacter());
 	}
 
 	static string Pseudos(List<object> scores)
