@@ -145,12 +145,18 @@ public class FightTests
 	}
 
 	[Fact]
-	public void PauseFreezesTimeResumeGoesOnAndQuitGoesToKingOfTheTower()
+	public void PauseFreezesTimeItsCheatValidatesTheChallengesResumeGoesOnAndQuitGoesToKingOfTheTower()
 	{
 		ToFight(1, "parker");
 		Play.Click("HUD/pauseButton");
 		Assert.Equal(GUIManager.MenuState.GamePaused, Play.Gui);
 		Assert.Equal(0f, Time.timeScale);
+		for (int n = 0; n < 9; n++)
+			Play.Click("PauseScreen(Clone)/cheatCodes/next");
+		Assert.Equal(new[] { "Validate challenges." }, GameHost.Texts("PauseScreen(Clone)/cheatCodes"));
+		Play.Click("PauseScreen(Clone)/cheatCodes/apply");
+		Assert.NotEmpty(ChallengesManager.instance.currentChallenges);
+		Assert.All(ChallengesManager.instance.currentChallenges, challenge => Assert.Equal(PlayerParameters.EStatusLocked.Unlocked, challenge.statusLocked));
 		Play.Click("PauseScreen(Clone)/Continue");
 		Play.Until(() => Play.Gui == GUIManager.MenuState.GameRunning && Time.timeScale == 1f, 5f);
 		Play.Click("HUD/pauseButton");
