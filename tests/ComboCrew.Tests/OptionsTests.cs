@@ -80,18 +80,15 @@ public class OptionsTests
 		Play.Click("FrontendScene/OtherScreen/optionsButton");
 		Play.Click("FrontendScene/OtherOptionsScreen/languageButton");
 		Play.Wait(0.5f);
-		string other = Localization.instance.currentLanguage == "French" ? "English" : "French";
-		GameObject section = GameObject.Find(Play.Popups + "LanguagePanel(Clone)/languagesSection");
-		LanguageItem item = section.GetComponentsInChildren<LanguageItem>().First(i => i.languageName == other);
-		item.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Play.Wait(0.5f);
+		Play.Click(Play.Popups + "LanguagePanel(Clone)/languagesSection/LanguageItem(Clone)#2");
 		Play.Click(Play.Popups + "LanguagePanel(Clone)/ValidateButton");
-		Assert.Equal(other, Localization.instance.currentLanguage);
-		Assert.Equal(other, PlayerPrefs.GetString("language"));
+		Assert.Equal("French", Localization.instance.currentLanguage);
+		Assert.Equal("French", PlayerPrefs.GetString("language"));
+		Assert.StartsWith("Bienvenue", Play.Profile.GetNews());   // the news follow the language
 
 		Play.Relaunch();
 		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
-		Assert.Equal(other, Localization.instance.currentLanguage);
+		Assert.Equal("French", Localization.instance.currentLanguage);
 	}
 
 	[Fact]

@@ -93,7 +93,10 @@ public class JsonDownloader : MonoBehaviour
 		string news = Fetch(Tweakables.newsFileLink);
 		if (news != null)
 		{
-			PlayerParameters.getInstance().SetNews(GetLocalizedNews((Dictionary<string, object>)Json.Deserialize(news)));
+			Dictionary<string, object> newsDict = (Dictionary<string, object>)Json.Deserialize(news);
+			PlayerParameters.getInstance().SetNews(GetLocalizedNews(newsDict));
+			// The news follow a change of language.
+			ForeignFontManager.instance.LanguageChanged += delegate { PlayerParameters.getInstance().SetNews(GetLocalizedNews(newsDict)); };
 		}
 	}
 
