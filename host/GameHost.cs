@@ -277,25 +277,30 @@ public static partial class GameHost
 		return true;
 	}
 
+	// That component of the object at that path, or null.
+	static T Find<T>(string path) where T : Component
+	{
+		GameObject go = Find(path);
+		return go != null ? go.GetComponent<T>() : null;
+	}
+
 	// Puts the text into that object's UIInput as the phone keyboard does, and submits it.
 	public static bool Type(string path, string text)
 	{
-		GameObject go = Find(path);
-		UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+		UIInput input = Find<UIInput>(path);
 		if (input == null)
 			return false;
-		go.SendMessage("OnSelect", true);
+		input.SendMessage("OnSelect", true);
 		input.text = text;
-		go.SendMessage("OnInput", "\n");
-		go.SendMessage("OnSelect", false);
+		input.SendMessage("OnInput", "\n");
+		input.SendMessage("OnSelect", false);
 		return true;
 	}
 
 	// Sets that UISlider's value (0 to 1) as a drag does.
 	public static bool Slide(string path, float value)
 	{
-		GameObject go = Find(path);
-		UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+		UISlider slider = Find<UISlider>(path);
 		if (slider == null)
 			return false;
 		slider.sliderValue = value;
