@@ -51,16 +51,13 @@ public static partial class GameHost
 		{ "Sounds/Containers/AlwaysLoadedAudioContainer", new[] { "AlwaysLoadedAudioContainer:AlwaysLoadedAudioContainer" } },
 		{ "Sounds/Containers/FrontEndAudioContainer", new[] { "FrontEndAudioContainer:FrontEndAudioContainer" } },
 		{ "Sounds/Containers/InGameAudioSourceContainer", new[] { "InGameAudioSourceContainer:InGameAudioSourceContainer" } },
-		{ "Sounds/AudioSources/Music/AudioSourceMusicMenu", new[] { "AudioSourceMusicMenu:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicMenu.audioType='Music" } },
-		{ "Sounds/AudioSources/Music/AudioSourceMusicBoss", new[] { "AudioSourceMusicBoss:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicBoss.audioType='Music" } },
-		{ "Sounds/AudioSources/Music/AudioSourceMusicCredits", new[] { "AudioSourceMusicCredits:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicCredits.audioType='Music" } },
-		{ "Sounds/AudioSources/Music/AudioSourceMusicCinematic", new[] { "AudioSourceMusicCinematic:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicCinematic.audioType='Music" } },
-		{ "Sounds/AudioSources/Music/AudioSourceMusicGameplay01", new[] { "AudioSourceMusicGameplay01:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicGameplay01.audioType='Music" } },
-		{ "Sounds/AudioSources/Music/AudioSourceMusicGameplay02", new[] { "AudioSourceMusicGameplay02:AudioSource,VolumeSetter,MusicClip", "AudioSourceMusicGameplay02.audioType='Music" } },
 	};
 
 	static GameHost()
 	{
+		// the music prefabs: an AudioSource with the music volume and a blank looping clip
+		foreach (string music in new[] { "Menu", "Boss", "Credits", "Cinematic", "Gameplay01", "Gameplay02" })
+			prefabs["Sounds/AudioSources/Music/AudioSourceMusic" + music] = new[] { "AudioSourceMusic" + music + ":AudioSource,VolumeSetter,MusicClip", "AudioSourceMusic" + music + ".audioType='Music" };
 		AddFightTables();
 		AddFrontendTables();
 	}
