@@ -311,7 +311,7 @@ public static partial class GameHost
 		return go == null ? null : go.GetComponentsInChildren<UILabel>().Where(label => label.enabled).Select(label => label.text).ToArray();
 	}
 
-	const float frameTime = 1f / 30f;
+	public const float frameTime = 1f / 30f;
 
 	// A finger on that screen point, lifted after that many seconds (a tap when none).
 	public static void Touch(Vector2 point, float seconds)

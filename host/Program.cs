@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const float frameTime = 1f / 30f;
+	const float frameTime = GameHost.frameTime;
 
 	public static int Main(string[] args)
 	{
