@@ -106,6 +106,7 @@ namespace UnityEngine
 		static void LoadNow(string name)
 		{
 			EngineCore.DestroyScene(false);
+			Resources.UnloadUnused();
 			Application.loadedLevelName = name;
 			Time.timeSinceLevelLoad = 0f;
 			if (!levelIndices.ContainsKey(name))

@@ -1,8 +1,11 @@
 // Stand-in for UnityEngine.Resources: text files under EngineLoop.resourcesPath are TextAssets, prefab paths come
-// from EngineLoop.prefabBuilder (once per path, as assets), art asked for by type is a blank placeholder.
+// from EngineLoop.prefabBuilder (once per path, as assets, until a scene load finds them unused), art asked for by
+// type is a blank placeholder.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -14,6 +17,47 @@ namespace UnityEngine
 		internal static void ClearCache()
 		{
 			cache.Clear();
+		}
+
+		// A scene load that isn't additive unloads the assets that no object left (kept with DontDestroyOnLoad) refers to
+		// by a field, or by an array or list field: the next Load gives them afresh, without what was changed at run time
+		// (the events added to a model's clips).
+		internal static void UnloadUnused()
+		{
+			HashSet<object> used = new HashSet<object>(ReferenceEqualityComparer.Instance);
+			foreach (GameObject go in EngineCore.LiveObjects())
+			{
+				foreach (Component c in go.components)
+				{
+					for (Type t = c.GetType(); t != null; t = t.BaseType)
+					{
+						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						{
+							object value = f.GetValue(c);
+							IEnumerable many = value is Object || value is string ? null : value as IEnumerable;
+							foreach (object o in many ?? new[] { value })
+							{
+								used.Add(AssetOf(o as Object));
+							}
+						}
+					}
+				}
+			}
+			foreach (string key in new List<string>(cache.Keys))
+			{
+				if (!used.Contains(AssetOf(cache[key])))
+				{
+					cache.Remove(key);
+				}
+			}
+		}
+
+		// The loaded object that a reference belongs to: a prefab for its objects and components, else itself.
+		static object AssetOf(Object o)
+		{
+			Component c = o as Component;
+			GameObject go = c != null ? c.go : o as GameObject;
+			return ReferenceEquals(go, null) ? o : go.transform.root.go;
 		}
 
 		public static Object Load(string path)

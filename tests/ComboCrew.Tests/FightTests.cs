@@ -63,6 +63,44 @@ public class FightTests
 		Assert.True(Lands(KeyCode.J, Pawn.AttackInput.Air, KeyCode.R));
 	}
 
+	// Dragon Punch bought and put on the up-up slot (the R key) in Train, then two fights of floor 1 in the same launch.
+	[Fact]
+	public void AMoveEquippedInTrainLandsAndTwoFightsOfALaunchScoreAlike()
+	{
+		Play.ToWelcome();
+		Play.Profile.addMoneyCoin(500);
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		Play.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
+		Play.Click("FrontendScene/FightersScreen/FightersScrollViewPanel/FightersScrollViewPanelContent/CharacterItem0/UnlockedElements/TrainButton");
+		Play.Click("FrontendScene/TrainScreen/AttackList/TrainAttackItem(Clone)#5");
+		Play.Click("FrontendScene/TrainScreen/UnlockedAttackPanel/NotBoughtPanel/BuyButton");
+		Play.Click("FrontendScene/TrainScreen/UnlockedAttackPanel/BoughtPanel/EquipButton");
+		Play.Click("FrontendScene/TrainScreen/AssignedMovesUIRoot/Move2/Button");
+		List<string> fights = new List<string>();
+		for (int fight = 0; fight < 2; fight++)
+		{
+			UnityEngine.Random.seed = 1;
+			MenuGamesManager.getInstance().LaunchNewGameSolo(1, "parker");
+			Play.ThroughPreFight();
+			List<string> hits = new List<string>();
+			GameEventManager.AttackInputBoolIntEvent onHit = (input, charged, damage) => hits.Add(input + " " + damage);
+			GameEventManager.OnPlayerTargetHitSuccess += onHit;
+			for (int n = 0; n < 3; n++)
+			{
+				Play.Key(KeyCode.R);
+				Play.Wait(2f);
+			}
+			GameEventManager.OnPlayerTargetHitSuccess -= onHit;
+			fights.Add(string.Join(", ", hits) + "; score " + ScoreManager.GetInstance().score);
+			Play.Click("HUD/pauseButton");
+			Play.Click("PauseScreen(Clone)/Quit");
+			Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 10f);
+		}
+		Assert.Contains("PowerMoveA2 30", fights[0]);   // Dragon Punch's damage (the uppercut's is 20)
+		Assert.Equal(fights[0], fights[1]);
+	}
+
 	[Fact]
 	public void AHeldTouchLandsAChargedHitAndTwoFingersSwipedDownLandTheDownDownPowerMove()
 	{
