@@ -36,6 +36,8 @@ namespace UnityEngine
 				Time.Advance(deltaTime);
 				Input.BeginFrame();
 				RunLoads(true);
+				// what was destroyed since the last frame (a tap between frames) goes before the Starts: it never starts
+				EngineCore.RunDestroys();
 				EngineCore.RunStarts();
 				EngineCore.RunPhase("FixedUpdate");
 				EngineCore.RunPhase("Update");

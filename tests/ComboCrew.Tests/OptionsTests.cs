@@ -74,6 +74,15 @@ public class OptionsTests
 	}
 
 	[Fact]
+	public void RestorePurchasesSaysInASentenceThatNothingWasRestored()
+	{
+		ToOther();
+		Play.Click("FrontendScene/OtherScreen/optionsButton");
+		Play.Click("FrontendScene/OtherOptionsScreen/restorePurchaseButton");
+		Assert.Equal(new[] { "Restore purchases", "Your purchases could not be restored.", "OK" }, GameHost.Texts(Play.Popups + "InformationPanel(Clone)"));
+	}
+
+	[Fact]
 	public void ChosenLanguageIsUsedAndKept()
 	{
 		ToOther();
