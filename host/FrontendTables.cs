@@ -156,6 +156,12 @@ public static partial class GameHost
 			"FrontendScene/OtherCreditsScreen/Characters/gina:CreditsCharacter,UISprite,BoxCollider,UIButtonMessage",
 			"FrontendScene/OtherCreditsScreen/Characters/gina.character='gina",
 			"FrontendScene/OtherCreditsScreen/Characters/gina.functionName='OnTap",
+			"FrontendScene/OtherCreditsScreen/Characters/dolph:CreditsCharacter,UISprite,BoxCollider,UIButtonMessage",
+			"FrontendScene/OtherCreditsScreen/Characters/dolph.character='dolph",
+			"FrontendScene/OtherCreditsScreen/Characters/dolph.functionName='OnTap",
+			"FrontendScene/OtherCreditsScreen/Characters/sammo:CreditsCharacter,UISprite,BoxCollider,UIButtonMessage",
+			"FrontendScene/OtherCreditsScreen/Characters/sammo.character='sammo",
+			"FrontendScene/OtherCreditsScreen/Characters/sammo.functionName='OnTap",
 
 			// Selection: MenuSceneOther's Google Play buttons
 			"FrontendScene/OtherSelectionScreen/AchievementsButton>FrontendScene/OtherSelectionScreen.OnAchievementsGP",
