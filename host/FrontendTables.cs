@@ -175,6 +175,8 @@ public static partial class GameHost
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/LogoutButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnLogout",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/ResetGamesButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnResetGames",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/savePasswordButton:UIImageButton,BoxCollider", "FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/savePasswordButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnSavePassword",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/emailLabel:UILabel",
+			"FrontendScene/OtherAccountScreen/ConnexionPanel.emailLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/emailLabel",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput:UIInput",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput/userNameLabel:UILabel",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/DisplayNameInput.eventReceiver=FrontendScene/OtherAccountScreen/ConnexionPanel",
