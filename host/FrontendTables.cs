@@ -197,7 +197,8 @@ public static partial class GameHost
 			"FrontendScene/OtherAccountScreen/ConnexionPanel.oldPasswordLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput/oldPasswordLabel",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel.newPasswordLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput/newPasswordLabel",
 
-			// King of the Tower (J7, not checked by H beyond what its Start reads): list prefabs, scroll panel
+			// King of the Tower (J7): the scroll panel and its floor list, the leaderboard, Fight and find-friend buttons, the
+			// chapter and score prefabs
 			"FrontendScene/KingOfTheTowerScreen/scrollPanel:UIPanel,UIDraggablePanel",
 			"FrontendScene/KingOfTheTowerScreen/scrollPanel/FloorList",
 			"FrontendScene/KingOfTheTowerScreen.scrollPanel=FrontendScene/KingOfTheTowerScreen/scrollPanel",
@@ -423,7 +424,7 @@ public static partial class GameHost
 		{ "TrophiesItemAtlas", new[] { "TrophiesItemAtlas:UIAtlas" } }, // locked trophies
 		{ "FlyingPaddos", new[] { "FlyingPaddos:FlyingPaddos" } },      // WelcomeInteractivObject
 		// Menu pawn for Train/Skins (J11, J13): "Pawns/players/<Name>_Basic" for parker, dolph, gina, sammo
-		// (shared path with helper G's fight pawns): must carry PawnMenuController,PawnMenuAnimController,Skins.
+		// with the fight pawn's mesh Meshes/<Name> (FightTables.cs) and the menu's PawnMenuController, PawnMenuAnimController, Skins.
 		// (PawnMenuAnimController before PawnSetup: it hears PawnMeshAttached from PawnSetup.Awake)
 		{ "Pawns/players/Parker_Basic", MenuPawn("Parker") },
 		{ "Pawns/players/Dolph_Basic", MenuPawn("Dolph") },
