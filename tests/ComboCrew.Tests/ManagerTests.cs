@@ -140,10 +140,10 @@ public class ManagerTests
 			Play.Wait(0.3f);
 		}
 		Assert.True(TutosManager.instance.tutoHasFrozenScreen);
-		Play.Wait(1f);
 		long score = ScoreManager.GetInstance().score;
 		Play.Key(KeyCode.F);
-		Play.Wait(1f);
+		Play.Wait(10f);
+		Assert.True(TutosManager.instance.tutoHasFrozenScreen);
 		Assert.Equal(score, ScoreManager.GetInstance().score);
 
 		Play.Click("HUD/superButton");

@@ -23,8 +23,12 @@ public class TutosManager
 	// The tuto the player is shown now: the first active one
 	public Tuto currentTuto;
 
-	// An in-game tuto froze the fight: the fight ignores the touches
+	// An in-game tuto froze the fight: time stops and the fight ignores the touches
 	public bool tutoHasFrozenScreen;
+
+	// The fight goes on while PauseButton shows (it hides once the player or the last enemy is down): the end of a freeze
+	// tells the fight to go on only then, as PauseButton takes TutoUnfreezeGame as that
+	private bool fightGoesOn;
 
 	private bool explanationShown;
 	private bool menuTutoShown;
@@ -42,6 +46,7 @@ public class TutosManager
 		GameEventManager.OnGameWin += OnGameWin;
 		GameEventManager.OnGameLose += OnFightStopped;
 		GameEventManager.OnGameQuit += OnFightStopped;
+		PauseButton.OnPauseButtonActive += OnPauseButtonActive;
 
 		LoadTutos();
 	}
@@ -165,6 +170,7 @@ public class TutosManager
 			if (currentTuto.freeze)
 			{
 				tutoHasFrozenScreen = true;
+				Time.timeScale = 0f;
 				GameEventManager.TutoFreezeGame();
 			}
 
@@ -199,7 +205,11 @@ public class TutosManager
 		if (tutoHasFrozenScreen)
 		{
 			tutoHasFrozenScreen = false;
-			GameEventManager.TutoUnfreezeGame();
+			Time.timeScale = 1f;
+			if (fightGoesOn)
+			{
+				GameEventManager.TutoUnfreezeGame();
+			}
 		}
 	}
 
@@ -262,11 +272,20 @@ public class TutosManager
 		UpdateCurrentTuto();
 	}
 
+	private void OnPauseButtonActive(bool active)
+	{
+		if (!tutoHasFrozenScreen)
+		{
+			fightGoesOn = active;
+		}
+	}
+
 	/************************************************************************/
 	/* End of a fight                                                       */
 	/************************************************************************/
 	private void OnGameWin()
 	{
+		fightGoesOn = false;
 		HideCurrentTuto();
 
 		foreach (Tuto tuto in completedDuringFight)
@@ -279,6 +298,7 @@ public class TutosManager
 	// The fight was lost or left: the tutos completed in it start over
 	private void OnFightStopped()
 	{
+		fightGoesOn = false;
 		HideCurrentTuto();
 
 		foreach (Tuto completedTuto in completedDuringFight)
