@@ -120,6 +120,34 @@ public class ManagerTests
 	}
 
 	[Fact]
+	public void AfterFightersTheTrainTutoShowsOnlyOnTheFightersScreen()
+	{
+		Play.ToWelcome();
+		Play.Profile.setBestScoreForFloor(600, 1, "parker", true);
+		Play.Profile.Save();
+		Play.Relaunch();
+		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
+		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
+		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
+		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
+		Assert.NotNull(GameObject.Find("FrontendTutosPanel"));
+		Play.Key(KeyCode.Escape);
+		Play.Wait(1f);
+		Assert.Null(GameObject.Find("FrontendTutosPanel"));
+
+		MenuGamesManager.getInstance().LaunchNewGameSolo(1, "parker");
+		Play.ThroughPreFight();
+		QuitFight();
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.KingOfTheTowerScene, 10f);
+		Play.Key(KeyCode.Escape);
+		Play.Wait(1f);
+		Assert.Equal(MenuManager.EMenuState.MainMenuScene, MenuManager.getInstance().menuState);
+		Assert.Null(GameObject.Find("FrontendTutosPanel"));
+		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
+		Assert.NotNull(GameObject.Find("FrontendTutosPanel"));
+	}
+
+	[Fact]
 	public void TheSuperMoveTutoFreezesTheFightUntilTheSuperButtonAndCountsOnceTheFloorIsWon()
 	{
 		Play.ToWelcome();

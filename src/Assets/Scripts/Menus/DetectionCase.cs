@@ -471,7 +471,7 @@ public class DetectionCase
 
     private void Unvalidate()
     {
-        --validAmount;
+        validAmount = Mathf.Max(validAmount - 1, 0);
 
         if (validAmount == 0)
         {
