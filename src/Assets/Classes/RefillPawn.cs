@@ -135,6 +135,7 @@ public class RefillPawn : MonoBehaviour
 		
 		jumpCounter = Time.realtimeSinceStartup + jumpDelay;
 		
+		secondPawn.GetComponentInChildren<PawnMenuController>().pawnAnimController = secondPawn.GetComponentInChildren<PawnMenuAnimController>();
 		secondPawn.GetComponentInChildren<PawnMenuController>().PlayAnim("idle_ground");
 	}
 	
