@@ -132,12 +132,21 @@ public class OnlineTests
 		Assert.Equal(MenuGame.EMenuGameMode.Multi, game.mode);
 		Assert.Contains(Play.Profile.GetGamesJsonList(), j => j.Contains(game.id));
 
+		// Ann wins a floor and saves and quits: the main menu lists the game, its main button fights the next floor.
+		Play.ThroughPreFight();
+		Play.WinFight();
+		Play.ThroughResults("ValidateButton", () => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Information);
+		Play.Click(Play.Popups + "InformationPanel(Clone)/ValidateButton");
+		Play.Click("VictoryScreen(Clone)/rescuePanel/saveAndQuit");
+		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.MainMenuScene, 10f);
+		Play.Click("FrontendScene/MainMenuScreen/panelGamesScrollView/TowerGameItem(Clone)/mainButton");
+		Assert.Equal(2, game.round);
+
 		// Ann loses; the rescue panel offers her recent friend, then a message.
 		Play.ThroughPreFight();
 		Lose();
 		Play.Until(() => MenuManager.getInstance().popUpType == PopUpMainPanel.EPopUpType.Leaderboards, 10f);
 		Play.Click(Play.Popups + "LeaderboardsPanel(Clone)/ValidateButton");
-		Play.Click(Play.Popups + "InformationPanel(Clone)/ValidateButton");
 		Play.Click("VictoryScreen(Clone)/rescuePanel/firstFriend");
 		Assert.True(GameHost.Type("VictoryScreen(Clone)/messagePanel/input", "Help me Bob"));
 		Play.Click("VictoryScreen(Clone)/messagePanel/sendButton");
@@ -162,15 +171,17 @@ public class OnlineTests
 		Assert.Equal("dolph", player.pawnName);
 		Assert.Equal(Play.Profile.getCharacter("dolph").getMaxHealth(), player.hp);
 
-		// Bob loses too: the game goes back to Ann as lost, her fighter still hers.
-		Lose();
-		Play.ThroughResults("ValidateButton", () => GameObject.Find("VictoryScreen(Clone)/messagePanel") != null);
+		// Bob wins: the refill panel counts Ann's health up, and the game goes back to Ann, hers to go on.
+		Play.WinFight();
+		Play.ThroughResults("ValidateButton", () => GameObject.Find("VictoryScreen(Clone)/refillPanel") != null && GameObject.Find("VictoryScreen(Clone)/scorePanel") == null);
+		Assert.Equal(Helper.GetSpacedScore(ScoreManager.GetInstance().scoreTotal), GameHost.Texts("VictoryScreen(Clone)/refillPanel/scoreLabel")[0]);
+		Play.ThroughResults("ValidateButton", () => GameObject.Find("VictoryScreen(Clone)/refillPanel") == null && GameObject.Find("VictoryScreen(Clone)/messagePanel") != null);
 		Play.Click("VictoryScreen(Clone)/messagePanel/skipButton");
 		Play.Until(() => MenuManager.getInstance().menuState == MenuManager.EMenuState.MainMenuScene, 10f);
 		File.Copy(Play.prefsPath + ".cloud", annPrefs + ".cloud", true);
 		Play.prefsPath = annPrefs;
 		Play.Relaunch();
-		Play.Until(() => MenuGamesManager.getInstance().games.Single(g => g.id == game.id).state == MenuGame.EMenuGameState.Lost, 10f);
+		Play.Until(() => MenuGamesManager.getInstance().games.Single(g => g.id == game.id).state == MenuGame.EMenuGameState.User, 10f);
 		MenuGame back = MenuGamesManager.getInstance().games.Single(g => g.id == game.id);
 		Assert.Equal("parker", back.GetEffectivelyPlayedCurrentCharacter());
 		Assert.Equal("dolph", back.GetEffectivelyPlayedOtherCharacter());

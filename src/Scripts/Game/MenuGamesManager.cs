@@ -73,8 +73,8 @@ public class MenuGamesManager
 	{
 		Debug.Log("Launch game " + menuGame.id + " (" + menuGame.mode + ", round " + menuGame.round + ")");
 
-		// The relay came back: the owner's turn starts again
-		if (menuGame.state == MenuGame.EMenuGameState.AwaitingTurn)
+		// The relay came back, or a kept game is taken up again: the owner's turn starts again
+		if (menuGame.state == MenuGame.EMenuGameState.AwaitingTurn || menuGame.state == MenuGame.EMenuGameState.User)
 		{
 			menuGame.state = MenuGame.EMenuGameState.Started;
 		}
@@ -179,6 +179,11 @@ public class MenuGamesManager
 
 	public void SynchedGameNewVersion(MenuGame localGame, MenuGame onlineGame)
 	{
+		// A relay of the player's own game came back: won, it is hers to go on; lost, it is over
+		if (onlineGame.owner == PlayerParameters.getInstance().getCloudBuilderLogin() && (onlineGame.state == MenuGame.EMenuGameState.Won || onlineGame.state == MenuGame.EMenuGameState.Lost))
+		{
+			onlineGame.state = (onlineGame.state == MenuGame.EMenuGameState.Won) ? MenuGame.EMenuGameState.User : MenuGame.EMenuGameState.LostAfterRelay;
+		}
 		int index = games.IndexOf(localGame);
 		if (index >= 0)
 		{

@@ -688,6 +688,10 @@ public class VictoryScreen : MonoBehaviour
 					GameEventManager.ChangeScene("loadingScene");
 					return;
 				}
+				else
+				{
+					menuGame.state = MenuGame.EMenuGameState.User;
+				}
 			}
 			else if (menuGame.mode == MenuGame.EMenuGameMode.Duo)
 			{
