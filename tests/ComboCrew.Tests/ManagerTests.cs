@@ -96,8 +96,8 @@ public class ManagerTests
 		Assert.Equal(coins + won.Sum(c => c.goldReward), Play.Profile.getMoneyCoin());
 	}
 
-	[Fact]
-	public void AMenuTutoRunsWhenItsConditionIsMetAndCompletesOnce()
+	// A profile that has won floor 1, relaunched and on to the main menu, where the menu tutos start
+	static void ToMainMenuWithFloorOneWon()
 	{
 		Play.ToWelcome();
 		Play.Profile.setBestScoreForFloor(600, 1, "parker", true);
@@ -106,6 +106,12 @@ public class ManagerTests
 		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
 		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
 		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
+	}
+
+	[Fact]
+	public void AMenuTutoRunsWhenItsConditionIsMetAndCompletesOnce()
+	{
+		ToMainMenuWithFloorOneWon();
 		Play.Wait(0.5f);
 		Assert.Equal("fighters", TutosManager.instance.currentTuto.tutoName);
 		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
@@ -122,13 +128,7 @@ public class ManagerTests
 	[Fact]
 	public void AfterFightersTheTrainTutoShowsOnlyOnTheFightersScreen()
 	{
-		Play.ToWelcome();
-		Play.Profile.setBestScoreForFloor(600, 1, "parker", true);
-		Play.Profile.Save();
-		Play.Relaunch();
-		Play.Until(() => EngineLoop.loadedLevelName == "FrontendScene", 5f);
-		Play.Click("FrontendScene/WelcomeScreen/PlayButton");
-		GameHost.Click(Play.Popups + "CrossPromoPanel(Clone)/CancelButton");
+		ToMainMenuWithFloorOneWon();
 		Play.Click("FrontendScene/MainMenuScreen/FightersButton");
 		Assert.NotNull(GameObject.Find("FrontendTutosPanel"));
 		Play.Key(KeyCode.Escape);
