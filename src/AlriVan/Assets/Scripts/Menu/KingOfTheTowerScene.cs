@@ -212,7 +212,8 @@ public class KingOfTheTowerScene : MenuScene {
 			}
 
 			// position panel
-			SpringPanel.Begin(scrollPanel.gameObject, new Vector3(0, -selectedChapterItem.transform.localPosition.y, 0), 10000);
+			if(selectedChapterItem != null)
+				SpringPanel.Begin(scrollPanel.gameObject, new Vector3(0, -selectedChapterItem.transform.localPosition.y, 0), 10000);
 
 			//don't need to reload next time
 			shouldReloadFloorsSection = false;
@@ -415,6 +416,8 @@ public class KingOfTheTowerScene : MenuScene {
 
 	void UpdatePreview()
 	{
+		if(selectedFloorMenuItem == null)
+			return;
 		RoundInfo ri = selectedFloorMenuItem.roundInfo;
 
 		//update info
@@ -575,7 +578,7 @@ public class KingOfTheTowerScene : MenuScene {
 
 	public void OnNewScoreLoaded(string mode)
 	{
-		if(mode.CompareTo(selectedFloorMenuItem.floor.ToString()) == 0)
+		if(selectedFloorMenuItem != null && mode.CompareTo(selectedFloorMenuItem.floor.ToString()) == 0)
 			UpdatePreview();
 
 		//maybe new crowns
