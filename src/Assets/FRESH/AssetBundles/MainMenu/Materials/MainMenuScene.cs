@@ -548,7 +548,8 @@ public class MainMenuScene : MenuScene
 		{
 			pullToRefreshItem.IsConnected();
 		}
-		if (cbState == CloudBuilder.ECloudBuilderState.Logged || cbState == CloudBuilder.ECloudBuilderState.Setup)
+		if ((cbState == CloudBuilder.ECloudBuilderState.Logged || cbState == CloudBuilder.ECloudBuilderState.Setup) &&
+		    BuildVersion.GetInstance().setupType != BuildVersion.SetupType.DaldeTo)
 		{
 			EnableButton(manageCrewButton);
 		}
