@@ -102,7 +102,7 @@ public class GameParameters {
 
         jsonString = jsonString.Replace("\n", string.Empty);
         jsonString = jsonString.Replace('\f', ' ');
-        jsonString = jsonString.Replace(" ", string.Empty);
+        jsonString = jsonString.Replace("\r", string.Empty);
 
         Dictionary<string, object> toRet = (Dictionary<string, object>)Json.Deserialize(jsonString);
 
@@ -440,6 +440,11 @@ public class GameParameters {
     public void GetAnimNameList(string pawnName, Pawn.PawnState pawnState, out List<AnimInfo> animList)
     {
         string animId = GetAnimId(pawnName, pawnState);
+        if (animId == null)
+        {
+            animList = null;
+            return;
+        }
         GetAnimNameList(pawnName, animId, out animList);
     }
 
