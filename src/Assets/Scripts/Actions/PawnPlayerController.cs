@@ -490,7 +490,7 @@ public class PawnPlayerController : PawnController
 		if (Tweakables.enableVariableSpeedMotion && PawnManager.GetInstance().IsOnlyLastEnemyRemaining())
 		{
 			int moveDamage = 0;
-			if ((playerPawn.moveDamage.TryGetValue(attackInput, out moveDamage)) && (moveDamage >= target.hp) && target.IsVulnerable())
+			if ((playerPawn.moveDamage.TryGetValue(attackInput, out moveDamage)) && (target != null) && (moveDamage >= target.hp) && target.IsVulnerable())
 			{
 				variableSpeedMotion = true;
 			}
