@@ -750,7 +750,7 @@ public class GameController : MonoBehaviour {
     point = ConvertToFloor(point);
 
     // If there's a entry for counter treat this first
-    Pawn entryPawn = FightManager.GetInstance().willAttackPlayerHitable.GetComponent<Pawn>();
+    Pawn entryPawn = FightManager.GetInstance().willAttackPlayerHitable ? FightManager.GetInstance().willAttackPlayerHitable.GetComponent<Pawn>() : null;
     List<Pawn> enemyList = PawnManager.GetInstance().enemyPawns;
     Pawn pawnClosest = null;
     float distanceClosestSqrd = threshold;
