@@ -643,7 +643,7 @@ public class DetectionCase
         }
         else
         {
-            Unvalidate();
+            Reset();
         }
     }
 
