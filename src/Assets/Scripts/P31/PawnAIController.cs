@@ -99,7 +99,7 @@ public class PawnAIController : PawnController {
 		&& Tweakables.useDistanceForCounterable)
 		{
 			float distance = (transform.position - pawn.currentEnemy.transform.position).magnitude;
-			if(distance < pawn.attackInfo.counterDistance) {
+			if(pawn.attackInfo != null && distance < pawn.attackInfo.counterDistance) {
 				pawnAI.counterable = true;
 			}
 		}
@@ -181,6 +181,7 @@ public class PawnAIController : PawnController {
 					
 					MoveWithSpeed(exitPosition, pawnAI.moveSpeedAttack);
 					bystandExiting = true;
+					canEscape = false;
 					GameEventManager.BossEscape();
 					return;
 				}
