@@ -78,7 +78,7 @@ public class IncrementingLabel : MonoBehaviour
 	
 	public void GoTo (long _newValue)
 	{
-		Init(this.currentValue, _newValue);
+		Init(this.currentValue, _newValue, suffix);
 		Begin();
 	}
 	
