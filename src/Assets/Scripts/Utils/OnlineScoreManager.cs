@@ -814,6 +814,7 @@ public class OnlineScoreManager : MonoBehaviour
 		if (!DoIHaveCrownOnFloor(i))
 		{
 			crownsList.Add(i);
+			PlayerPrefs.SetString(OS_CROWNS_LIST_KEY, MiniJSON.Json.Serialize(crownsList));
 		}
 	}
 	
@@ -822,6 +823,7 @@ public class OnlineScoreManager : MonoBehaviour
 		if (DoIHaveCrownOnFloor(i))
 		{
 			crownsList.Remove(i);
+			PlayerPrefs.SetString(OS_CROWNS_LIST_KEY, MiniJSON.Json.Serialize(crownsList));
 		}
 	}
 }
