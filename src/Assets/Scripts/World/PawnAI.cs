@@ -274,7 +274,7 @@ public class PawnAI : Pawn
             returnValue = false;
         }
         //  No attack input.
-        if (attackInputList.Count == 0)
+        if (attackInputList == null || attackInputList.Count == 0)
         {
             returnValue = false;
         }
