@@ -195,6 +195,7 @@ public class OnlineNotificationsManager : MonoBehaviour {
 					else
 					{
 						UnityEngine.Debug.Log("Cancel notification sending because it was cancelled (reference " + reference + ").");
+						notificationsInProgress++;
 						NotificationWasCorrectlySent(reference);
 					}
 				}
