@@ -203,6 +203,20 @@ public class FightTests
 	}
 
 	[Fact]
+	public void ARestartFromThePauseScreenKeepsTheChallengeProgressAlreadyMade()
+	{
+		ToFight(1, "parker");
+		Challenge defeatFive = ChallengesManager.instance.GetChallenge(1);
+		for (int n = 0; n < 200 && defeatFive.GetFinalProgress() == 0; n++)
+			Play.Key(n % 2 == 0 ? KeyCode.F : KeyCode.H);
+		int made = defeatFive.GetFinalProgress();
+		Assert.True(made > 0);
+		Play.Click("HUD/pauseButton");
+		Play.Click("PauseScreen(Clone)/Restart");
+		Assert.Equal(made, defeatFive.GetFinalProgress());
+	}
+
+	[Fact]
 	public void AfterTheLastFloorTheEndingShowsThePlayedCharacter()
 	{
 		ToFight(9, "gina");

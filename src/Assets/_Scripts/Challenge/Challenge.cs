@@ -550,6 +550,10 @@ public class Challenge
     /************************************************************************/
     protected virtual void ResetVariables()
     {
+        if (!this.oneRound)
+        {
+            currentOccurences += playedOccurences;
+        }
         playedOccurences = 0;
     }
 
