@@ -78,6 +78,11 @@ public class ChallengeHitXEnemies : Challenge
 
                         hitPawns.Clear();
                         hitPawns.Add(targetPawn);
+
+                        if (count >= additionnalIntParameter)
+                        {
+                            OnValidOccurence();
+                        }
                     }
                 }
             }
