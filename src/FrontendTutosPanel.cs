@@ -191,7 +191,7 @@ public class FrontendTutosPanel : MonoBehaviour
                 }
 
                 FightersScene fightersScene = (FightersScene)FindObjectOfType(typeof(FightersScene));
-                return fightersScene.GetATrainButton();
+                return fightersScene != null ? fightersScene.GetATrainButton() : null;
             }
         }
         else
