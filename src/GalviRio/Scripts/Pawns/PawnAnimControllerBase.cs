@@ -227,6 +227,7 @@ public class PawnAnimControllerBase : MonoBehaviour
         if (animList == null)
         {
             Debug.LogError(pawnModel.ToString() + " no anims found for pawnState " + Pawn.GetPawnStateString(pawnState));
+            return;
         }
 
         playingAnimList = animList;
