@@ -276,8 +276,8 @@ public static class Tweakables {
 	public static readonly string swipeTrailPrefabPath = "SFX Prefabs/Trails/SwipeTrailObject";
 
 	public static readonly string[] cbNotificationLanguages = new string[] {"en","fr","it","de","es","pt","ja","ko","ru","nl","zh"};
-	public static readonly string[] cbRelaySentNotification = new string[] {"{0} needs your help!","{0} a besoin de toi !","{0} ha bisogno del tuo aiuto!","{0} braucht deine Hilfe!","{0} necesita ayuda!","{0} precisa de sua ajuda!","{0}未亡人が助けを必要としています","{0}은 도움이 필요해요!","{0}에서는 귀하의 도움이 필요합니다！","{0} heeft je hulp nodig!","{0}需要你的救援！"};
-	public static readonly string[] cbRelayCompletedNotification = new string[] {"{0} rescued you!","{0} t'a secouru !","{0} ti ha salvato!","{0} hat dich gerettet!","{0} te ha rescatado!","{0} resgatou você!","{0}が救出した！","{0}가 너를 구출！","{0}は二人を助けた！！","{0} heeft je gered!","{0}已经拯救了你！"};
+	public static readonly string[] cbRelaySentNotification = new string[] {"{0} needs your help!","{0} a besoin de toi !","{0} ha bisogno del tuo aiuto!","{0} braucht deine Hilfe!","{0} necesita ayuda!","{0} precisa de sua ajuda!","{0}未亡人が助けを必要としています","{0}은 도움이 필요해요!","{0} нужна твоя помощь!","{0} heeft je hulp nodig!","{0}需要你的救援！"};
+	public static readonly string[] cbRelayCompletedNotification = new string[] {"{0} rescued you!","{0} t'a secouru !","{0} ti ha salvato!","{0} hat dich gerettet!","{0} te ha rescatado!","{0} resgatou você!","{0}が救出した！","{0}가 너를 구출！","{0} спас тебя!","{0} heeft je gered!","{0}已经拯救了你！"};
 
     public static string GetVersionString() {
         return BuildVersion.GetInstance().GetVersionString(showInternalNumber);
