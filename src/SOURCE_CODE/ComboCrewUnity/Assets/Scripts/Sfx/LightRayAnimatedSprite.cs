@@ -64,7 +64,7 @@ public class LightRayAnimatedSprite : SfxAnimatedSprite {
 		}
 
 		for(int i=0;i<mats.Length;i++) {
-			originalTextures[i] = mats[i].mainTexture;
+			if(!textureChanged) originalTextures[i] = mats[i].mainTexture;
 			mats[i].mainTexture = meshTexture;
 		}
 		textureChanged = true;
