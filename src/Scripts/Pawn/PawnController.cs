@@ -216,7 +216,7 @@ public class PawnController : PawnControllerBase
     virtual public void AttackEnemy(Hitable enemy)
     {
         pawn.currentEnemy = enemy;
-        Pawn enemyPawn = enemy.gameObject.GetComponent<Pawn>();
+        Pawn enemyPawn = enemy ? enemy.gameObject.GetComponent<Pawn>() : null;
 
         if (enemy)
         {
