@@ -75,7 +75,11 @@ public class ProjectileBallistic : Projectile
 	
 	public override void Update()
 	{
-		if (isInvicible) return;
+		if (isInvicible)
+		{
+			base.Update();
+			return;
+		}
 
 		if (playerIsGuarding)
 		{
