@@ -7,7 +7,7 @@ public static partial class GameHost
 	static readonly Dictionary<string, string[]> frontendScenes = new Dictionary<string, string[]>
 	{
 		{ "FrontendScene", new[] {
-			// menu tutorials (J23): a copy of the tuto's button over the screens; placed before FrontendSceneManager, so that
+			// menu tutorials: a copy of the tuto's button over the screens; placed before FrontendSceneManager, so that
 			// its Start (which hides it) runs before FrontendSceneManager.Init can show it
 			"FrontendTutosPanel:FrontendTutosPanel", "FrontendTutosPanel/Camera:Camera", "FrontendTutosPanel/rootPanel:UIPanel",
 			"FrontendTutosPanel/rootPanel/tutoExplanation/explanationLabel:UILabel",
@@ -52,18 +52,18 @@ public static partial class GameHost
 			"FrontendScene.SkinsScene=FrontendScene/SkinsScene",
 			"FrontendScene.PlayingPawn=FrontendScene/PlayingPawn",
 
-			// Welcome (J1, J2): base MenuScene buttons
+			// Welcome: base MenuScene buttons
 			"FrontendScene/WelcomeScreen/PlayButton>FrontendScene/WelcomeScreen.GoToMainScene",
 			"FrontendScene/WelcomeScreen/OptionsButton>FrontendScene/WelcomeScreen.OnOptions",
 			"FrontendScene/WelcomeScreen/OtherButton>FrontendScene/WelcomeScreen.OnOther",
-			// hidden rewards (J24): elements that a tap switches; each gives a fist the first time
+			// hidden rewards: elements that a tap switches; each gives a fist the first time
 			"FrontendScene/WelcomeScreen/lamp:WelcomeInteractivObject,BoxCollider,UIButtonMessage", "FrontendScene/WelcomeScreen/lamp/Sprite:UISprite",
 			"FrontendScene/WelcomeScreen/lamp.isHiddenReward=1", "FrontendScene/WelcomeScreen/lamp.hiddenRewardName='lamp", "FrontendScene/WelcomeScreen/lamp.functionName='OnTap",
 			"FrontendScene/WelcomeScreen/cat:WelcomeInteractiveAnimation,BoxCollider,UIButtonMessage", "FrontendScene/WelcomeScreen/cat/Sprite:UISprite,UISpriteAnimation",
 			"FrontendScene/WelcomeScreen/cat.isHiddenReward=1", "FrontendScene/WelcomeScreen/cat.hiddenRewardName='cat", "FrontendScene/WelcomeScreen/cat.functionName='OnTap",
 			"FrontendScene/WelcomeScreen/cat.initiallyActive=0",
 
-			// Main menu (J2, J10, J12)
+			// Main menu
 			"FrontendScene/MainMenuScreen/panelGamesScrollView:UIPanel,UIDraggablePanel",
 			"FrontendScene/MainMenuScreen/newsLabelContainer:TweenPosition",
 			"FrontendScene/MainMenuScreen/newsLabelContainer/newsLabel:UILabel",
@@ -90,7 +90,7 @@ public static partial class GameHost
 			"FrontendScene/MainMenuScreen/otherButton/Sprite:UISprite",
 			"FrontendScene/MainMenuScreen.otherButton=FrontendScene/MainMenuScreen/otherButton",
 
-			// Other (J2, J20, J21): sections of links, and the buttons to the sub-screens
+			// Other: sections of links, and the buttons to the sub-screens
 			"FrontendScene/OtherScreen/optionsButton:UIImageButton,BoxCollider", "FrontendScene/OtherScreen/optionsButton>FrontendScene/OtherScreen.OnOptions",
 			"FrontendScene/OtherScreen/accountButton:UIImageButton,BoxCollider", "FrontendScene/OtherScreen/accountButton>FrontendScene/OtherScreen.OnAccount",
 			"FrontendScene/OtherScreen/creditsButton:UIImageButton,BoxCollider", "FrontendScene/OtherScreen/creditsButton>FrontendScene/OtherScreen.OnCredits",
@@ -106,7 +106,7 @@ public static partial class GameHost
 			"FrontendScene/OtherScreen.CCSection=FrontendScene/OtherScreen/CCSection",
 			"FrontendScene/OtherScreen.NORRELIASection=FrontendScene/OtherScreen/NORRELIASection",
 
-			// Options (J14 restore, J18, J19 language): the code disables these buttons, hence UIImageButton+BoxCollider
+			// Options (restore purchases, volume, language): the code disables these buttons, hence UIImageButton+BoxCollider
 			"FrontendScene/OtherOptionsScreen/ControlsButton>FrontendScene/OtherOptionsScreen.OnControl",
 			"!FrontendScene/OtherOptionsScreen/controlsPanel",
 			"FrontendScene/OtherOptionsScreen/controlsPanel/fingersControlsButton:UIImageButton,BoxCollider", "FrontendScene/OtherOptionsScreen/controlsPanel/fingersControlsButton>FrontendScene/OtherOptionsScreen.SwitchControlMode",
@@ -144,7 +144,7 @@ public static partial class GameHost
 			"FrontendScene/OtherOptionsScreen.androidAchievementButton=FrontendScene/OtherOptionsScreen/androidAchievementButton",
 			"FrontendScene/OtherOptionsScreen.androidLeaderboardButton=FrontendScene/OtherOptionsScreen/androidLeaderboardButton",
 
-			// Credits (J20): the label's parent moves with TweenPosition; tapping a character
+			// Credits: the label's parent moves with TweenPosition; tapping a character
 			"FrontendScene/OtherCreditsScreen/textPanel:UIPanel",
 			"FrontendScene/OtherCreditsScreen/textPanel/Text:TweenPosition",
 			"FrontendScene/OtherCreditsScreen/textPanel/Text/creditsLabel:UILabel",
@@ -167,7 +167,7 @@ public static partial class GameHost
 			"FrontendScene/OtherSelectionScreen/AchievementsButton>FrontendScene/OtherSelectionScreen.OnAchievementsGP",
 			"FrontendScene/OtherSelectionScreen/LeaderboardsButton>FrontendScene/OtherSelectionScreen.OnLeaderboardsGP",
 
-			// Account (J15): ConnexionPanel; the three inputs submit (typed text + "\n") to it
+			// Account: ConnexionPanel; the three inputs submit (typed text + "\n") to it
 			"FrontendScene/OtherAccountScreen/ConnexionPanel:ConnexionPanel",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBLabelPanel/Label:UILabel",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel/CBUnloggedPanel/LoginButton>FrontendScene/OtherAccountScreen/ConnexionPanel.OnLogin",
@@ -197,7 +197,7 @@ public static partial class GameHost
 			"FrontendScene/OtherAccountScreen/ConnexionPanel.oldPasswordLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/OldPasswordInput/oldPasswordLabel",
 			"FrontendScene/OtherAccountScreen/ConnexionPanel.newPasswordLabel=FrontendScene/OtherAccountScreen/ConnexionPanel/CBLoggedPanel/NewPasswordInput/newPasswordLabel",
 
-			// King of the Tower (J7): the scroll panel and its floor list, the leaderboard, Fight and find-friend buttons, the
+			// King of the Tower: the scroll panel and its floor list, the leaderboard, Fight and find-friend buttons, the
 			// chapter and score prefabs
 			"FrontendScene/KingOfTheTowerScreen/scrollPanel:UIPanel,UIDraggablePanel",
 			"FrontendScene/KingOfTheTowerScreen/scrollPanel/FloorList",
@@ -216,14 +216,14 @@ public static partial class GameHost
 			"FrontendScene/KingOfTheTowerScreen.scoreElementPrefab=@Menu/ScoreElement",
 			// chapters "Chapter<i>" under FloorList, floors FloorList/Chapter<i>/floorsPanel/FloorMenuItem(Clone)/button
 
-			// Fighters (J10): the screen makes one FighterDraggableItem per character ("CharacterItem<i>")
+			// Fighters: the screen makes one FighterDraggableItem per character ("CharacterItem<i>")
 			"FrontendScene/FightersScreen/FightersScrollViewPanel:UIPanel,UIDraggablePanel",
 			"FrontendScene/FightersScreen/FightersScrollViewPanel/FightersScrollViewPanelContent",
 			"FrontendScene/FightersScreen.FightersScrollViewPanel=FrontendScene/FightersScreen/FightersScrollViewPanel",
 			"FrontendScene/FightersScreen.FightersScrollViewPanelContent=FrontendScene/FightersScreen/FightersScrollViewPanel/FightersScrollViewPanelContent",
 			"FrontendScene/FightersScreen.FighterDraggableItemPrefab=@Menu/FighterDraggableItem",
 
-			// Train (J11): attack items made from a prefab; assigned-moves slots (touchType per slot)
+			// Train: attack items made from a prefab; assigned-moves slots (touchType per slot)
 			"FrontendScene/TrainScreen.TrainAttackItem=@Menu/TrainAttackItem",
 			"FrontendScene/TrainScreen.subhitObjectPrefab=@Menu/TrainSubhitObject",
 			"FrontendScene/TrainScreen/UnlockedAttackPanel/NotBoughtPanel/BuyButton>FrontendScene/TrainScreen.OnBuy",
@@ -257,7 +257,7 @@ public static partial class GameHost
 			"FrontendScene/TrainScreen.Move3=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move3",
 			"FrontendScene/TrainScreen.Move4=FrontendScene/TrainScreen/AssignedMovesUIRoot/Move4",
 
-			// Shop (J12, J13)
+			// Shop
 			"FrontendScene/ShopScene/ItemsButton>FrontendScene/ShopScene.OnItems",
 			"FrontendScene/ShopScene/PerksButton>FrontendScene/ShopScene.OnPerks",
 			"FrontendScene/ShopScene/ComfortButton>FrontendScene/ShopScene.OnComfort",
@@ -282,7 +282,7 @@ public static partial class GameHost
 			"FrontendScene/SkinsScene.equipButton=FrontendScene/SkinsScene/boughtPanel/equipButton",
 			"FrontendScene/SkinsScene.skinItemPrefab=@Menu/SkinItem",
 
-			// Trophies (J9 viewing)
+			// Trophies
 			"FrontendScene/TrophiesScene.menuTrophieItemPrefab=@Menu/NewMenuTrophieItem",
 			"FrontendScene/TrophiesScene.menuTrophiesDarkBgPrefab=@Menu/TrophieDarkBg",
 			"FrontendScene/TrophiesScene/trophieShelf",
@@ -340,7 +340,7 @@ public static partial class GameHost
 		{ "PopUpPanels/CharacterSelectionPanel", Popup("CharacterSelectionPanel", "CharacterSelectionPanel", 1, "CharacterSelectionPanel/charactersSection", "CharacterSelectionPanel.charactersSection=CharacterSelectionPanel/charactersSection", "CharacterSelectionPanel.characterButtonPrefab=@Menu/CharacterSelectionButton") },
 		   // buttons: CharacterSelectionPanel(Clone)/charactersSection/<character>; Cancel = no character
 		{ "PopUpPanels/ResetPPConfirmationPanel", Popup("ResetPPConfirmationPanel", "PopUpPanel", 2) },
-		{ "PopUpPanels/ManageCrewPanel", Popup("ManageCrewPanel", "ManageCrewPanel", 2,   // J16: crew list (FriendItem(Clone) under friendsListRoot), remove, invite
+		{ "PopUpPanels/ManageCrewPanel", Popup("ManageCrewPanel", "ManageCrewPanel", 2,   // crew list (FriendItem(Clone) under friendsListRoot), remove, invite
 			"ManageCrewPanel/manageCrewSection/friendsPanel/friendsListRoot", "ManageCrewPanel.friendsListRoot=ManageCrewPanel/manageCrewSection/friendsPanel/friendsListRoot",
 			"ManageCrewPanel.friendItemPrefab=@Menu/FriendItem", "ManageCrewPanel/manageCrewSection/AnimatedDots:AnimatedDots,UILabel",
 			"ManageCrewPanel/manageCrewSection/mcRemoveButton:UIImageButton,BoxCollider", "ManageCrewPanel.mcRemoveButton=ManageCrewPanel/manageCrewSection/mcRemoveButton",
@@ -362,7 +362,7 @@ public static partial class GameHost
 		{ "Menu/TowerGameItem", new[] { "TowerGameItem:TowerGameItem", "TowerGameItem/mainButton:UIImageButtonDisabled,BoxCollider", "TowerGameItem.mainButton=TowerGameItem/mainButton",
 			"TowerGameItem/mainButton>TowerGameItem.OnMainButtonPressed",
 			"TowerGameItem/cancelButton:BoxCollider", "TowerGameItem/cancelButton>TowerGameItem.OnCancelPressed", "TowerGameItem.cancelButton=TowerGameItem/cancelButton",
-			// crew games (J8): the main button's label, the two health bars (a HealthBar with a UISlider below it)
+			// crew games: the main button's label, the two health bars (a HealthBar with a UISlider below it)
 			"TowerGameItem/mainButton/Label:UILabel",
 			"TowerGameItem/myHealthBar:HealthBar", "TowerGameItem/myHealthBar/bar:UISlider", "TowerGameItem.myHealthBar=TowerGameItem/myHealthBar",
 			"TowerGameItem/otherHealthBar:HealthBar", "TowerGameItem/otherHealthBar/bar:UISlider", "TowerGameItem.otherHealthBar=TowerGameItem/otherHealthBar" } },
@@ -417,13 +417,13 @@ public static partial class GameHost
 		{ "FighterMenuAtlas", new[] { "FighterMenuAtlas:UIAtlas" } },   // FighterDraggableItem (fighters_atlas is "" in the data)
 		{ "ShopAtlas", new[] { "ShopAtlas:UIAtlas" } },                 // ShopDetailScene item sprite ("atlas" in shopSettings)
 		{ "TrophiesAtlas", new[] { "TrophiesAtlas:UIAtlas" } },         // trophies ("atlas_name")
-		{ "kim50", new[] { "kim50:UIFont" } },                          // ForeignFontManager (J19)
+		{ "kim50", new[] { "kim50:UIFont" } },                          // ForeignFontManager
 		{ "LucidaSans50", new[] { "LucidaSans50:UIFont" } },
 		{ "UIRootLanguageTest", new[] { "UIRootLanguageTest:UIRoot" } },
 		{ "TrophieSprite", new[] { "TrophieSprite:TrophieSprite", "TrophieSprite/Sprite:UISprite" } },   // NewMenuTrophieItem
 		{ "TrophiesItemAtlas", new[] { "TrophiesItemAtlas:UIAtlas" } }, // locked trophies
 		{ "FlyingPaddos", new[] { "FlyingPaddos:FlyingPaddos" } },      // WelcomeInteractivObject
-		// Menu pawn for Train/Skins (J11, J13): "Pawns/players/<Name>_Basic" for parker, dolph, gina, sammo
+		// Menu pawn for Train/Skins: "Pawns/players/<Name>_Basic" for parker, dolph, gina, sammo
 		// with the fight pawn's mesh Meshes/<Name> (FightTables.cs) and the menu's PawnMenuController, PawnMenuAnimController, Skins.
 		// (PawnMenuAnimController before PawnSetup: it hears PawnMeshAttached from PawnSetup.Awake)
 		{ "Pawns/players/Parker_Basic", MenuPawn("Parker") },

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Online jobs (issue 4): account, cloud save, friends, leaderboards, crew relay and news, through the CloudBuilder stand-in.
+// Online jobs: account, cloud save, friends, leaderboards, crew relay and news, through the CloudBuilder stand-in.
 public class OnlineTests
 {
 	const string Account = "FrontendScene/OtherAccountScreen/ConnexionPanel/";
