@@ -165,9 +165,7 @@ public class FightersScene : MenuScene
 			{
 				SpringPanel.Begin(FightersScrollViewPanel, new Vector3(-item.gameObject.transform.localPosition.x, 0f, 0f), 10000F);
 
-				GameObject retVal = item.UnlockedElements.GetComponentInChildren<UIButtonMessage> ().gameObject;
-
-				return retVal;
+				return item.UnlockedElements.GetComponentInChildren<UIButtonMessage> ().gameObject;
 			}
 		}
 
