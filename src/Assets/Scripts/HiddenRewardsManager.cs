@@ -68,8 +68,7 @@ public class HiddenRewardsManager : MonoBehaviour {
 	}
 	// Call when the player wins a gold medal
 	public bool EarnedGoldMedal( int round ){
-		bool ret = AchievedCase( "gm" + round.ToString(), ERewardType.GoldMedal, round );
-		return ret;
+		return AchievedCase( "gm" + round.ToString(), ERewardType.GoldMedal, round );
 	}
 	
 	// Tap an interactive element on one of the welcome screens
