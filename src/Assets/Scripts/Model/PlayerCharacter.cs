@@ -104,9 +104,7 @@ public class PlayerCharacter
 		dic.Add(PLAYER_CHARACTER_ASSIGNED_ATTACKS_KEY,listAttackAssigned);
 		dic.Add(PLAYER_CHARACTER_SKIN_KEY,currentSkin);
 		
-		string data = Json.Serialize(dic);
-
-		return data;
+		return Json.Serialize(dic);
 	}
 
 	public int getMaxHealth() 
@@ -132,8 +130,7 @@ public class PlayerCharacter
 			if (auxAttackList.statusLocked == PlayerParameters.EStatusLocked.Unlocked)
 				unlockedMoveCount++;
 		}
-		float result = unlockedMoveCount / (attackList.Count - 4f);
-		return result;
+		return unlockedMoveCount / (attackList.Count - 4f);
 	}
 	
 
