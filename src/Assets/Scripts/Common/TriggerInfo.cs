@@ -186,7 +186,7 @@ public class TriggerInfo
 
             if (!target.IgnoreTriggerImpulse())
             {
-                bool ignoreImpulse = true;
+                bool applyImpulse = true;
                 if (pawnTarget)
                 {
                     float impulseProp = impulseTargetX;
@@ -201,11 +201,11 @@ public class TriggerInfo
                         // case apply hit while "on" the border
                         if (Mathf.Abs(impulseProp) >= Tweakables.impulsePropulseValue || chargeRatio == 1.0f)
                         {
-                            ignoreImpulse = true;
+                            applyImpulse = true;
                         }
                         else
                         {
-                            ignoreImpulse = false;
+                            applyImpulse = false;
                         }
                         blocked = false;
                     }
@@ -215,7 +215,7 @@ public class TriggerInfo
                     }
                 }
 
-                if (ignoreImpulse)
+                if (applyImpulse)
                 {
                     #region apply impulse
                     // apply impulse
