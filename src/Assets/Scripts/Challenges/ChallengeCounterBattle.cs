@@ -54,8 +54,8 @@ public class ChallengeCounterBattle : Challenge
 
     public void OnEnemyCounterAttack(Hitable instigator, Hitable target)
     {
-        Pawn component = instigator.GetComponent<Pawn>();
-        if (component && this.additionnalParameter.CompareTo(component.pawnType) == 0)
+        Pawn instigatorPawn = instigator.GetComponent<Pawn>();
+        if (instigatorPawn && this.additionnalParameter.CompareTo(instigatorPawn.pawnType) == 0)
         {
             this.lastEnemyCounter = Time.timeSinceLevelLoad;
         }
@@ -71,9 +71,9 @@ public class ChallengeCounterBattle : Challenge
     {
         if (instigator && target && this.battleEnemyHitable == target)
         {
-            Pawn component = instigator.GetComponent<Pawn>();
+            Pawn instigatorPawn = instigator.GetComponent<Pawn>();
             Pawn enemyPawn = target.GetComponent<Pawn>();
-            if (component && enemyPawn && !component.isEnemy && this.additionnalParameter.CompareTo(enemyPawn.pawnType) == 0)
+            if (instigatorPawn && enemyPawn && !instigatorPawn.isEnemy && this.additionnalParameter.CompareTo(enemyPawn.pawnType) == 0)
             {
                 this.OnCounterEnd(enemyPawn);
             }
@@ -93,9 +93,9 @@ public class ChallengeCounterBattle : Challenge
     {
         if (instigator && target)
         {
-            Pawn component = instigator.GetComponent<Pawn>();
-            Pawn component2 = target.GetComponent<Pawn>();
-            if (component && component2 && !component2.isEnemy && this.additionnalParameter.CompareTo(component.pawnType) == 0)
+            Pawn instigatorPawn = instigator.GetComponent<Pawn>();
+            Pawn targetPawn = target.GetComponent<Pawn>();
+            if (instigatorPawn && targetPawn && !targetPawn.isEnemy && this.additionnalParameter.CompareTo(instigatorPawn.pawnType) == 0)
             {
                 if (Time.timeSinceLevelLoad - this.lastValidPlayerCounter < this.intervalThreshold)
                 {

@@ -20,9 +20,9 @@ public class ChallengeGroundHit : Challenge
 
     public void EventOccured(Hitable instigator, Hitable target, bool lastTriggerInSequence, bool isCharged, AnimationEventInfo animationEventInfo, int damage)
     {
-        Pawn component = instigator.GetComponent<Pawn>();
+        Pawn instigatorPawn = instigator.GetComponent<Pawn>();
         Pawn pawn = target.GetComponent<Pawn>();
-        if (component && pawn && !component.isEnemy && pawn.pawnState == Pawn.PawnState.IdleGround)
+        if (instigatorPawn && pawn && !instigatorPawn.isEnemy && pawn.pawnState == Pawn.PawnState.IdleGround)
         {
             if (this.additionnalParameter.CompareTo("enemy") == 0)
             {

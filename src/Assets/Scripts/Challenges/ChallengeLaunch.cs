@@ -21,9 +21,9 @@ public class ChallengeLaunch : Challenge
 
     public void EventOccured(Hitable instigator, Hitable target, bool lastTriggerInSequence, bool isCharged, AnimationEventInfo animationEventInfo, int damage)
     {
-        Pawn component = instigator.GetComponent<Pawn>();
+        Pawn instigatorPawn = instigator.GetComponent<Pawn>();
         Pawn pawn = target.GetComponent<Pawn>();
-        if (animationEventInfo != null && animationEventInfo.triggerName != null && component && pawn && !component.isEnemy && pawn.isEnemy && (GameParameters.GetInstance().GetTriggerInfo(animationEventInfo.triggerName).HasLaunchEffect() || isCharged))
+        if (animationEventInfo != null && animationEventInfo.triggerName != null && instigatorPawn && pawn && !instigatorPawn.isEnemy && pawn.isEnemy && (GameParameters.GetInstance().GetTriggerInfo(animationEventInfo.triggerName).HasLaunchEffect() || isCharged))
         {
             if (this.additionnalParameter.CompareTo("enemy") == 0)
             {

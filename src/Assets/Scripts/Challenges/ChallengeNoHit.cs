@@ -37,9 +37,9 @@ public class ChallengeNoHit : Challenge
 
     public void OnHit(Hitable instigator, Hitable target, bool lastTriggerInSequence, bool isCharged, AnimationEventInfo animationEventInfo, int damage)
     {
-        Pawn component = instigator.GetComponent<Pawn>();
-        Pawn component2 = target.GetComponent<Pawn>();
-        if (component && component2 && component.isEnemy && !component2.isEnemy)
+        Pawn instigatorPawn = instigator.GetComponent<Pawn>();
+        Pawn targetPawn = target.GetComponent<Pawn>();
+        if (instigatorPawn && targetPawn && instigatorPawn.isEnemy && !targetPawn.isEnemy)
         {
             this.receivedHit = true;
         }
