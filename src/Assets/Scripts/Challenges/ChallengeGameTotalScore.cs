@@ -20,17 +20,17 @@ public class ChallengeGameTotalScore : Challenge
 
     public void EventOccured(long score)
     {
-        long num = 0L;
+        long totalScore = 0L;
         MenuGame currentMenuGame = MenuManager.getInstance().currentMenuGame;
         if (GUIManager.GetInstance() != null && currentMenuGame != null && currentMenuGame.state != MenuGame.EMenuGameState.Relay && currentMenuGame.state != MenuGame.EMenuGameState.Lost && currentMenuGame.state != MenuGame.EMenuGameState.Won)
         {
-            num = currentMenuGame.score;
+            totalScore = currentMenuGame.score;
             if (GUIManager.GetInstance() != null && GUIManager.GetInstance().menuState != GUIManager.MenuState.GameWin && ScoreManager.GetInstance() != null)
             {
-                num += ScoreManager.GetInstance().score;
+                totalScore += ScoreManager.GetInstance().score;
             }
         }
-        if (num >= (long)this.additionnalIntParameter)
+        if (totalScore >= (long)this.additionnalIntParameter)
         {
             this.OnValidOccurence();
         }

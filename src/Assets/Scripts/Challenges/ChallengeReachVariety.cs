@@ -29,8 +29,8 @@ public class ChallengeReachVariety : Challenge
     public override string GetDescription()
     {
         List<int> list = GameParameters.GetInstance().scoreDicitonary["variety"];
-        int num = list[this.additionnalIntParameter];
-        return this.GetCharacterNameForSprite() + string.Format(Localization.instance.Get("challenge_reach_variety"), num.ToString()) + this.GetInParticularRoundEnding();
+        int variety = list[this.additionnalIntParameter];
+        return this.GetCharacterNameForSprite() + string.Format(Localization.instance.Get("challenge_reach_variety"), variety.ToString()) + this.GetInParticularRoundEnding();
     }
 
     public override bool HasProgress()
