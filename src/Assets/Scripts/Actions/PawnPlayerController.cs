@@ -59,14 +59,14 @@ public class PawnPlayerController : PawnController
         PlayerCharacter currentPlayer = PlayerParameters.getInstance().getCharacter(pawnPlayer_.pawnName);
 
         PlayerAttack playerPowerMove;
-        AttackInfo attackA1 = GameParameters.GetInstance().GetAttackInfoForInput(pawnPlayer_.pawnName, attackInput);
+        AttackInfo attackInfo = GameParameters.GetInstance().GetAttackInfoForInput(pawnPlayer_.pawnName, attackInput);
         bool valid = false;
 
 		if ( currentPlayer.assignedAttackDict.TryGetValue(powerMoveTouchType, out playerPowerMove) == true )
 		{ 
 			if (playerPowerMove != null && ( string.IsNullOrEmpty(playerPowerMove.animId) == false ) )
 			{
-				attackA1.animId = playerPowerMove.animId;
+				attackInfo.animId = playerPowerMove.animId;
 				
 				playerPawn.powerMoveAvailable[attackInput] = true;
 				playerPawn.powerMoveName[attackInput] = playerPowerMove.attackName;
@@ -79,7 +79,7 @@ public class PawnPlayerController : PawnController
 
         if (valid == false)
         {
-            attackA1.animId = null;
+            attackInfo.animId = null;
 			playerPawn.powerMoveAvailable[attackInput] = false;
 			playerPawn.powerMoveName[attackInput] = "unavailable";
 			playerPawn.moveDamage[attackInput] = 0;
