@@ -26,11 +26,11 @@ public class WaveInfo
     public int GetCountForType(string type)
     {
         int count = 0;
-        foreach (WaveEnemyInfo currentInfoList in this.enemyInfoList)
+        foreach (WaveEnemyInfo enemyInfo in this.enemyInfoList)
         {
-            if (currentInfoList.type == type)
+            if (enemyInfo.type == type)
             {
-                count = currentInfoList.count;
+                count = enemyInfo.count;
                 break;
             }
         }
@@ -40,12 +40,12 @@ public class WaveInfo
     public void AddEnemy(string type, int level = 1)
     {
         bool found = false;
-        foreach (WaveEnemyInfo currentInfoList in this.enemyInfoList)
+        foreach (WaveEnemyInfo enemyInfo in this.enemyInfoList)
         {
-            if (currentInfoList.type == type)
+            if (enemyInfo.type == type)
             {
                 found = true;
-                ++currentInfoList.count;
+                ++enemyInfo.count;
                 break;
             }
         }
