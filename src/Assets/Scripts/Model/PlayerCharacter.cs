@@ -96,10 +96,10 @@ public class PlayerCharacter
 		dic.Add(PLAYER_CHARACTER_STATUS_LOCKED_KEY,(int)_statusLocked);
 		
 		Dictionary<string,object> listAttackAssigned = new Dictionary<string,object>();
-		foreach (KeyValuePair<PlayerAttack.EPowerMoveTouchType, PlayerAttack> auxAttackList in assignedAttackDict)
+		foreach (KeyValuePair<PlayerAttack.EPowerMoveTouchType, PlayerAttack> assignedAttack in assignedAttackDict)
 		{
-			if (!listAttackAssigned.ContainsKey(auxAttackList.Value.attackName))
-				listAttackAssigned.Add(auxAttackList.Value.attackName, auxAttackList.Value.GetStringTouchType());
+			if (!listAttackAssigned.ContainsKey(assignedAttack.Value.attackName))
+				listAttackAssigned.Add(assignedAttack.Value.attackName, assignedAttack.Value.GetStringTouchType());
 		}
 		dic.Add(PLAYER_CHARACTER_ASSIGNED_ATTACKS_KEY,listAttackAssigned);
 		dic.Add(PLAYER_CHARACTER_SKIN_KEY,currentSkin);
@@ -125,9 +125,9 @@ public class PlayerCharacter
 	public float getUnlockedMovesRatio()
 	{
 		int unlockedMoveCount = -4; 
-		foreach (PlayerAttack auxAttackList in attackList)
+		foreach (PlayerAttack attack in attackList)
 		{
-			if (auxAttackList.statusLocked == PlayerParameters.EStatusLocked.Unlocked)
+			if (attack.statusLocked == PlayerParameters.EStatusLocked.Unlocked)
 				unlockedMoveCount++;
 		}
 		return unlockedMoveCount / (attackList.Count - 4f);
