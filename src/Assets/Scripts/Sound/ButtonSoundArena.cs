@@ -68,7 +68,7 @@ public class ButtonSoundArena : MonoBehaviour
 	{
 		if (audioClip)
 		{
-			UIButtonSound buttonSoundPress = gameObject.AddComponent<UIButtonSound>() as UIButtonSound;
+			UIButtonSound buttonSoundPress = gameObject.AddComponent<UIButtonSound>();
 			buttonSoundPress.trigger = triggerType;
 			buttonSoundPress.audioClip = audioClip;
 			buttonSoundPress.volume = SoundManager.Instance.volumeSound;
