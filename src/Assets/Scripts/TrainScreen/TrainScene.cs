@@ -188,7 +188,7 @@ public class TrainScene : MenuScene
 
 			foreach( PlayerAttack playerAttack in character.attackList )
 			{
-				GameObject trainAttackItemObject = ( GameObject ) NGUITools.AddChild( AttackList, TrainAttackItem );
+				GameObject trainAttackItemObject = NGUITools.AddChild( AttackList, TrainAttackItem );
 				TrainAttackItem trainAttackItem = trainAttackItemObject.GetComponent<TrainAttackItem>();
 				trainAttackItem.Init( playerAttack );
 
