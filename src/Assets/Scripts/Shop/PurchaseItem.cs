@@ -129,8 +129,7 @@ public class PurchaseItem : MenuScrollViewItem {
 			Vector3 detailLabelSize = NGUIMath.CalculateRelativeWidgetBounds(detailLabelContainer.transform).size;
 	        float yDetailLabelSize = detailLabelSize.y;
 	        
-	        float newHeight = baseBackgroundSpriteHeight + 10f + yDetailLabelSize;
-			return newHeight;
+			return baseBackgroundSpriteHeight + 10f + yDetailLabelSize;
 		}
 		return baseBackgroundSpriteHeight;
 	}
