@@ -61,7 +61,7 @@ public class ForeignFontManager : MonoBehaviour
 			if (DoesThisLanguageUseACustomFont(currentLanguage))
 			{
 				usedLanguage = Helper.GetSystemLanguage(currentLanguage);
-				bool flag = true;
+				bool canShowLanguage = true;
 				Object original = Resources.Load("UIRootLanguageTest");
 				GameObject gameObject = (GameObject)Object.Instantiate(original);
 				UILabel uILabel = gameObject.GetComponentInChildren<UILabel>();
@@ -73,10 +73,10 @@ public class ForeignFontManager : MonoBehaviour
 				{
 					Localization.instance.currentLanguage = "English";
 					usedLanguage = SystemLanguage.English;
-					flag = false;
+					canShowLanguage = false;
 				}
 				NGUITools.Destroy(gameObject);
-				if (flag)
+				if (canShowLanguage)
 				{
 					usedFont = ((GameObject)Resources.Load("LucidaSans50", typeof(GameObject))).GetComponent<UIFont>();
 				}
