@@ -201,9 +201,9 @@ public class ForeignFontManager : MonoBehaviour
 		usedFont.dynamicFont.characterInfo = null;
 		usedFont.MarkAsDirty();
 		string text = string.Empty;
-		UIRoot[] array = (UIRoot[])Object.FindObjectsOfType(typeof(UIRoot));
+		UIRoot[] uiRoots = (UIRoot[])Object.FindObjectsOfType(typeof(UIRoot));
 		UILabel[] componentsInChildren;
-		foreach (UIRoot uIRoot in array)
+		foreach (UIRoot uIRoot in uiRoots)
 		{
 			componentsInChildren = uIRoot.GetComponentsInChildren<UILabel>();
 			foreach (UILabel uILabel in componentsInChildren)
