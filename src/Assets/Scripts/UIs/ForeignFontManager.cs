@@ -61,7 +61,7 @@ public class ForeignFontManager : MonoBehaviour
 			if (DoesThisLanguageUseACustomFont(currentLanguage))
 			{
 				usedLanguage = Helper.GetSystemLanguage(currentLanguage);
-				bool flag = true;
+				bool canShowLanguage = true;
 				Object original = Resources.Load("UIRootLanguageTest");
 				GameObject gameObject = (GameObject)Object.Instantiate(original);
 				UILabel uILabel = gameObject.GetComponentInChildren<UILabel>();
@@ -73,10 +73,10 @@ public class ForeignFontManager : MonoBehaviour
 				{
 					Localization.instance.currentLanguage = "English";
 					usedLanguage = SystemLanguage.English;
-					flag = false;
+					canShowLanguage = false;
 				}
 				NGUITools.Destroy(gameObject);
-				if (flag)
+				if (canShowLanguage)
 				{
 					usedFont = ((GameObject)Resources.Load("LucidaSans50", typeof(GameObject))).GetComponent<UIFont>();
 				}
@@ -201,9 +201,9 @@ public class ForeignFontManager : MonoBehaviour
 		usedFont.dynamicFont.characterInfo = null;
 		usedFont.MarkAsDirty();
 		string text = string.Empty;
-		UIRoot[] array = (UIRoot[])Object.FindObjectsOfType(typeof(UIRoot));
+		UIRoot[] uiRoots = (UIRoot[])Object.FindObjectsOfType(typeof(UIRoot));
 		UILabel[] componentsInChildren;
-		foreach (UIRoot uIRoot in array)
+		foreach (UIRoot uIRoot in uiRoots)
 		{
 			componentsInChildren = uIRoot.GetComponentsInChildren<UILabel>();
 			foreach (UILabel uILabel in componentsInChildren)
