@@ -185,7 +185,7 @@ public class InventoryItemSlot : MonoBehaviour
 	
 	private string GetItemImageName (string item)
 	{
-		Dictionary<string, object> dictionaryToShow = (Dictionary<string, object>) GameParameters.GetInstance().GetShopDictionary(MenuManager.EShopType.Boosters);
+		Dictionary<string, object> dictionaryToShow = GameParameters.GetInstance().GetShopDictionary(MenuManager.EShopType.Boosters);
 		Dictionary<string, object> itemSelectedDictionary = (Dictionary<string, object>) dictionaryToShow[item];
 		
 		return (string) itemSelectedDictionary["sprite_name"];
