@@ -167,9 +167,7 @@ public class GameParameters {
             Debug.Log("Error: trying to get dictionary for character " + characterName + ", which is not in the game parameters.");
 
         //Stupid Mono C# long conversion to int...
-        int theInt = (int)((long)toRet[GP_HEALTH_KEY]);
-
-        return theInt;
+        return (int)((long)toRet[GP_HEALTH_KEY]);
     }
 
     public int getMaxHealthCapForCharacter(string characterName, bool isEnemy = false)
@@ -189,9 +187,7 @@ public class GameParameters {
             Debug.Log("Error: trying to get dictionary for character " + characterName + ", which is not in the game parameters.");
 
         //Stupid Mono C# long conversion to int...
-        int theInt = (int)((long)toRet[GP_HEALTH_CAP_KEY]);
-
-        return theInt;
+        return (int)((long)toRet[GP_HEALTH_CAP_KEY]);
     }
 
     public int getBuyingCostForCharacter(string characterName)
@@ -202,9 +198,7 @@ public class GameParameters {
             Debug.Log("Error: trying to get dictionary for character " + characterName + ", which is not in the game parameters.");
 
         //Stupid Mono C# long conversion to int...
-        int theInt = (int)((long)toRet[GP_BUYING_COST_KEY]);
-
-        return theInt;
+        return (int)((long)toRet[GP_BUYING_COST_KEY]);
     }
 
     public float getChargeTimeForCharacter(string characterName)
@@ -249,7 +243,7 @@ public class GameParameters {
         }
         else
         {
-            toRet = (object)targetDict[key];
+            toRet = targetDict[key];
         }
 
         return toRet;
