@@ -777,13 +777,13 @@ public class GameParameters {
             Dictionary<string, object> enemy = (Dictionary<string, object>)enemyKvp.Value;
 
             int isInEndless = (int)((long)enemy[GP_ENDLESS_SPAWN_MAX_PER_WAVE_KEY]);
-            int orphanFloorMin = (int)((long)enemy[GP_ENDLESS_FLOOR_MIN_KEY]);
-            int orphanWeight = (int)((long)enemy[GP_ENDLESS_WEIGHT_KEY]);
+            int endlessFloorMin = (int)((long)enemy[GP_ENDLESS_FLOOR_MIN_KEY]);
+            int endlessWeight = (int)((long)enemy[GP_ENDLESS_WEIGHT_KEY]);
 
-            if (isInEndless > 0 && orphanFloorMin > 0 && orphanFloorMin <= floorNumber && orphanWeight > 0)
+            if (isInEndless > 0 && endlessFloorMin > 0 && endlessFloorMin <= floorNumber && endlessWeight > 0)
             {
                 enemiesForEndless.Add(enemy);
-                totalWeightSum += orphanWeight;
+                totalWeightSum += endlessWeight;
             }
         }
 
