@@ -481,9 +481,7 @@ public class Challenge
         jsonDict.Add(CH_CURRENT_OCCURENCES_KEY, currentOccurences + playedOccurences);
         jsonDict.Add(CH_STATUS_LOCKED_KEY, (int)_statusLocked);
 
-        string jsonString = Json.Serialize(jsonDict);
-
-        return jsonString;
+        return Json.Serialize(jsonDict);
     }
 
     public static int compare(Challenge aChallenge, Challenge otherChallenge)
