@@ -83,8 +83,8 @@ public class VictoryScreen : MonoBehaviour
 		MenuGame menuGame = MenuManager.getInstance().currentMenuGame;
 		if (menuGame == null)
 		{
-			bool flag2 = true;
-			if (flag2)
+			bool useTestGame = true;
+			if (useTestGame)
 			{
 				menuGame = new MenuGame("dolph", MenuGame.EMenuGameMode.Solo);
 				menuGame.state = MenuGame.EMenuGameState.Continue;
@@ -143,19 +143,19 @@ public class VictoryScreen : MonoBehaviour
 			Debug.Log("Saving values after fight.");
 			if (menuGame.currentHealth > 0)
 			{
-				long num = ScoreManager.GetInstance().scoreTotal;
-				int num2 = ScoreManager.GetInstance().earnedCoins;
-				PlayerParameters.getInstance().addMoneyCoin(num2);
-				int num3 = ScoreManager.GetInstance().earnedPaddos;
-				PlayerParameters.getInstance().addMoneyFist(num3);
+				long scoreTotal = ScoreManager.GetInstance().scoreTotal;
+				int earnedCoins = ScoreManager.GetInstance().earnedCoins;
+				PlayerParameters.getInstance().addMoneyCoin(earnedCoins);
+				int earnedPaddos = ScoreManager.GetInstance().earnedPaddos;
+				PlayerParameters.getInstance().addMoneyFist(earnedPaddos);
 				if (menuGame.mode == MenuGame.EMenuGameMode.Solo)
 				{
-					menuGame.score += num;
+					menuGame.score += scoreTotal;
 					GameEventManager.SetScoreVictorySolo(menuGame.score, menuGame.round);
 					this.currentBestScore = PlayerParameters.getInstance().getBestScoreSoloForFloor(menuGame.round);
-					if (num > this.currentBestScore)
+					if (scoreTotal > this.currentBestScore)
 					{
-						PlayerParameters.getInstance().setBestScoreForFloor(num, menuGame.round, menuGame.GetEffectivelyPlayedCurrentCharacter(), true);
+						PlayerParameters.getInstance().setBestScoreForFloor(scoreTotal, menuGame.round, menuGame.GetEffectivelyPlayedCurrentCharacter(), true);
 					}
 					if (ScoreManager.GetInstance().perfectFlow)
 					{
@@ -164,38 +164,38 @@ public class VictoryScreen : MonoBehaviour
 					int round = menuGame.round;
 					int bronzeScore = GameParameters.GetInstance().roundLists[round - 1].bronzeScore;
 					long bestScoreSoloForFloor = PlayerParameters.getInstance().getBestScoreSoloForFloor(round);
-					int num4 = 0;
-					foreach (Dictionary<string, object> current in GameParameters.GetInstance().chaptersSettings)
+					int chapter = 0;
+					foreach (Dictionary<string, object> chapterDict in GameParameters.GetInstance().chaptersSettings)
 					{
-						num4++;
-						int num5 = (int)((long)current["chEnd"]);
-						if (num5 == round)
+						chapter++;
+						int chapterEnd = (int)((long)chapterDict["chEnd"]);
+						if (chapterEnd == round)
 						{
 							if (bestScoreSoloForFloor >= (long)bronzeScore)
 							{
-								foreach (KeyValuePair<string, PlayerCharacter> current2 in PlayerParameters.getInstance().charactersDict)
+								foreach (KeyValuePair<string, PlayerCharacter> characterEntry in PlayerParameters.getInstance().charactersDict)
 								{
-									foreach (PlayerAttack current3 in current2.Value.attackList)
+									foreach (PlayerAttack attack in characterEntry.Value.attackList)
 									{
-										if (current3.statusLocked == PlayerParameters.EStatusLocked.Secret && current3.revealConditionChapter == num4)
+										if (attack.statusLocked == PlayerParameters.EStatusLocked.Secret && attack.revealConditionChapter == chapter)
 										{
-											Debug.Log("Unlock attack " + current3.attackName);
-											HiddenRewardsManager.instance.UnlockedAttack(current3.attackName, current2.Key);
-											current3.statusLocked = PlayerParameters.EStatusLocked.Locked;
+											Debug.Log("Unlock attack " + attack.attackName);
+											HiddenRewardsManager.instance.UnlockedAttack(attack.attackName, characterEntry.Key);
+											attack.statusLocked = PlayerParameters.EStatusLocked.Locked;
 											PlayerParameters.getInstance().Save();
 										}
 									}
 								}
-								bool flag3 = num4 == GameParameters.GetInstance().chaptersSettings.Count;
-								if (num >= (long)bronzeScore && this.currentBestScore < (long)bronzeScore && !flag3)
+								bool isLastChapter = chapter == GameParameters.GetInstance().chaptersSettings.Count;
+								if (scoreTotal >= (long)bronzeScore && this.currentBestScore < (long)bronzeScore && !isLastChapter)
 								{
-									PlayerParameters.getInstance().PlayerJustUnlockedChapter(num4 + 1);
-									if (num4 == 1)
+									PlayerParameters.getInstance().PlayerJustUnlockedChapter(chapter + 1);
+									if (chapter == 1)
 									{
 										PlayerParameters.getInstance().PlayerJustUnlockedCCMode();
 									}
 								}
-								if (flag3)
+								if (isLastChapter)
 								{
 									this.nextChoice = VictoryScreen.EVictoryScreenNext.toBeContinued;
 								}
@@ -204,7 +204,7 @@ public class VictoryScreen : MonoBehaviour
 						}
 					}
 					int goldScore = GameParameters.GetInstance().roundLists[round - 1].goldScore;
-					if (num >= (long)goldScore && !HiddenRewardsManager.instance.HasPlayerWonGoldMedal(menuGame.round) && Tweakables.appiraterGoldMedalTriggerLevels.Contains(menuGame.round))
+					if (scoreTotal >= (long)goldScore && !HiddenRewardsManager.instance.HasPlayerWonGoldMedal(menuGame.round) && Tweakables.appiraterGoldMedalTriggerLevels.Contains(menuGame.round))
 					{
 						PlayerParameters.getInstance().AppiraterShouldBeShown();
 					}
@@ -216,49 +216,49 @@ public class VictoryScreen : MonoBehaviour
 					{
 						ScoreManager.GetInstance().earnedCoins += Tweakables.rescueBonusCoins;
 						PlayerParameters.getInstance().addMoneyCoin(Tweakables.rescueBonusCoins);
-						float num6 = (float)num * Tweakables.healingRatio;
-						int num7 = (int)num6;
-						int num8 = menuGame.otherHealth + num7;
-						if (num8 > menuGame.otherHealthMax)
+						float healing = (float)scoreTotal * Tweakables.healingRatio;
+						int healedLife = (int)healing;
+						int newOtherHealth = menuGame.otherHealth + healedLife;
+						if (newOtherHealth > menuGame.otherHealthMax)
 						{
-							num8 = Mathf.Max(menuGame.otherHealthMax, menuGame.otherHealth);
+							newOtherHealth = Mathf.Max(menuGame.otherHealthMax, menuGame.otherHealth);
 						}
-						num8 = Mathf.Max(1, num8);
+						newOtherHealth = Mathf.Max(1, newOtherHealth);
 						this.refillLifeStart = menuGame.otherHealth;
-						this.refillLifeEnd = num8;
-						menuGame.refilledLife = num8 - menuGame.otherHealth;
-						menuGame.refillScore = num;
-						menuGame.otherHealth = num8;
+						this.refillLifeEnd = newOtherHealth;
+						menuGame.refilledLife = newOtherHealth - menuGame.otherHealth;
+						menuGame.refillScore = scoreTotal;
+						menuGame.otherHealth = newOtherHealth;
 						menuGame.state = MenuGame.EMenuGameState.Won;
-						long num9 = 0L;
+						long unusedScore = 0L;
 						if (this.refillLifeEnd >= menuGame.otherHealthMax)
 						{
-							num9 = num - (long)((int)((float)menuGame.refilledLife / Tweakables.healingRatio));
+							unusedScore = scoreTotal - (long)((int)((float)menuGame.refilledLife / Tweakables.healingRatio));
 						}
-						menuGame.score += num9;
+						menuGame.score += unusedScore;
 						OnlineNotificationsManager.instance.RelayCompleted(menuGame);
 					}
 					else if (menuGame.mode == MenuGame.EMenuGameMode.Duo)
 					{
-						menuGame.score += num;
+						menuGame.score += scoreTotal;
 						this.currentBestScore = PlayerParameters.getInstance().getBestScoreForDuo();
 						if (menuGame.score > this.currentBestScore)
 						{
 							PlayerParameters.getInstance().setBestScoreForDuo(menuGame.score);
 						}
-						int num10 = (int)((float)ScoreManager.GetInstance().score * Tweakables.healingRatio);
-						int num11 = menuGame.otherHealth + num10;
-						if (num11 > menuGame.otherHealthMax)
+						int healedLife = (int)((float)ScoreManager.GetInstance().score * Tweakables.healingRatio);
+						int newOtherHealth = menuGame.otherHealth + healedLife;
+						if (newOtherHealth > menuGame.otherHealthMax)
 						{
-							num11 = menuGame.otherHealthMax;
+							newOtherHealth = menuGame.otherHealthMax;
 						}
-						menuGame.refilledLife = num11 - menuGame.otherHealth;
-						menuGame.refillScore = num;
-						menuGame.otherHealth = num11;
+						menuGame.refilledLife = newOtherHealth - menuGame.otherHealth;
+						menuGame.refillScore = scoreTotal;
+						menuGame.otherHealth = newOtherHealth;
 					}
 					else if (menuGame.mode == MenuGame.EMenuGameMode.Multi)
 					{
-						menuGame.score += num;
+						menuGame.score += scoreTotal;
 						this.currentBestScore = PlayerParameters.getInstance().getBestScoreForMulti();
 						GameEventManager.SetScoreVictoryMulti(menuGame.score, menuGame.round);
 						if (menuGame.score > this.currentBestScore)
@@ -298,20 +298,20 @@ public class VictoryScreen : MonoBehaviour
 			ScoreManager.GetInstance().earnedCoins = 140;
 			ScoreManager.GetInstance().earnedPaddos = 3;
 			ScoreManager.GetInstance().scoreTotal = 249589L;
-			long num12 = 240589L;
+			long testScore = 240589L;
 			if (menuGame.state == MenuGame.EMenuGameState.Relay)
 			{
-				int num13 = (int)((float)num12 * Tweakables.healingRatio);
-				int num14 = menuGame.otherHealth + num13;
-				if (num14 > menuGame.otherHealthMax)
+				int healedLife = (int)((float)testScore * Tweakables.healingRatio);
+				int newOtherHealth = menuGame.otherHealth + healedLife;
+				if (newOtherHealth > menuGame.otherHealthMax)
 				{
-					num14 = Mathf.Max(menuGame.otherHealthMax, menuGame.otherHealth);
+					newOtherHealth = Mathf.Max(menuGame.otherHealthMax, menuGame.otherHealth);
 				}
 				this.refillLifeStart = menuGame.otherHealth;
-				this.refillLifeEnd = num14;
-				menuGame.refilledLife = num14 - menuGame.otherHealth;
-				menuGame.refillScore = num12;
-				menuGame.otherHealth = num14;
+				this.refillLifeEnd = newOtherHealth;
+				menuGame.refilledLife = newOtherHealth - menuGame.otherHealth;
+				menuGame.refillScore = testScore;
+				menuGame.otherHealth = newOtherHealth;
 			}
 		}
 		this.OnNext();
@@ -476,8 +476,8 @@ public class VictoryScreen : MonoBehaviour
 						this.nextChoice = VictoryScreen.EVictoryScreenNext.quit;
 					}
 					PopUpMainPanel.informationKey = "chapter_unlocked";
-					string text = (string)((Dictionary<string, object>)GameParameters.GetInstance().chaptersSettings[justUnlockedChapter - 1])["name"];
-					PopUpMainPanel.informationParam = Localization.instance.Get("chapter_name_" + text);
+					string chapterName = (string)((Dictionary<string, object>)GameParameters.GetInstance().chaptersSettings[justUnlockedChapter - 1])["name"];
+					PopUpMainPanel.informationParam = Localization.instance.Get("chapter_name_" + chapterName);
 					MenuManager.getInstance().OpenPopUp(PopUpMainPanel.EPopUpType.Information);
 					PopUpMainPanel.OnPopUpClosed += new PopUpMainPanel.PopUpEvents(this.OnNewChapterSeen);
 				}
@@ -661,7 +661,7 @@ public class VictoryScreen : MonoBehaviour
 		}
 		else
 		{
-			bool flag = true;
+			bool keepGame = true;
 			if (menuGame.currentHealth > 0)
 			{
 				if (menuGame.state == MenuGame.EMenuGameState.Relay || menuGame.state == MenuGame.EMenuGameState.Won)
@@ -699,7 +699,7 @@ public class VictoryScreen : MonoBehaviour
 				if (menuGame.otherHealth == 0)
 				{
 					MenuGamesManager.getInstance().OnGameLost(menuGame);
-					flag = false;
+					keepGame = false;
 				}
 			}
 			else if (menuGame.mode == MenuGame.EMenuGameMode.Multi)
@@ -709,7 +709,7 @@ public class VictoryScreen : MonoBehaviour
 					menuGame.state = MenuGame.EMenuGameState.Lost;
 					MenuGamesManager.getInstance().OnGameRelayCompleted(menuGame);
 					MenuGamesManager.getInstance().OnGameLost(menuGame);
-					flag = false;
+					keepGame = false;
 				}
 				else if (this.chosenFriend.CompareTo(string.Empty) != 0)
 				{
@@ -719,10 +719,10 @@ public class VictoryScreen : MonoBehaviour
 				else
 				{
 					MenuGamesManager.getInstance().OnGameLost(menuGame);
-					flag = false;
+					keepGame = false;
 				}
 			}
-			if (flag)
+			if (keepGame)
 			{
 				PlayerParameters.getInstance().saveGame(menuGame);
 			}
