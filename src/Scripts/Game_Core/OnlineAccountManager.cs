@@ -715,12 +715,12 @@ public class OnlineAccountManager : MonoBehaviour {
 				long localBestScore = PlayerParameters.getInstance().getBestScoreSoloForFloor(level);
 				long onlineBestScore = (long)pair.Value;
 				if (onlineBestScore > localBestScore) {
-					string knightName = string.Empty;
+					string characterName = string.Empty;
 					if (bestScoresSoloCharacterDict != null && bestScoresSoloCharacterDict.ContainsKey(pair.Key)) {
-						knightName = (string)bestScoresSoloCharacterDict[pair.Key];
+						characterName = (string)bestScoresSoloCharacterDict[pair.Key];
 					}
 					
-					PlayerParameters.getInstance().setBestScoreForFloor(onlineBestScore, level, knightName, false);
+					PlayerParameters.getInstance().setBestScoreForFloor(onlineBestScore, level, characterName, false);
 				}
 			}
 		}
