@@ -167,9 +167,7 @@ public class GameParameters {
             Debug.Log("Error: trying to get dictionary for character " + characterName + ", which is not in the game parameters.");
 
         //Stupid Mono C# long conversion to int...
-        int theInt = (int)((long)toRet[GP_HEALTH_KEY]);
-
-        return theInt;
+        return (int)((long)toRet[GP_HEALTH_KEY]);
     }
 
     public int getMaxHealthCapForCharacter(string characterName, bool isEnemy = false)
@@ -189,9 +187,7 @@ public class GameParameters {
             Debug.Log("Error: trying to get dictionary for character " + characterName + ", which is not in the game parameters.");
 
         //Stupid Mono C# long conversion to int...
-        int theInt = (int)((long)toRet[GP_HEALTH_CAP_KEY]);
-
-        return theInt;
+        return (int)((long)toRet[GP_HEALTH_CAP_KEY]);
     }
 
     public int getBuyingCostForCharacter(string characterName)
@@ -202,9 +198,7 @@ public class GameParameters {
             Debug.Log("Error: trying to get dictionary for character " + characterName + ", which is not in the game parameters.");
 
         //Stupid Mono C# long conversion to int...
-        int theInt = (int)((long)toRet[GP_BUYING_COST_KEY]);
-
-        return theInt;
+        return (int)((long)toRet[GP_BUYING_COST_KEY]);
     }
 
     public float getChargeTimeForCharacter(string characterName)
@@ -249,7 +243,7 @@ public class GameParameters {
         }
         else
         {
-            toRet = (object)targetDict[key];
+            toRet = targetDict[key];
         }
 
         return toRet;
@@ -783,13 +777,13 @@ public class GameParameters {
             Dictionary<string, object> enemy = (Dictionary<string, object>)enemyKvp.Value;
 
             int isInEndless = (int)((long)enemy[GP_ENDLESS_SPAWN_MAX_PER_WAVE_KEY]);
-            int orphanFloorMin = (int)((long)enemy[GP_ENDLESS_FLOOR_MIN_KEY]);
-            int orphanWeight = (int)((long)enemy[GP_ENDLESS_WEIGHT_KEY]);
+            int endlessFloorMin = (int)((long)enemy[GP_ENDLESS_FLOOR_MIN_KEY]);
+            int endlessWeight = (int)((long)enemy[GP_ENDLESS_WEIGHT_KEY]);
 
-            if (isInEndless > 0 && orphanFloorMin > 0 && orphanFloorMin <= floorNumber && orphanWeight > 0)
+            if (isInEndless > 0 && endlessFloorMin > 0 && endlessFloorMin <= floorNumber && endlessWeight > 0)
             {
                 enemiesForEndless.Add(enemy);
-                totalWeightSum += orphanWeight;
+                totalWeightSum += endlessWeight;
             }
         }
 
