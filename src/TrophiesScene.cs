@@ -43,8 +43,8 @@ public class TrophiesScene : MenuScene {
 		if(needsUpdate) {
 			// clear prefabs first
 			TrophieDarkBg[] debugTrophieList = trophieShelf.GetComponentsInChildren<TrophieDarkBg>();
-			foreach(TrophieDarkBg trophangular in debugTrophieList) {
-				NGUITools.Destroy(trophangular.gameObject);
+			foreach(TrophieDarkBg darkBg in debugTrophieList) {
+				NGUITools.Destroy(darkBg.gameObject);
 			}
 
 			float curHeight = -50f;
