@@ -73,10 +73,10 @@ public class Achievement
 		if (this.canReport && flag && this.percentComplete > 0f)
 		{
 			GCManager.GCLog(string.Concat("Reporting Achievement ", this.identifier, " percentComplete: ", this.percentComplete.ToString()));
-			int single = (int)(this.percentComplete - this.lastReported);
-			if (single > 0)
+			int increment = (int)(this.percentComplete - this.lastReported);
+			if (increment > 0)
 			{
-				CloudBuilder.instance.GPIncrementAchievement(this.identifier, single);
+				CloudBuilder.instance.GPIncrementAchievement(this.identifier, increment);
 			}
 			this.lastReported = this.percentComplete;
 		}
@@ -100,10 +100,10 @@ public class AchievementMedalKing : Achievement
 		int count = 0;
 		int count1 = GameParameters.GetInstance().roundLists.Count;
 		int num = 0;
-		foreach (RoundInfo roundList in GameParameters.GetInstance().roundLists)
+		foreach (RoundInfo round in GameParameters.GetInstance().roundLists)
 		{
 			num++;
-			if (PlayerParameters.getInstance().getBestScoreSoloForFloor(num) >= this.GetMedalScore(roundList))
+			if (PlayerParameters.getInstance().getBestScoreSoloForFloor(num) >= this.GetMedalScore(round))
 			{
 				count++;
 			}
@@ -411,10 +411,10 @@ public class AchievementRetroGamer : Achievement
 		float single = 0f;
 		int num = 0;
 		int count = 0;
-		foreach (Trophie trophiesList in ChallengesManager.instance.trophiesList)
+		foreach (Trophie trophie in ChallengesManager.instance.trophiesList)
 		{
 			num++;
-			if (trophiesList.statusLocked == 0)
+			if (trophie.statusLocked == 0)
 			{
 				count++;
 			}
