@@ -153,8 +153,7 @@ public class LeaderboardHighscoreCCMode : Leaderboard
 
 	public override bool IsHighscoreSent()
 	{
-		bool flag = PlayerParameters.getInstance().getBestScoreForMultiGPGSSent();
-		return flag;
+		return PlayerParameters.getInstance().getBestScoreForMultiGPGSSent();
 	}
 
 	private void OnSetBestScoreForMulti(long score)
@@ -202,8 +201,7 @@ public class LeaderboardHighestFloorCCMode : Leaderboard
 
 	public override bool IsHighscoreSent()
 	{
-		bool flag = PlayerParameters.getInstance().GetBestFloorMultiGPGSSent();
-		return flag;
+		return PlayerParameters.getInstance().GetBestFloorMultiGPGSSent();
 	}
 
 	private void OnSetBestFloorMulti(int floor)
@@ -268,8 +266,7 @@ public class LeaderboardHighscoreKOTMode : Leaderboard
 
 	public override bool IsHighscoreSent()
 	{
-		bool flag = PlayerParameters.getInstance().getBestScoreSoloForFloorGPGSSent(this.roundLevel);
-		return flag;
+		return PlayerParameters.getInstance().getBestScoreSoloForFloorGPGSSent(this.roundLevel);
 	}
 
 	private void OnSetBestScoreForFloor(long score, int floor)
