@@ -52,8 +52,8 @@ public class MedalPawn : MonoBehaviour
 
         float x = (pawnOriginX + wNess / 2) / (float)wNess;
         float y = (pawnOriginY + hNess / 2) / (float)hNess;
-        float width = (float)pawnWidth / (float)wNess;
-        float height = (float)pawnHeight / (float)hNess;
+        float width = pawnWidth / (float)wNess;
+        float height = pawnHeight / (float)hNess;
 
         pawnCamera.rect = new Rect(x, y, width, height);
 
