@@ -65,11 +65,11 @@ public class AlertAnimatedSprite : SfxAnimatedSprite {
 		currentAnim = AnimType.None;
 	}
 
-	private void OnPawnTagActionChange(Hitable hitable_, int value1) {
+	private void OnPawnTagActionChange(Hitable hitable_, int attackInput) {
 		if(currentAnim == AnimType.Alert) {
-			if(value1 == 3) {
+			if(attackInput == 3) {
 				animSprite.color = colorCounterTagged;
-			} else if(value1 != 14) {
+			} else if(attackInput != 14) {
 				animSprite.color = colorDefault;
 			}
 		}
