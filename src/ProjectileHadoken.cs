@@ -12,12 +12,12 @@ public class ProjectileHadoken : Projectile
 	{
 		base.Start();
 		this.airTime = 2f;
-		float single = this.speed;
+		float velocityX = this.speed;
 		if (this.owner.shouldFlipFacingDirection)
 		{
-			single = single * -1f;
+			velocityX = velocityX * -1f;
 		}
-		base.rigidbody.velocity = new Vector3(single, 0f, 0f);
+		base.rigidbody.velocity = new Vector3(velocityX, 0f, 0f);
 		tk2dAnimatedSprite componentInChildren = base.GetComponentInChildren<tk2dAnimatedSprite>();
 		if (componentInChildren)
 		{
@@ -31,12 +31,12 @@ public class ProjectileHadoken : Projectile
 		{
 			trailRenderer.transform.localPosition = new Vector3(trailRenderer.transform.localPosition.x, trailRenderer.transform.localPosition.y, trailRenderer.transform.localPosition.z + 0.1f);
 		}
-		Vector3 vector3 = Helper.FindPawnSfxPosition(this.owner, this.animationEventInfo.locatorName);
-		componentInChildren.transform.position = vector3;
+		Vector3 sfxPosition = Helper.FindPawnSfxPosition(this.owner, this.animationEventInfo.locatorName);
+		componentInChildren.transform.position = sfxPosition;
 		ParticleSystem particleSystem = base.GetComponentInChildren<ParticleSystem>();
 		if (particleSystem)
 		{
-			particleSystem.transform.position = vector3;
+			particleSystem.transform.position = sfxPosition;
 			if (base.rigidbody.velocity.x < 0f)
 			{
 				particleSystem.transform.Rotate(new Vector3(0f, 180f, 0f));
@@ -77,8 +77,8 @@ public class ProjectileHadoken : Projectile
 							Hitable hitable = component.GetComponent<Hitable>();
 							if (this.triggerInfo.IsTargetValid(hitable))
 							{
-								Hitable hitable1 = base.GetComponent<Hitable>();
-								this.triggerInfo.ApplyTrigger(hitable1, hitable, this.animInfo, true, this.animationEventInfo, this.owner.GetDamageModifier(Pawn.AttackType.PowerMove));
+								Hitable projectileHitable = base.GetComponent<Hitable>();
+								this.triggerInfo.ApplyTrigger(projectileHitable, hitable, this.animInfo, true, this.animationEventInfo, this.owner.GetDamageModifier(Pawn.AttackType.PowerMove));
 							}
 						}
 					}
