@@ -15,8 +15,8 @@ public class ShakeComponent : MonoBehaviour
 	{
 		if (shakeIndex >= 0)
 		{
-			float single = 1f;
-			iTween.PunchRotation(base.gameObject, new Vector3(0f, 0f, 20f), single);
+			float duration = 1f;
+			iTween.PunchRotation(base.gameObject, new Vector3(0f, 0f, 20f), duration);
 		}
 	}
 
