@@ -52,17 +52,17 @@ public class GPGSAchievement
 	public static List<GPGSAchievement> fromJSON(string dataString)
 	{
 		List<GPGSAchievement> gPGSAchievements = new List<GPGSAchievement>();
-		Dictionary<string, object> strs = (Dictionary<string, object>)MiniJSON.Json.Deserialize(dataString);
-		if (strs.ContainsKey("achievements"))
+		Dictionary<string, object> dataDict = (Dictionary<string, object>)MiniJSON.Json.Deserialize(dataString);
+		if (dataDict.ContainsKey("achievements"))
 		{
-			foreach (object item in (List<object>)strs["achievements"])
+			foreach (object item in (List<object>)dataDict["achievements"])
 			{
-				Dictionary<string, object> strs1 = (Dictionary<string, object>)item;
-				if (!strs1.ContainsKey("id"))
+				Dictionary<string, object> achievementDict = (Dictionary<string, object>)item;
+				if (!achievementDict.ContainsKey("id"))
 				{
 					continue;
 				}
-				GPGSAchievement gPGSAchievement = new GPGSAchievement(strs1);
+				GPGSAchievement gPGSAchievement = new GPGSAchievement(achievementDict);
 				gPGSAchievements.Add(gPGSAchievement);
 				Debug.Log(gPGSAchievement.ToString());
 			}
@@ -75,12 +75,12 @@ public class GPGSAchievement
 		List<GPGSAchievement> gPGSAchievements = new List<GPGSAchievement>();
 		foreach (object obj in objectList)
 		{
-			Dictionary<string, object> strs = (Dictionary<string, object>)obj;
-			if (!strs.ContainsKey("id"))
+			Dictionary<string, object> achievementDict = (Dictionary<string, object>)obj;
+			if (!achievementDict.ContainsKey("id"))
 			{
 				continue;
 			}
-			GPGSAchievement gPGSAchievement = new GPGSAchievement(strs);
+			GPGSAchievement gPGSAchievement = new GPGSAchievement(achievementDict);
 			gPGSAchievements.Add(gPGSAchievement);
 			Debug.Log(gPGSAchievement.ToString());
 		}
