@@ -57,10 +57,10 @@ public class Achievement
 	{
 		if (this.percentComplete < 100f)
 		{
-			float single = this.CalculatePercentComplete();
-			if (single > this.percentComplete)
+			float percent = this.CalculatePercentComplete();
+			if (percent > this.percentComplete)
 			{
-				this.percentComplete = single;
+				this.percentComplete = percent;
 				this.Report();
 			}
 		}
@@ -96,7 +96,7 @@ public class AchievementMedalKing : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int count = 0;
 		int count1 = GameParameters.GetInstance().roundLists.Count;
 		int num = 0;
@@ -108,8 +108,8 @@ public class AchievementMedalKing : Achievement
 				count++;
 			}
 		}
-		single = 100f * (float)count / (float)count1;
-		return Mathf.Floor(single);
+		percent = 100f * (float)count / (float)count1;
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -184,7 +184,7 @@ public class AchievementFlowMaster : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int num = 0;
 		int count = GameParameters.GetInstance().roundLists.Count;
 		for (int i = 1; i <= count; i++)
@@ -194,8 +194,8 @@ public class AchievementFlowMaster : Achievement
 				num++;
 			}
 		}
-		single = 100f * (float)num / (float)count;
-		return Mathf.Floor(single);
+		percent = 100f * (float)num / (float)count;
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -225,7 +225,7 @@ public class AchievementCharacterFan : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		string characterName = this.GetCharacterName();
 		foreach (KeyValuePair<string, PlayerCharacter> keyValuePair in PlayerParameters.getInstance().charactersDict)
 		{
@@ -234,12 +234,12 @@ public class AchievementCharacterFan : Achievement
 			{
 				if (value.statusLocked == 0)
 				{
-					single = 100f * value.getUnlockedMovesRatio();
+					percent = 100f * value.getUnlockedMovesRatio();
 				}
 				break;
 			}
 		}
-		return Mathf.Floor(single);
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -314,7 +314,7 @@ public class AchievementWellTrained : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		Dictionary<string, object> shopDictionary = GameParameters.GetInstance().GetShopDictionary(MenuManager.EShopType.Perks);
 		int num = 0;
 		int count = 0;
@@ -327,8 +327,8 @@ public class AchievementWellTrained : Achievement
 				num++;
 			}
 		}
-		single = 100f * (float)num / (float)count;
-		return Mathf.Floor(single);
+		percent = 100f * (float)num / (float)count;
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -364,7 +364,7 @@ public class AchievementSquisFan : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		foreach (KeyValuePair<string, PlayerCharacter> keyValuePair in PlayerParameters.getInstance().charactersDict)
 		{
 			PlayerCharacter value = keyValuePair.Value;
@@ -372,12 +372,12 @@ public class AchievementSquisFan : Achievement
 			{
 				if (value.statusLocked == 0)
 				{
-					single = 100f;
+					percent = 100f;
 				}
 				break;
 			}
 		}
-		return Mathf.Floor(single);
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -408,7 +408,7 @@ public class AchievementRetroGamer : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int num = 0;
 		int count = 0;
 		foreach (Trophie trophie in ChallengesManager.instance.trophiesList)
@@ -421,9 +421,9 @@ public class AchievementRetroGamer : Achievement
 		}
 		if (num > 0)
 		{
-			single = 100f * (float)count / (float)num;
+			percent = 100f * (float)count / (float)num;
 		}
-		return Mathf.Floor(single);
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -468,7 +468,7 @@ public class AchievementAlphaDog : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		if (!this.hasCrown)
 		{
 			this.hasCrown = this.HasCrown();
@@ -479,9 +479,9 @@ public class AchievementAlphaDog : Achievement
 		}
 		if (this.hasCrown && this.hasEnoughFriends)
 		{
-			single = 100f;
+			percent = 100f;
 		}
-		return Mathf.Floor(single);
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -546,7 +546,7 @@ public class AchievementCrewLeader : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		List<object> sortedScores = OnlineScoreManager.instance.GetSortedScores("SCORE_MULTI");
 		if (sortedScores != null && sortedScores.Count >= Tweakables.crewLeaderMinFriendsCount)
 		{
@@ -567,10 +567,10 @@ public class AchievementCrewLeader : Achievement
 			bool flag = str.CompareTo("Me") == 0;
 			if (flag)
 			{
-				single = 100f;
+				percent = 100f;
 			}
 		}
-		return single;
+		return percent;
 	}
 
 	public override void Disable()
@@ -604,12 +604,12 @@ public class AchievementBigPack : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int allFriendsCount = FriendsManager.instance.GetAllFriendsCount();
-		single = (float)allFriendsCount / (float)Tweakables.bigPackMinFriendsCount;
-		single *= 100f;
-		single = Mathf.Clamp(single, 0f, 100f);
-		return single;
+		percent = (float)allFriendsCount / (float)Tweakables.bigPackMinFriendsCount;
+		percent *= 100f;
+		percent = Mathf.Clamp(percent, 0f, 100f);
+		return percent;
 	}
 
 	public override void Disable()
@@ -642,11 +642,11 @@ public class AchievementSaintBernard : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int rescueSuccessCount = PlayerParameters.getInstance().GetRescueSuccessCount();
-		single = (float)rescueSuccessCount / (float)Tweakables.saintBernardMinRescueSuccessCount;
-		single = 100f * Mathf.Clamp(single, 0f, 1f);
-		return Mathf.Floor(single);
+		percent = (float)rescueSuccessCount / (float)Tweakables.saintBernardMinRescueSuccessCount;
+		percent = 100f * Mathf.Clamp(percent, 0f, 1f);
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -677,11 +677,11 @@ public class AchievementDramaQueen : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int askRescueCount = PlayerParameters.getInstance().GetAskRescueCount();
-		single = (float)askRescueCount / (float)Tweakables.dramaQueenMinAskRescueCount;
-		single = 100f * Mathf.Clamp(single, 0f, 1f);
-		return Mathf.Floor(single);
+		percent = (float)askRescueCount / (float)Tweakables.dramaQueenMinAskRescueCount;
+		percent = 100f * Mathf.Clamp(percent, 0f, 1f);
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
@@ -712,10 +712,10 @@ public class AchievementExplorer : Achievement
 
 	public override float CalculatePercentComplete()
 	{
-		float single = 0f;
+		float percent = 0f;
 		int earnedHiddenRewardWelcomeElementCount = PlayerParameters.getInstance().GetEarnedHiddenRewardWelcomeElementCount();
-		single = 100f * (float)earnedHiddenRewardWelcomeElementCount / (float)WelcomeInteractivObject.totalObjectCount;
-		return Mathf.Floor(single);
+		percent = 100f * (float)earnedHiddenRewardWelcomeElementCount / (float)WelcomeInteractivObject.totalObjectCount;
+		return Mathf.Floor(percent);
 	}
 
 	public override void Disable()
