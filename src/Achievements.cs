@@ -98,7 +98,7 @@ public class AchievementMedalKing : Achievement
 	{
 		float percent = 0f;
 		int count = 0;
-		int count1 = GameParameters.GetInstance().roundLists.Count;
+		int roundCount = GameParameters.GetInstance().roundLists.Count;
 		int num = 0;
 		foreach (RoundInfo round in GameParameters.GetInstance().roundLists)
 		{
@@ -108,7 +108,7 @@ public class AchievementMedalKing : Achievement
 				count++;
 			}
 		}
-		percent = 100f * (float)count / (float)count1;
+		percent = 100f * (float)count / (float)roundCount;
 		return Mathf.Floor(percent);
 	}
 
