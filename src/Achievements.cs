@@ -68,9 +68,9 @@ public class Achievement
 
 	public void Report()
 	{
-		bool flag = false;
-		flag = GCManager.IsGPGSAccessible();
-		if (this.canReport && flag && this.percentComplete > 0f)
+		bool gpgsAccessible = false;
+		gpgsAccessible = GCManager.IsGPGSAccessible();
+		if (this.canReport && gpgsAccessible && this.percentComplete > 0f)
 		{
 			GCManager.GCLog(string.Concat("Reporting Achievement ", this.identifier, " percentComplete: ", this.percentComplete.ToString()));
 			int increment = (int)(this.percentComplete - this.lastReported);
