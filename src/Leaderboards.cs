@@ -37,9 +37,9 @@ public class Leaderboard
 	public bool canSubmit()
 	{
 		bool flag = false;
-		bool flag1 = false;
-		flag1 = GCManager.IsGPGSAccessible();
-		if (this.canReport && flag1 && this.bestScore > (long)0)
+		bool gpgsAccessible = false;
+		gpgsAccessible = GCManager.IsGPGSAccessible();
+		if (this.canReport && gpgsAccessible && this.bestScore > (long)0)
 		{
 			flag = true;
 		}
