@@ -27,11 +27,11 @@ public class MedalPanel : MonoBehaviour {
 
             long score = ScoreManager.GetInstance().scoreTotal;
             RoundInfo round = PawnManager.GetInstance().currentRoundInfo;
-            int someBronzeThreshold = 
+            int bronzeThreshold = 
                       round.bronzeScore;
                 
-            Debug.Log("score: " + score + " and bronzeThreshold: " + someBronzeThreshold);
-            if (score >= someBronzeThreshold) {
+            Debug.Log("score: " + score + " and bronzeThreshold: " + bronzeThreshold);
+            if (score >= bronzeThreshold) {
                 Debug.Log("Prepare medal completion.");
                 medalCompletionScript.Prepare(pawn);
             }
