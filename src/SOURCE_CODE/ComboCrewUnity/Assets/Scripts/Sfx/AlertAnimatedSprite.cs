@@ -67,9 +67,9 @@ public class AlertAnimatedSprite : SfxAnimatedSprite {
 
 	private void OnPawnTagActionChange(Hitable hitable_, int attackInput) {
 		if(currentAnim == AnimType.Alert) {
-			if(attackInput == 3) {
+			if(attackInput == (int)Pawn.AttackInput.Counter) {
 				animSprite.color = colorCounterTagged;
-			} else if(attackInput != 14) {
+			} else if(attackInput != (int)Pawn.AttackInput.None) {
 				animSprite.color = colorDefault;
 			}
 		}
