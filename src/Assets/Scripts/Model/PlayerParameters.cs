@@ -279,7 +279,7 @@ public class PlayerParameters
 			attack.touchType = PlayerAttack.GetTouchTypeFromString((string)attackData[AL_TOUCH_TYPE_KEY]);
 			attack.animId = DataString(attackData, GameParameters.GP_ATTACK_ANIM_ID_KEY);
 			attack.cost = DataInt(attackData, GameParameters.GP_BUYING_COST_KEY, 0);
-			attack.costsFistos = DataBool(attackData, GameParameters.GP_COSTS_FIROSTS_KEY);
+			attack.costsFistos = DataBool(attackData, GameParameters.GP_COSTS_FISTS_KEY);
 			attack.costsRealMoney = DataBool(attackData, GameParameters.GP_REAL_MONEY_KEY);
 			attack.appleId = DataString(attackData, GameParameters.GP_APPLE_ID);
 			attack.androidId = DataString(attackData, GameParameters.GP_ANDROID_ID);

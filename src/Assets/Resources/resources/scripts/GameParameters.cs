@@ -10,7 +10,7 @@ public class GameParameters {
     public const string GP_STATUS_LOCKED_KEY = "status_locked";
     public const string GP_BUYING_COST_KEY = "cost";
     public const string GP_DEFAULT_SKIN_KEY = "default_skin";
-    public const string GP_COSTS_FIROSTS_KEY = "fists";
+    public const string GP_COSTS_FISTS_KEY = "fists";
     public const string GP_REAL_MONEY_KEY = "real_money";
     public const string GP_INDEX_KEY = "index";
     public const string GP_ATTACK_INITIAL_SETTING_KEY = "initial_setting";
@@ -892,7 +892,7 @@ public class GameParameters {
 					int initStatLck = (int)((long)setting[GP_STATUS_LOCKED_KEY]);
 					currSkinInfo.initialStatusLocked = (PlayerParameters.EStatusLocked)initStatLck;
 					currSkinInfo.cost = (int)((long)setting[GP_BUYING_COST_KEY]);
-					currSkinInfo.costsFists = (bool)setting[GP_COSTS_FIROSTS_KEY];
+					currSkinInfo.costsFists = (bool)setting[GP_COSTS_FISTS_KEY];
 					currSkinInfo.costsRealMoney = (bool)setting[GP_REAL_MONEY_KEY];
 					currSkinInfo.appleId = (string)setting[GP_APPLE_ID];
 					currSkinInfo.androidId = (string)setting[GP_ANDROID_ID];
