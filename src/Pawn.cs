@@ -263,23 +263,19 @@ public class Pawn : MonoBehaviour {
 	public bool isLocked {get; set;}
 
 	public static string GetPawnStateString(PawnState pawnState) {
-		string stateString_ = pawnStateStrings[(int)pawnState];
-		return stateString_;
+		return pawnStateStrings[(int)pawnState];
 	}
 
 	public static string GetAttackTypeString(AttackType attackType) {
-		string attackTypeString_ = attackTypeStrings[(int)attackType];
-		return attackTypeString_;
+		return attackTypeStrings[(int)attackType];
 	}
 
 	public static AttackType GetAttackTypeFromString(string attackTypeString) {
-		AttackType attackType = attackTypeDict[attackTypeString];
-		return attackType;
+		return attackTypeDict[attackTypeString];
 	}
 
 	public static string GetStringForAttackTypeCombo(AttackTypeCombo atc) {
-		string atcString_ = attackTypeComboStrings[(int)atc];
-		return atcString_;
+		return attackTypeComboStrings[(int)atc];
 	}
 
 	public static AttackTypeCombo ConvertAttackInputToAttackTypeCombo(AttackInput attackInput, bool isCharged) {
@@ -323,13 +319,11 @@ public class Pawn : MonoBehaviour {
 	}
 
 	public static string GetAttackInputString(AttackInput attackInput) {
-		string attackInputString_ = attackInputStrings[(int)attackInput];
-		return attackInputString_;
+		return attackInputStrings[(int)attackInput];
 	}
 
 	public static AttackInput GetAttackInputFromString(string attackInputString) {
-		AttackInput attackInput = attackInputDict[attackInputString];
-		return attackInput;
+		return attackInputDict[attackInputString];
 	}
 
 	// Is dizzy
