@@ -138,11 +138,11 @@ public class HUDBar : MonoBehaviour
 			{	
 				NGUITools.SetActive(fakeEffectBarPanel.gameObject, true);	
 				
-				int array = (int)currentValue/(int)maxValue;
+				int barIndex = (int)currentValue/(int)maxValue;
 				
 				float zPosition = 0;
 				
-				if(array%2 == 0)
+				if(barIndex%2 == 0)
 				{
 					zPosition = barPanel.transform.localPosition.z + 0.1f;
 				}
@@ -166,13 +166,13 @@ public class HUDBar : MonoBehaviour
 			
 			NGUITools.SetActive(effectBarPanel.gameObject, true);
 			
-			int arrayA = (int)currentValue/(int)maxValue;
+			int currentBarIndex = (int)currentValue/(int)maxValue;
 			
 			float zPosition = 0;
 			
-			if(arrayA%2 == 0)
+			if(currentBarIndex%2 == 0)
 			{				
-				if(arrayA > 0)
+				if(currentBarIndex > 0)
 				{
 					zPosition = doubleBarPanel.transform.localPosition.z + 0.1f;
 				}
@@ -284,10 +284,10 @@ public class HUDBar : MonoBehaviour
 				return;
 			}
 						
-			int arrayA = (int)currentValue/(int)maxValue;
-			int arrayB = (int)pathToMake/(int)maxValue;
+			int currentBarIndex = (int)currentValue/(int)maxValue;
+			int targetBarIndex = (int)pathToMake/(int)maxValue;
 							
-			if(arrayB%2 == 0)
+			if(targetBarIndex%2 == 0)
 			{
 				chosenOneToTransform = barPanel;
 				chosenOneToDisappear = doubleBarPanel;
@@ -298,19 +298,19 @@ public class HUDBar : MonoBehaviour
 				chosenOneToDisappear = barPanel;
 			}
 			
-			if(arrayA != arrayB)
+			if(currentBarIndex != targetBarIndex)
 			{
 				if(destValue > currentValue)
 				{
 					NGUITools.SetActive(fakeEffectBarPanel.gameObject, false);
 					
-					if(arrayB >= 2)
+					if(targetBarIndex >= 2)
 					{
 						chosenOneToTransform.transform.localPosition = new Vector3(chosenOneToTransform.transform.localPosition.x, chosenOneToTransform.transform.localPosition.y, chosenOneToTransform.transform.localPosition.z - 0.4f);
 						
 						chosenOneToDisappear.clipRange = new Vector4(chosenOneToDisappear.clipRange.x, chosenOneToDisappear.clipRange.y, 2*width, chosenOneToDisappear.clipRange.w);
 					}
-					else if(arrayB == 1)
+					else if(targetBarIndex == 1)
 					{
 						NGUITools.SetActive(doubleBarPanel.gameObject, true);
 						chosenOneToDisappear.clipRange = new Vector4(chosenOneToDisappear.clipRange.x, chosenOneToDisappear.clipRange.y, 2*width, chosenOneToDisappear.clipRange.w);
@@ -318,7 +318,7 @@ public class HUDBar : MonoBehaviour
 				}
 				else if(destValue < currentValue)
 				{					
-					if(arrayB >= 1)
+					if(targetBarIndex >= 1)
 					{
 						chosenOneToDisappear.transform.localPosition = new Vector3(chosenOneToDisappear.transform.localPosition.x, chosenOneToDisappear.transform.localPosition.y, chosenOneToDisappear.transform.localPosition.z + 0.4f);
 						
@@ -338,12 +338,12 @@ public class HUDBar : MonoBehaviour
 		}
 		else if(effectOnDesc)
 		{
-			int arrayA = (int)currentValue/(int)maxValue;
-			int arrayB = (int)pathToMake/(int)maxValue;
+			int currentBarIndex = (int)currentValue/(int)maxValue;
+			int targetBarIndex = (int)pathToMake/(int)maxValue;
 			
 			if(destValue > currentValue)
 			{
-				if(arrayB%2 == 0)
+				if(targetBarIndex%2 == 0)
 				{
 					chosenOneToTransform = barPanel;
 					chosenOneToDisappear = doubleBarPanel;
@@ -359,7 +359,7 @@ public class HUDBar : MonoBehaviour
 				chosenOneToTransform = effectBarPanel;
 			}
 			
-			if(arrayA != arrayB)
+			if(currentBarIndex != targetBarIndex)
 			{
 				if(destValue < currentValue)
 				{
