@@ -151,7 +151,6 @@ public class HadokenChargeSfxAnimatedSprite : SfxAnimatedSprite
 	{
 		Vector3 a = Helper.FindPawnSfxPosition(pawn, locatorA, Vector3.zero);
 		Vector3 b = Helper.FindPawnSfxPosition(pawn, locatorB, Vector3.zero);
-		Vector3 result = (a + b) / 2.0f + offset;
-		return result;
+		return (a + b) / 2.0f + offset;
 	}
 }

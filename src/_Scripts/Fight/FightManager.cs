@@ -952,8 +952,7 @@ public class FightManager : MonoBehaviour {
 	public bool IsPointInsideArena( Vector3 point )
 	{
 		Vector2 point2 = new Vector2( point.x, point.z );
-		bool res = arenaLimits.Contains( point2 );
-		return res;
+		return arenaLimits.Contains( point2 );
 	}
 
 	public Vector3 GetClosestPointInsideArena( Vector3 point )
